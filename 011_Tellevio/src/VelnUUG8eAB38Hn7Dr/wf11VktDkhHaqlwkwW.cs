@@ -1,0 +1,8 @@
+using System.ComponentModel;
+
+namespace VelnUUG8eAB38Hn7Dr
+{
+    internal partial class wf11VktDkhHaqlwkwW : LicenseProvider
+    {
+    }
+}
