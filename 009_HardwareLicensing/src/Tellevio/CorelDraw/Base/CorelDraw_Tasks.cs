@@ -145,7 +145,7 @@ namespace Tellevio.CorelDraw.Base
 				CorelDrawVersionNumber = Convert.ToString((int)SettingsContainer.Instance.CorelDrawVersion);
 
 				// Start the OLE Server
-				dynamic appRef = Activator.CreateInstance(Type.GetTypeFromProgID("CorelDRAW.Application." + CorelDrawVersionNumber));
+				dynamic appRef = Activator.CreateInstance(Tellevio.Helpers.ComServer.TypeFromProgID("CorelDRAW.Application." + CorelDrawVersionNumber));
 
 				// Update Global Variable
 				CorelDrawStarted = true;

@@ -67,7 +67,7 @@ namespace Tellevio.Photoshop.Base
                 PhotoshopVersionNumber = Convert.ToString((int)SettingsContainer.Instance.PhotoshopVersion);
 
                 // detect photoshop installed 
-                dynamic filterApp = Activator.CreateInstance(Type.GetTypeFromProgID("Photoshop.Application." + PhotoshopVersionNumber));
+                dynamic filterApp = Activator.CreateInstance(Tellevio.Helpers.ComServer.TypeFromProgID("Photoshop.Application." + PhotoshopVersionNumber));
                 // The flag is set only after CreateInstance succeeds. If creation throws, it keeps
                 // its previous value.
                 PhotoshopStarted = true;
@@ -280,7 +280,7 @@ namespace Tellevio.Photoshop.Base
             try
             {
                 // Export photoshop as PDF to be checked
-                dynamic pdfOpts = Activator.CreateInstance(Type.GetTypeFromProgID("Photoshop.PDFSaveOptions." + PhotoshopVersionNumber));
+                dynamic pdfOpts = Activator.CreateInstance(Tellevio.Helpers.ComServer.TypeFromProgID("Photoshop.PDFSaveOptions." + PhotoshopVersionNumber));
 
                 // Enabling ALPHA channels
                 pdfOpts.AlphaChannels = true;

@@ -87,7 +87,7 @@ namespace Tellevio.CorelDraw.Export.Preflight
                 // "CorelDRAW.Application.24". An unknown ProgID yields a null type, CreateInstance
                 // throws, and the caller gets null.
                 String version = Convert.ToString((int)SettingsContainer.Instance.CorelDrawVersion);
-                Type type = Type.GetTypeFromProgID("CorelDRAW.Application." + version);
+                Type type = Tellevio.Helpers.ComServer.TypeFromProgID("CorelDRAW.Application." + version);
                 dynamic app = Activator.CreateInstance(type);
                 app.Visible = true;
                 return app;
