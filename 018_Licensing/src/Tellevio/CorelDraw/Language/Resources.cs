@@ -3529,5 +3529,71 @@ namespace Tellevio.CorelDraw.Language {
                 return ResourceManager.GetString("Localize_WindowDocumentSelection_CopyFileName", resourceCulture);
             }
         }
+        
+        public static string CorelDrawFilesImportPattern {
+            get {
+                return ResourceManager.GetString("CorelDrawFilesImportPattern", resourceCulture);
+            }
+        }
+        
+        public static string JSONJFileImportPattern {
+            get {
+                return ResourceManager.GetString("JSONJFileImportPattern", resourceCulture);
+            }
+        }
+        
+        public static string General_IntNull {
+            get {
+                return ResourceManager.GetString("General_IntNull", resourceCulture);
+            }
+        }
+        
+        public static string General_StringStart {
+            get {
+                return ResourceManager.GetString("General_StringStart", resourceCulture);
+            }
+        }
+        
+        public static string General_Exception_GetFolders {
+            get {
+                return ResourceManager.GetString("General_Exception_GetFolders", resourceCulture);
+            }
+        }
+        
+        public static string Localize_General_ShortApp {
+            get {
+                return ResourceManager.GetString("Localize_General_ShortApp", resourceCulture);
+            }
+        }
+        
+        public static string Localize_General_ShortCompanyFolderName {
+            get {
+                return ResourceManager.GetString("Localize_General_ShortCompanyFolderName", resourceCulture);
+            }
+        }
+        
+        public static string Localize_ErrorCreating_Export {
+            get {
+                return ResourceManager.GetString("Localize_ErrorCreating_Export", resourceCulture);
+            }
+        }
+        
+        public static string Localize_ImportDocuments_MainFileNotCreated {
+            get {
+                return ResourceManager.GetString("Localize_ImportDocuments_MainFileNotCreated", resourceCulture);
+            }
+        }
+        
+        public static string Localize_ImportDocuments_IndexFileNotCreated {
+            get {
+                return ResourceManager.GetString("Localize_ImportDocuments_IndexFileNotCreated", resourceCulture);
+            }
+        }
+        
+        public static string Localize_InDesignImport_CleanUpError {
+            get {
+                return ResourceManager.GetString("Localize_InDesignImport_CleanUpError", resourceCulture);
+            }
+        }
     }
 }
