@@ -169,7 +169,7 @@ namespace Syncfusion.DocIO.DLS
         }
 
         private static Regex Pattern(string given, bool caseSensitive, bool wholeWord) =>
-            new(wholeWord ? $@"\b{Regex.Escape(given)}\b" : Regex.Escape(given), caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
+            new(wholeWord ? $@"(?<!\w){Regex.Escape(given)}(?!\w)" : Regex.Escape(given), caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
 
         /// <summary>Saves as DOCX, into the package the document was read from, or a new one.</summary>
         public void Save(string fileName, FormatType type)
