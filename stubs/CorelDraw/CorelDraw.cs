@@ -5,9 +5,9 @@
 // Collections are 1-based, as the host's are: x[1] .. x[Count], x.Item(i), foreach.
 //
 // Document file: the four bytes "RIFF" (the header that the preflight looks for), then the document
-// as JSON. OpenDocument reads it, Save and SaveAs write it. Field names are as below (camelCase);
-// an absent field takes its default. For example, a page with one layer holding a text frame, a group
-// with a text frame inside, and a shape of type 21 with a text frame in its PowerClip:
+// as JSON. OpenDocument reads it, Save and SaveAs write it. Field names are as below, read without
+// regard to case; an absent field takes its default. For example, a page with one layer holding a
+// text frame, a group with a text frame inside, and a shape of type 21 with text in its PowerClip:
 //   RIFF{"createdByVersion":24,"pages":[{"layers":[{"name":"Layer 1","visible":true,"editable":true,
 //     "shapes":[{"staticID":1,"text":"First paragraph\rSecond","font":"Arial","width":20,"height":3},
 //       {"staticID":2,"type":7,"shapes":[{"staticID":3,"text":"In a group"}]},
@@ -126,6 +126,7 @@ namespace VGCore
         private static readonly JsonSerializerOptions FileFormat = new JsonSerializerOptions
         {
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
+            PropertyNameCaseInsensitive = true,
             IgnoreReadOnlyProperties = true,
             DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull
         };

@@ -15,6 +15,7 @@ namespace CorelDRAW
 
         public int StaticID { get; set; }
 
+        [JsonIgnore]
         public int StaticId => StaticID;
 
         /// <summary>
