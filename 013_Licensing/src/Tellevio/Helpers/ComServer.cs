@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -16,6 +17,19 @@ namespace Tellevio.Helpers
             Type type = Type.GetTypeFromProgID(progId);
             if (type != null)
                 return type;
+
+            // A stand-in beside the program is loaded only once one of its types is used: load the
+            // assemblies there first, so that its class can be found.
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try
+                {
+                    Assembly.LoadFrom(file);
+                }
+                catch (Exception)
+                {
+                }
+            }
 
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
