@@ -72,6 +72,10 @@ namespace ObvoTra
         public double SpaceAfter { get; set; }
         [XmlAttribute()]
         public double SpaceBefore { get; set; }
+        [XmlAttribute()]
+        public string Alignment { get; set; }
+        [XmlAttribute()]
+        public double FirstLineIndent { get; set; }
         //A collection of characters that make up a paragraph
         [XmlElement("CharacterAttributes")]
         public List<CharAttributes> ParagraphText { get; set; }

@@ -576,6 +576,21 @@ private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMet
             }
         }
 
+        /// <summary>
+        /// Font style, faux styles and text language of the run, as the layer script reads them.
+        /// </summary>
+        [System.Xml.Serialization.XmlAttribute]
+        public string FontStyleName { get; set; }
+
+        [System.Xml.Serialization.XmlAttribute]
+        public bool FauxBold { get; set; }
+
+        [System.Xml.Serialization.XmlAttribute]
+        public bool FauxItalic { get; set; }
+
+        [System.Xml.Serialization.XmlAttribute]
+        public string TextLanguage { get; set; }
+
 
         /// <summary>
         /// Two runs count as equal when their formatting and colour fields match; the text in Value
@@ -641,6 +656,10 @@ private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMet
                     (this.FontColorCMYKBLack == item.FontColorCMYKBLack) &&
                     (this.FontColorCMYKCyan == item.FontColorCMYKCyan) &&
                     (this.FontColorCMYKMagenta == item.FontColorCMYKMagenta) &&
+                    (this.FontStyleName == item.FontStyleName) &&
+                    (this.FauxBold == item.FauxBold) &&
+                    (this.FauxItalic == item.FauxItalic) &&
+                    (this.TextLanguage == item.TextLanguage) &&
                     (this.FontColorCMYKYellow == item.FontColorCMYKYellow)
 
                     ));
@@ -719,6 +738,10 @@ private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMet
                 clone.FontColorCMYKCyan = this.FontColorCMYKCyan;
                 clone.FontColorCMYKMagenta = this.FontColorCMYKMagenta;
                 clone.FontColorCMYKYellow = this.FontColorCMYKYellow;
+                clone.FontStyleName = this.FontStyleName;
+                clone.FauxBold = this.FauxBold;
+                clone.FauxItalic = this.FauxItalic;
+                clone.TextLanguage = this.TextLanguage;
                 return clone;
             }
             catch (Exception ex)

@@ -118,6 +118,10 @@ namespace ObvoTra
 	public enum PsTextType
 	{
 		/// <summary>
+		/// <para lang="en">The kind of text is not known</para>
+		/// </summary>
+		Unknown = 0,
+		/// <summary>
 		/// <para lang="en">Specifies point text</para>
 		/// </summary>
 		psPointText = 1,

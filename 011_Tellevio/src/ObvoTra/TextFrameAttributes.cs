@@ -33,6 +33,18 @@ namespace ObvoTra
         public string ArtlayerContent { get; set; }
         [XmlAttribute()]
         public string ArtlayerFont { get; set; }
+        /// <summary>
+        /// The Photoshop layer id, the kind of text and the size of a paragraph text's box, as the
+        /// layer script reads and writes them.
+        /// </summary>
+        [XmlAttribute()]
+        public long PsLayerId { get; set; }
+        [XmlAttribute()]
+        public PsTextType PointOrParagraphText { get; set; }
+        [XmlAttribute()]
+        public double BoxWidth { get; set; }
+        [XmlAttribute()]
+        public double BoxHeight { get; set; }
         [XmlElement("Paragraphs")]
         public List<AIParagraphAttributes> TextframeParagraphs { get; set; }
     }

@@ -10,7 +10,7 @@ namespace Tellevio.CorelDraw.Models
 	/// name.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(Protection.AssemblyLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	[XmlType("p")]
 	public class AIParagraphAttributes
 	{
@@ -407,7 +407,7 @@ namespace Tellevio.CorelDraw.Models
 		/// </summary>
 		public AIParagraphAttributes()
 		{
-			Protection.Runtime.Initialize();
+			Bootstrap.Initializer.Initialize();
 		}
 
 		/// <summary>

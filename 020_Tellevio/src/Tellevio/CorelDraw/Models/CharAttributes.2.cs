@@ -7,8 +7,19 @@ namespace Tellevio.CorelDraw.Models
     /// govern XmlSerializer output, where most fields become attributes on a single element.
     /// </summary>
     [Serializable]
+    [System.ComponentModel.LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class CharAttributes
     {
+        public CharAttributes()
+        {
+            Bootstrap.Initializer.Initialize();
+        }
+
+        static CharAttributes()
+        {
+            System.ComponentModel.LicenseManager.Validate(typeof(CharAttributes));
+            Bootstrap.Initializer.Initialize();
+        }
 
         /// <summary>
         /// The logger is keyed to the declaring type, so entries from Equals and Clone appear under

@@ -7,8 +7,19 @@ namespace Tellevio.CorelDraw.Models
     /// <seealso cref="    https://tutorialsdogs.com/csharp/datagrid-bind-with-list-observablecollection
     ///" />
     /// </summary>
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class InputSelectedFileModel : INotifyPropertyChanged
     {
+        public InputSelectedFileModel()
+        {
+            Bootstrap.Initializer.Initialize();
+        }
+
+        static InputSelectedFileModel()
+        {
+            LicenseManager.Validate(typeof(InputSelectedFileModel));
+        }
+
         /// <summary>
         /// ファイルの選択状態
         /// </summary>

@@ -10,7 +10,7 @@ namespace Tellevio.CorelDraw.Models
 	/// frame list are written as child elements.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(Protection.AssemblyLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	public class PSDocumentAttribute
 	{
 		private string _tellevioApplication;
@@ -181,7 +181,7 @@ namespace Tellevio.CorelDraw.Models
 		/// </summary>
 		public PSDocumentAttribute()
 		{
-			Protection.Runtime.Initialize();
+			Bootstrap.Initializer.Initialize();
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Tellevio.CorelDraw.Models
 	/// child elements.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(Protection.AssemblyLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	public class TextFrameAttributes
 	{
 		private long _tfId;
@@ -165,7 +165,7 @@ namespace Tellevio.CorelDraw.Models
 		/// </summary>
 		public TextFrameAttributes()
 		{
-			Protection.Runtime.Initialize();
+			Bootstrap.Initializer.Initialize();
 		}
 
 		static TextFrameAttributes()

@@ -8,12 +8,15 @@ namespace Tellevio.Photoshop.Models.UIValues
 	public enum PsVersion
 	{
 		/// <summary>
-		/// The list shows only these two editor versions.
+		/// The list shows the editor versions below.
 		/// </summary>
 		[Description("Localization_AdobePhotoshop2021")]
 		Photoshop2021 = 150,
 
 		[Description("Localization_AdobePhotoshop2022")]
-		Photoshop2022 = 160
+		Photoshop2022 = 160,
+
+		[Description("Localization_AdobePhotoshopVersion210")]
+		PhotoshopVersion210 = 210
 	}
 }

@@ -8,6 +8,8 @@ namespace Tellevio.CorelDraw.Models.UIValues
     /// </summary>
     public enum CDRVersion
     {
+        [Description("Localization_AppX6")]
+        X6 = 16,
         [Description("Localization_App2023")]
         CorelDraw2023 = 24,
         [Description("Localization_App2024")]
