@@ -13,7 +13,7 @@ namespace Tellevio.Base.XML
     /// Licence validation runs once in the static constructor, so the first use of any member fails
     /// if the licence check fails.
     /// </summary>
-    [LicenseProvider(typeof(HostIdentity.LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class TellevioXMLMerge
     {
         static readonly ILog _ParamsConfig = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

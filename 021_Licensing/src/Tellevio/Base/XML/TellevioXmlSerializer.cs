@@ -7,7 +7,7 @@ using log4net;
 
 namespace Tellevio.Base.XML
 {
-    [LicenseProvider(typeof(HostIdentity.LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public static class TellevioXmlSerializer
     {
 

@@ -86,7 +86,7 @@ namespace Tellevio.CorelDraw.UI
                 }
                 if (File.Exists(configFilePathComplete))
                 {
-                    SettingsContainer? loaded = TellevioXmlSerializer.Deserialize<SettingsContainer>(configFilePathComplete, false);
+                    SettingsContainer? loaded = TellevioXmlSerializer.Deserialize<SettingsContainer>(configFilePathComplete);
                     if (loaded == null)
                     {
                         log.Error("[Error] -> Settings could not be deserialized (file may be corrupt): " + configFilePathComplete);
@@ -128,7 +128,7 @@ namespace Tellevio.CorelDraw.UI
 
                 foreach (var file in files)
                 {
-                    SettingsContainer? loaded = TellevioXmlSerializer.Deserialize<SettingsContainer>(file.FullName, false);
+                    SettingsContainer? loaded = TellevioXmlSerializer.Deserialize<SettingsContainer>(file.FullName);
                     if (loaded == null)
                     {
                         log.Warn("[Warn] -> Skipping corrupt settings file: " + file.FullName);

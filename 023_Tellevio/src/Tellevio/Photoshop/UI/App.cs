@@ -108,7 +108,7 @@ namespace Tellevio.Photoshop.UI
 
                 if (File.Exists(configFilePathComplete))
                 {
-                    SettingsContainer set = TellevioXmlSerializer.Deserialize<SettingsContainer>(configFilePathComplete, false);
+                    SettingsContainer set = TellevioXmlSerializer.Deserialize<SettingsContainer>(configFilePathComplete);
 
                     // A null result means the file exists but could not be read; defaults are used
                     // and the loaded-settings step is skipped.
@@ -171,7 +171,7 @@ namespace Tellevio.Photoshop.UI
                 // bad file does not block an older, readable one.
                 foreach (var oldConfig in olderConfigs)
                 {
-                    SettingsContainer set = TellevioXmlSerializer.Deserialize<SettingsContainer>(oldConfig.FullName, false);
+                    SettingsContainer set = TellevioXmlSerializer.Deserialize<SettingsContainer>(oldConfig.FullName);
 
                     if (set == null)
                     {
