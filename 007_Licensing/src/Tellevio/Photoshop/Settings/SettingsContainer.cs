@@ -233,16 +233,16 @@ namespace Tellevio.Photoshop.Settings {
                 this.m_selectedTask = value;
                 OnPropertyChanged("SelectedTaskValue");
                 // Tasks not named here keep the current InputExtensions.
-                if ((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.CreateIdTemplate))
+                if ((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.TextExport))
                 {
                     InputExtensions = Tellevio.Photoshop.Models.UIValues.ImportFileTypes.PSD;
                 }
-                else if ((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.CreateNewXml))
+                else if ((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.TextImport))
                 {
                     InputExtensions = Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCX;
                 }
-                else if (((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.Update)
-                            || (value == Tellevio.Photoshop.Models.UIValues.TasksSelections.WriteBackChanges)))
+                else if (((value == Tellevio.Photoshop.Models.UIValues.TasksSelections.MergeForDeeplTranslate)
+                            || (value == Tellevio.Photoshop.Models.UIValues.TasksSelections.SplitAfterDeeplTranslate)))
                 {
                     InputExtensions = Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCX;
                 }
@@ -385,7 +385,7 @@ namespace Tellevio.Photoshop.Settings {
                     if ((PathIsRoot(InputFolder) && InputIncludeSubdirectories)) {
                         return;
                     }
-                    // DOCXXML lists .docx files first, then .xml; PSD lists only .psd.
+                    // DOCXandXML lists .docx files first, then .xml; PSD lists only .psd.
                     if ((InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.PSD))
                     {
                         // IgnoreInaccessible skips folders that deny access instead of throwing
@@ -397,7 +397,7 @@ namespace Tellevio.Photoshop.Settings {
                         }
                     }
                     if (((InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCX)
-                                || (InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCXXML)))
+                                || (InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCXandXML)))
                     {
                         System.IO.Directory.EnumerateFiles(InputFolder, "*.docx", new System.IO.EnumerationOptions(){IgnoreInaccessible = true, RecurseSubdirectories = InputIncludeSubdirectories}).ToList().ForEach(file =>
                             {
@@ -407,7 +407,7 @@ namespace Tellevio.Photoshop.Settings {
                             });
                     }
                     if (((InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.XML)
-                                || (InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCXXML)))
+                                || (InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCXandXML)))
                     {
                         System.IO.Directory.EnumerateFiles(InputFolder, "*.xml", new System.IO.EnumerationOptions(){IgnoreInaccessible = true, RecurseSubdirectories = InputIncludeSubdirectories}).ToList().ForEach(file =>
                             {
@@ -416,11 +416,11 @@ namespace Tellevio.Photoshop.Settings {
                                             Selected = true});
                             });
                     }
-                    // DependingFilesExist defaults to true. Only the CreateNewXml task with DOCX
+                    // DependingFilesExist defaults to true. Only the TextImport task with DOCX
                     // or XML input recomputes it.
                     foreach (Tellevio.Photoshop.Models.InputSelectedFileModel file in FilesToProcess) {
                         file.DependingFilesExist = true;
-                        if ((this.m_selectedTask == Tellevio.Photoshop.Models.UIValues.TasksSelections.CreateNewXml)) {
+                        if ((this.m_selectedTask == Tellevio.Photoshop.Models.UIValues.TasksSelections.TextImport)) {
                             if ((InputExtensions == Tellevio.Photoshop.Models.UIValues.ImportFileTypes.DOCX)) {
                                 // ChangeExtension with null drops the dot and extension, for
                                 // example "C:\in\a.docx" becomes "C:\in\a".
@@ -834,7 +834,7 @@ namespace Tellevio.Photoshop.Settings {
         /// </summary>
         public void ResetSettings2Default()
         {
-            SelectedTaskValue = Tellevio.Photoshop.Models.UIValues.TasksSelections.CreateIdTemplate;
+            SelectedTaskValue = Tellevio.Photoshop.Models.UIValues.TasksSelections.TextExport;
             ProjectName = Tellevio.Photoshop.Language.Resources.Localize_SettingsContainer_MyProject;
             ProjectID = Tellevio.Photoshop.Language.Resources.Localize_SettingsContainer_MyId;
             InputFolder = "";
@@ -893,19 +893,6 @@ namespace Tellevio.Photoshop.Settings {
             }
         }
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void OnPropertyChanged(string propertyName)
-        {
-            // Reading the event into a local first means an unsubscribe between the null check and
-            // the call cannot leave a null delegate.
-            System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged;
-            if ((handler != null))
-            {
-                handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
-            }
-        }
-        
         static SettingsContainer() {
             log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
             // Application title, a space, then the entry assembly's product version; for example,

@@ -225,9 +225,9 @@ public static class PhotoshopTextScript
             LayerName = layer.Name,
             LayerSetName = layer.Group ?? string.Empty,
             LayerVisible = layer.Visible,
-            TextframeTypeInfo = PSLayerKind.TextLayerType,
+            TextframeTypeInfo = PSLayerKind.psTextLayer,
             PointOrParagraphText = layer.Kind == "box"
-                ? PsTextType.PsParagraphText : PsTextType.PsPointText,
+                ? PsTextType.psParagraphText : PsTextType.psPointText,
             BoxWidth = layer.BoxWidth,
             BoxHeight = layer.BoxHeight,
             ArtlayerFont = firstRun?.Font,
@@ -289,7 +289,7 @@ public static class PhotoshopTextScript
         string? kind = null;
         // An unknown text type never sends a kind, and a null kind is left out of the JSON.
         if (changeKind && frame.PointOrParagraphText != PsTextType.Unknown)
-            kind = frame.PointOrParagraphText == PsTextType.PsParagraphText ? "box" : "point";
+            kind = frame.PointOrParagraphText == PsTextType.psParagraphText ? "box" : "point";
         return new PsWriteLayerDto
         {
             Id = layerId,

@@ -95,6 +95,14 @@ namespace Tellevio.Photoshop.Base
         }
 
         /// <summary>
+        /// The given not-started message with the ProgID that the settings' Photoshop version asks for
+        /// </summary>
+        public static string NotStartedMessage(string message)
+        {
+            return message + " (Photoshop.Application." + (int)SettingsContainer.Instance.PhotoshopVersion + ")";
+        }
+
+        /// <summary>
         /// Opens a photoshop document file
         /// </summary>
         /// <param name="filterApp">photoshop application object</param>
@@ -173,7 +181,7 @@ namespace Tellevio.Photoshop.Base
             try
             {
                 // check if the photoshop application needs to be closed after export
-                if (SettingsContainer.Instance.PhothshopOpenTrueAfterExport && Process.GetProcessesByName("TellevioTCforPhotoshop").Length == 1)
+                if (SettingsContainer.Instance.PhothshopOpenTrueAfterExport && Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length == 1)
                 {
                     // closing photoshop (quit)
                     filterApp.Quit();
