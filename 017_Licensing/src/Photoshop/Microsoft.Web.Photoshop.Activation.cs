@@ -7,10 +7,10 @@ namespace Photoshop
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Embedded interop type matched by GUID at run time, so the GUID and member order must stay
+    /// Interop type matched by GUID at run time, so the GUID and member order must stay
     /// exactly as declared.
     /// </summary>
-    [ComImport, Guid("EC6A366C-F901-488D-A2C3-9E2E78B72DC6"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), DefaultMember("Item")]
+    [ComImport, Guid("EC6A366C-F901-488D-A2C3-9E2E78B72DC6"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), DefaultMember("Item")]
     public interface ArtLayers : IEnumerable
     {
         /// <summary>
@@ -28,7 +28,7 @@ namespace Photoshop
         new IEnumerator GetEnumerator();
     }
 
-    [ComImport, Guid("16BE80A3-57B1-4871-83AC-7F844EEEB1CA"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport, Guid("16BE80A3-57B1-4871-83AC-7F844EEEB1CA"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface ArtLayer
     {
         /// <summary>
@@ -54,7 +54,7 @@ namespace Photoshop
         bool Visible { [DispId(1884705634), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] get; [DispId(1884705634), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] set; }
     }
 
-    [ComImport, TypeIdentifier, Guid("C1C35524-2AA4-4630-80B9-011EFE3D5779"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport, Guid("C1C35524-2AA4-4630-80B9-011EFE3D5779"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface LayerSet
     {
         [SpecialName]
@@ -65,7 +65,7 @@ namespace Photoshop
         ArtLayers ArtLayers { [DispId(1665354866), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [ComImport, Guid("323DD2BC-0205-4A44-9F8E-0CF2556F00DF"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport, Guid("323DD2BC-0205-4A44-9F8E-0CF2556F00DF"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface LayerSets : IEnumerable
     {
         [SpecialName]
@@ -82,11 +82,6 @@ namespace Photoshop
         LayerSet this[[In, MarshalAs(UnmanagedType.Struct)] object ItemKey] { [DispId(0), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    /// <summary>
-    /// The first argument must stay the type library id and the second the full type name, or the
-    /// embedded enum will not match the one the editor exposes.
-    /// </summary>
-    [TypeIdentifier("e891ee9a-d0ae-4cb4-8871-f92c0109f18e", "Photoshop.PsLayerKind")]
     public enum PsLayerKind
     {
         /// <summary>
@@ -122,7 +117,7 @@ namespace Photoshop
         psColorLookup = 0x18
     }
 
-    [ComImport, Guid("E7A940CD-9AC7-4D76-975D-24D6BA0FDD16"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport, Guid("E7A940CD-9AC7-4D76-975D-24D6BA0FDD16"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface TextItem
     {
         [SpecialName]
@@ -138,5 +133,26 @@ namespace Photoshop
         /// </summary>
         [DispId(1886679930)]
         double Size { [DispId(1886679930), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] get; [DispId(1886679930), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] set; }
+    }
+
+    public enum PsDialogModes
+    {
+        psDisplayNoDialogs = 3
+    }
+
+    public enum PsSaveOptions
+    {
+        psSaveChanges = 1,
+        psDoNotSaveChanges = 2
+    }
+
+    public enum PsPDFEncodingType
+    {
+        psPDFJPEG = 2
+    }
+
+    public enum PsJavaScriptExecutionMode
+    {
+        psNeverShowDebugger = 1
     }
 }
