@@ -40,6 +40,12 @@ namespace ObvoTra
         private static int _PSTextLayerCount;
 
         public static int PSTextLayerCount { get => _PSTextLayerCount; set => _PSTextLayerCount = value; }
+
+        /// <summary>
+        /// Layer id -> TFId of the layers written by the current import, so that an overflow is
+        /// reported under the frame number of the translation file.
+        /// </summary>
+        private static readonly Dictionary<long, long> tfIdByLayerId = new Dictionary<long, long>();
         
 
         /// <summary> 
@@ -76,6 +82,10 @@ namespace ObvoTra
 
             //ustawiamy poczatkowa watrtosc < tylko dla artLayerID i tylko dla przypadku z tablicami
             artLayerID = 1;
+            tfIdByLayerId.Clear();
+            FontMapping.StartImport(filterApp);
+            // The texts before the import, so that the overflow check measures only the layers it changed.
+            Dictionary<long, string> textsBefore = SettingsContainer.Instance.CheckOverflowAfterImport ? OverflowCheck.ReadTexts(filterApp, filteredDoc) : null;
 
             try
             {
@@ -129,6 +139,11 @@ namespace ObvoTra
 
                 }
 
+                FontMapping.FinishImport();
+                if (textsBefore != null)
+                {
+                    OverflowCheck.CheckChanged(filterApp, filteredDoc, Path.ChangeExtension(filePath, null), textsBefore, tfIdByLayerId);
+                }
                 return true;
             }
             catch (Exception)
@@ -193,6 +208,7 @@ namespace ObvoTra
                             oCurrentArtlayer.TextItem.Contents = "";
                             //smieci poza rozmiarem textframu sa tak samo
                             oCurrentArtlayer.TextItem.Contents = newArtLayerContent.Replace("\n", "\r");
+                            tfIdByLayerId[Convert.ToInt64(((dynamic)oArtLayer).Id)] = artLayerID;
                             //17=01=2024 PŁ-48
                             Reporting.CountText(Convert.ToString(TextFrameAttributes.ArtlayerContent));
 
@@ -203,7 +219,7 @@ namespace ObvoTra
                             //17-01-2024 PŁ-48
                             if (!String.IsNullOrEmpty(newArtLayerContent))
                             {
-                                oArtLayer.TextItem.Font = TextFrameAttributes.ArtlayerFont;
+                                oArtLayer.TextItem.Font = FontMapping.MapForImport(TextFrameAttributes.ArtlayerFont, newArtLayerContent.Length);
                                 oArtLayer.TextItem.Size = TextFrameAttributes.ArtlayerFontSize;
                             }
 

@@ -1,9 +1,9 @@
-using ObvoTra.AppCode;
 using Tellevio.Photoshop.Import;
 using Tellevio.Photoshop.Base;
 using Tellevio.Photoshop.Settings;
 using Tellevio.Base.XML;
 using Tellevio.Photoshop.Models;
+using UIValues = Tellevio.Photoshop.Models.UIValues;
 using Tellevio.Photoshop.Language;
 using Tellevio.Base.MSWord;
 using log4net;
@@ -96,12 +96,12 @@ namespace ObvoTra
                 m_ManagerAttribute.Error("Error: XML ExportSettingTypeTextOnly Tag not found" + filePath);
                 return;
             }
-            UIValues.ImportFileTypes fileType = UIValues.ImportFileTypes.None;
+            UIValues.ImportFileTypes fileType = UIValues.ImportFileTypes.NotDefined;
             // Only a .psd target sets the file type that later triggers closing the document; any
-            // other extension leaves it None and the document stays open after saving.
+            // other extension leaves it NotDefined and the document stays open after saving.
             if (Path.GetExtension(strPSDDocFilePath).ToLower() == ".psd")
             {
-                fileType = UIValues.ImportFileTypes.AI;
+                fileType = UIValues.ImportFileTypes.PSD;
             }
             dynamic objAppFilterAppDocRef = Photoshop_Tasks.OpenFilterDocument(filterApp, strPSDDocFilePath);
             // Gives the application a fixed half second after opening before the result is checked
@@ -118,12 +118,16 @@ namespace ObvoTra
             {
                 rObj.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_NotConvertDOCXTable + Environment.NewLine, false, false, 0);
                 m_ManagerAttribute.Error("Error: Could not convert DOCX table to XML." + filePath);
-                Photoshop_Tasks.CloseFilterDocument(filterApp, objAppFilterAppDocRef, false);
+                Photoshop_Tasks.CloseFilterDocument(objAppFilterAppDocRef, false);
                 return;
             }
             // convert into list
             List<TextFrameAttributes> listTextFrames = new List<TextFrameAttributes>();
             listTextFrames.AddRange(tsDocument.AITextFrames.ToList<TextFrameAttributes>());
+            if (SettingsContainer.Instance.PseudoTranslateOnImport)
+            {
+                listTextFrames.ForEach(frame => PseudoTranslation.TranslateFrame(frame, SettingsContainer.Instance.PseudoTranslateExtraPercent));
+            }
             AITextframeAttributesCreationImport tsFrameCreationObj = new AITextframeAttributesCreationImport();
             // A failure here is logged but does not stop the import; whatever text was written is
             // still saved below.
@@ -136,15 +140,23 @@ namespace ObvoTra
             // after a failed save no PDF is written and the document is not closed.
             try
             {
-                objAppFilterAppDocRef.Save();
+                // A pseudo-translated document is saved beside the original, which stays as it was.
+                if (SettingsContainer.Instance.PseudoTranslateOnImport)
+                {
+                    objAppFilterAppDocRef.SaveAs(PseudoTranslation.OutputPath(strPSDDocFilePath));
+                }
+                else
+                {
+                    objAppFilterAppDocRef.Save();
+                }
                 if (SettingsContainer.Instance.CreatePDFFileImport == true)
                 {
                     Photoshop_Tasks.CreatePDF(filePath, objAppFilterAppDocRef);
                 }
                 // Closes without saving because the document was already saved above.
-                if (fileType == UIValues.ImportFileTypes.AI)
+                if (fileType == UIValues.ImportFileTypes.PSD)
                 {
-                    Photoshop_Tasks.CloseFilterDocument(filterApp, objAppFilterAppDocRef, false);
+                    Photoshop_Tasks.CloseFilterDocument(objAppFilterAppDocRef, false);
                 }
             }
             catch(Exception ex)
