@@ -130,7 +130,7 @@ namespace ObvoTra {
                     textFrameAttributes.LayerSetName = CurrentLayerSetName;
                 }
                 textFrameAttributes.LayerName = oArtLayer.Name;
-                textFrameAttributes.TextframeTypeInfo = oArtLayer.LayerType;
+                textFrameAttributes.TextframeTypeInfo = (PSLayerKind)oArtLayer.Kind;
                 textFrameAttributes.LayerVisible = oArtLayer.Visible;
                 textFrameAttributes.ArtlayerFont = oArtLayer.TextItem.Font;
                 textFrameAttributes.ArtlayerFontSize = oArtLayer.TextItem.Size;
@@ -186,7 +186,7 @@ namespace ObvoTra {
                     }
 
                     if (artLayerForeachLayerSetsArtlayers.Kind == PsLayerKind.psTextLayer) {
-                        textFrameAttributes = GetTextFromLayer(artLayerForeachLayerSetsArtlayers, CurrentLayerSet.Name);
+                        textFrameAttributes = GetTextFromLayer(artLayerForeachLayerSetsArtlayers, (string)((dynamic)CurrentLayerSet).Name);
                         // Unlike the top-level pass, a null result here is reported but not fatal:
                         // the null list is still stored under the ID and the walk continues.
                         if (textFrameAttributes == null) {

@@ -15,7 +15,7 @@ namespace ObvoTra {
     using Tellevio.Photoshop.Export;
     using System.Reflection;
 
-    [LicenseProvider(typeof(LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class ExportDocuments
     {
         private static readonly ILog listManager = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -54,7 +54,7 @@ namespace ObvoTra {
 
             var tftaAICreation = new AITextframeAttributesCreationExport();
             
-            if (!tftaAICreation.CreateExportContent(filterApp, openFilePS, filePath))
+            if (!tftaAICreation.CreateExportContent(openFilePS, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
                 listManager.Error("Error: Creating ExportContents");

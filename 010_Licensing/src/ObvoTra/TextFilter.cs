@@ -6,7 +6,7 @@ using System.ComponentModel;
 
 namespace ObvoTra
 {
-    [LicenseProvider(typeof(Licensing.LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class TextFilter
     {
         static TextFilter()

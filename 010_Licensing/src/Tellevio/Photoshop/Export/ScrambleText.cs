@@ -4,7 +4,7 @@ using Licensing;
 using Tellevio.Licensing;
 namespace Tellevio.Photoshop.Export
 {
-    [LicenseProvider(typeof(LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     /// <summary>
     /// Scramble text for demo license
     /// </summary>

@@ -15,7 +15,7 @@ namespace Tellevio.Photoshop.Export
     /// <summary>
     /// Export xml to Word docx format
     /// </summary>
-    [LicenseProvider(typeof(LicenseFileProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class XML2Docx
     {
         private static readonly ILog m_AccountManager =
