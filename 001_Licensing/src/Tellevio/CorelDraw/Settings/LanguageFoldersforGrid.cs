@@ -9,7 +9,7 @@ namespace Tellevio.CorelDraw.Settings
 	/// to the grid.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(DesignLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	public class LanguageFoldersforGrid
 	{
 		private bool _activateFolder;

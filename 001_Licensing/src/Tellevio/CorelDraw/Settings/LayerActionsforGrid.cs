@@ -9,7 +9,7 @@ namespace Tellevio.CorelDraw.Settings
 	/// One row of a layer action grid, serializable so the rows can be stored with the settings.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(DesignLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	public class LayerActionsforGrid : INotifyPropertyChanged
 	{
 		private bool _activateAction;

@@ -19,7 +19,7 @@ namespace Tellevio.CorelDraw.Settings
 	/// Single process-wide settings object, reached through Instance. Setters raise PropertyChanged
 	/// so bound controls refresh, and some setters also rebuild the file list.
 	/// </summary>
-	[LicenseProvider(typeof(DesignLicenseProvider))]
+	[LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
 	public class SettingsContainer : SettingsContainerBase, INotifyPropertyChanged
 	{
 		private static readonly ILog Log;
@@ -159,6 +159,11 @@ namespace Tellevio.CorelDraw.Settings
 			}
 		}
 
+		/// <summary>
+		/// The name of the language value under RegistryPathForLanguageSettings.
+		/// </summary>
+		public const string RegistryKeyForLanguageSettings = "Language";
+
 		public static SettingsContainer Instance
 		{
 			get
@@ -180,15 +185,15 @@ namespace Tellevio.CorelDraw.Settings
 				_selectedTaskValue = value;
 				OnPropertyChanged("SelectedTaskValue");
 				// Switching task also switches the file filter: Export lists drawing files and
-				// Import lists JSON files. The InputExtensions setter rescans only if the filter
-				// actually changed.
-				if (value == TasksSelections.Export)
+				// Import lists the Word files of the export. The InputExtensions setter rescans only
+				// if the filter actually changed.
+				if (value == TasksSelections.TextExport)
 				{
-					InputExtensions = ImportFileTypes.CorelDrawFiles;
+					InputExtensions = ImportFileTypes.CDR;
 				}
-				else if (value == TasksSelections.Import)
+				else if (value == TasksSelections.TextImport)
 				{
-					InputExtensions = ImportFileTypes.JSONFile;
+					InputExtensions = ImportFileTypes.DOCX;
 				}
 				// Rescan regardless, because DependingFilesExist depends on the task even when the
 				// filter stays the same.
@@ -585,8 +590,6 @@ namespace Tellevio.CorelDraw.Settings
 			}
 		}
 
-		public event PropertyChangedEventHandler PropertyChanged;
-
 		private SettingsContainer()
 		{
 			// InputExtensions is set before FilesToProcess. The scan it triggers returns early
@@ -594,7 +597,7 @@ namespace Tellevio.CorelDraw.Settings
 			CorelDrawVersion = CDRVersion.X6;
 			CheckOverflowAfterImport = true;
 			OutputFormatXMLDOCX = true;
-			InputExtensions = ImportFileTypes.CorelDrawFiles;
+			InputExtensions = ImportFileTypes.CDR;
 			FilesToProcess = new ObservableCollection<InputSelectedFileModel>();
 			Layernames = new ObservableCollection<string>();
 			LayerSetnames = new ObservableCollection<string>();
@@ -656,7 +659,7 @@ namespace Tellevio.CorelDraw.Settings
 				// yields an empty list, and "D:\" alone lists only its top-level files.
 				if (!PathIsRoot(InputFolder) || !InputIncludeSubdirectories)
 				{
-					if (InputExtensions == ImportFileTypes.CorelDrawFiles)
+					if (InputExtensions == ImportFileTypes.CDR)
 					{
 						foreach (string item in Directory.EnumerateFiles(InputFolder, Tellevio.CorelDraw.Language.Resources.CorelDrawFilesImportPattern, new EnumerationOptions
 						{
@@ -671,7 +674,7 @@ namespace Tellevio.CorelDraw.Settings
 							});
 						}
 					}
-					if (InputExtensions == ImportFileTypes.JSONFile)
+					if (InputExtensions == ImportFileTypes.DOCX)
 					{
 						Directory.EnumerateFiles(InputFolder, Tellevio.CorelDraw.Language.Resources.JSONJFileImportPattern, new EnumerationOptions
 						{
@@ -689,7 +692,7 @@ namespace Tellevio.CorelDraw.Settings
 					foreach (InputSelectedFileModel item2 in FilesToProcess)
 					{
 						item2.DependingFilesExist = true;
-						if (_selectedTaskValue == TasksSelections.Import && InputExtensions == ImportFileTypes.JSONFile)
+						if (_selectedTaskValue == TasksSelections.TextImport && InputExtensions == ImportFileTypes.DOCX)
 						{
 							string input = Path.ChangeExtension(item2.FilePath, null);
 							item2.DependingFilesExist = System.IO.File.Exists(input);
@@ -707,7 +710,7 @@ namespace Tellevio.CorelDraw.Settings
 		{
 			// The task is set first, so the filter becomes drawing files before the folder reset
 			// triggers its own rescan.
-			SelectedTaskValue = TasksSelections.Export;
+			SelectedTaskValue = TasksSelections.TextExport;
 			base.ProjectName = Tellevio.CorelDraw.Language.Resources.Localize_SettingsContainer_MyProject;
 			base.ProjectID = Tellevio.CorelDraw.Language.Resources.Localize_SettingsContainer_MyId;
 			InputFolder = Tellevio.CorelDraw.Language.Resources.General_IntNull;
@@ -730,11 +733,6 @@ namespace Tellevio.CorelDraw.Settings
 			SortFramesMode = 0;
 		}
 
-		protected virtual void OnPropertyChanged(string propertyName)
-		{
-			this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-		}
-
 		/// <summary>
 		/// Licence validation runs before anything else. If it throws, the type fails to initialize
 		/// and no setting is usable.
@@ -749,9 +747,8 @@ namespace Tellevio.CorelDraw.Settings
 			_activationMail = Tellevio.CorelDraw.Language.Resources.General_EMailAddress;
 			_shortCompanyFolderName = Tellevio.CorelDraw.Language.Resources.Localize_General_ShortCompanyFolderName;
 			_shortAppName = Tellevio.CorelDraw.Language.Resources.Localize_General_ShortApp;
-			// Built from the old local app-data path plus the short company folder name, joined
-			// with a backslash.
-			_registryPathForLanguageSettings = SystemDetails.GetSpecialPath(SpecialFolder.LocalAppDataOld) + @"\" + Tellevio.CorelDraw.Language.Resources.Localize_General_ShortCompanyFolderName;
+			// The HKCU subkey that holds the language value: Software\<company folder>\<short app name>.
+			_registryPathForLanguageSettings = @"Software\" + _shortCompanyFolderName + @"\" + _shortAppName;
 		}
 	}
 }

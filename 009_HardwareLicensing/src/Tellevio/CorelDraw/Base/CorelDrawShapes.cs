@@ -13,10 +13,7 @@ namespace Tellevio.CorelDraw.Base {
             // Automation collections are indexed from 1 through Count inclusive, so the loop
             // bounds start at 1.
             for (int i = 1; i <= shapes.Count; i++) {
-                dynamic children = shapes[i].Shapes;
-                for (int j = 1; j <= children.Count; j++) {
-                    Visit(children[j], l);
-                }
+                Visit(shapes[i], l);
             }
             return l;
         }
