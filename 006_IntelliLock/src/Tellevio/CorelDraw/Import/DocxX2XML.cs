@@ -1,4 +1,3 @@
-using LicenseProtection;
 using log4net;
 using log4net.Appender;
 using Tellevio.Base.MSWord;
@@ -20,7 +19,7 @@ using System.Xml.Linq;
 
 namespace Tellevio.CorelDraw.Import
 {
-    [LicenseProvider(typeof(BroadcastLicenseProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class DocxX2XML
     {
         private static readonly ILog productValue = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

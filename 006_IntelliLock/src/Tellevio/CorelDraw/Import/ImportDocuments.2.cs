@@ -15,7 +15,7 @@ using Tellevio.CorelDraw.Models;
 
 namespace Tellevio.CorelDraw.Import
 {
-    public class ImportDocuments
+    public partial class ImportDocuments
     {
         private static readonly ILog m_ValueValue = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public static void ImportDocument(string filePath, dynamic filterApp)
@@ -42,16 +42,16 @@ namespace Tellevio.CorelDraw.Import
 
             reporting.AddText(Reporting.reportPath, "" + Environment.NewLine + Resources.Localize_ImportDocuments_ProcessingDoc + "" + Environment.NewLine + "", false, false, 0, null);
 
-            ImportFileTypes importFileType = ImportFileTypes.Document;
+            ImportFileTypes importFileType = ImportFileTypes.CDR;
             // The type follows the counterpart's extension, not the selected file's, so
             // "x.pdf.doc" is handled as a PDF import.
             if (Path.GetExtension(savedIDMLFilePath).ToLower() == ".pdf")
             {
-                importFileType = ImportFileTypes.PDF;
+                importFileType = ImportFileTypes.NotDefined;
             }
 
 
-            dynamic filterAppWithCorelDocument = CorelDraw_Tasks.CreateNewCorelDraw(filterApp, savedIDMLFilePath);
+            dynamic filterAppWithCorelDocument = CorelDraw_Tasks.OpenFilterDocument(filterApp, savedIDMLFilePath);
             Thread.Sleep(500);
 
             // A null result means no drawing document was opened; the import stops before any text
@@ -65,7 +65,7 @@ namespace Tellevio.CorelDraw.Import
             ImportTextCreation importWordCreation = new ImportTextCreation();
             // Pages are counted before conversion so the progress counters have a total to report
             // against.
-            CountingTextframes.CountNumberOfPages(filterAppWithCorelDocument);
+            CountingTextframes.GetCountTextframes(filterAppWithCorelDocument);
             // Each conversion step stops the whole import on failure, so the index step never runs
             // on a failed main text and nothing is saved.
             if (!importWordCreation.EditWordDocument(filterAppWithCorelDocument, filePath, filterApp))
@@ -99,13 +99,13 @@ namespace Tellevio.CorelDraw.Import
 
                 if (SettingsContainer.Instance.CreatePDFFileImport)
                 {
-                    CorelDraw_Tasks.SaveCorelDocument(filePath, filterAppWithCorelDocument, filterApp);
+                    CorelDraw_Tasks.CreatePDF(filePath, filterAppWithCorelDocument, filterApp);
                 }
 
                 // Only PDF imports close the drawing document here; other imports leave it open.
-                if (importFileType == ImportFileTypes.PDF)
+                if (importFileType == ImportFileTypes.NotDefined)
                 {
-                    CorelDraw_Tasks.CloseCorelDraw(filterAppWithCorelDocument, false);
+                    CorelDraw_Tasks.CloseFilterDocument(filterAppWithCorelDocument, false);
                 }
                 #endregion
 

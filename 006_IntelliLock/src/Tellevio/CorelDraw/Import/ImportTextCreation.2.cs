@@ -15,50 +15,23 @@ using Tellevio.Licensing;
 
 namespace Tellevio.CorelDraw.Import
 {
-    [LicenseProvider(typeof(LicenseProtection.BroadcastLicenseProvider))]
-    public class ImportTextCreation
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
+    public partial class ImportTextCreation
     {
 
         private Reporting m_BroadcasterValue = new Reporting();
 
         private static readonly ILog TextValue = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
 
-        private Guid valValue;
-
-        public Guid DocumentSaveFolderGuid
-        {
-            get { return valValue; }
-            set { valValue = value; }
-        }
-
-        public string DocumentSaveFolder
-        {
-            get { return Path.Combine(SettingsContainer.Instance.InputFolder, DocumentSaveFolderGuid.ToString()); }
-        }
-
-
-
         static ImportTextCreation()
         {
             LicenseManager.Validate(typeof(ImportTextCreation));
         }
 
-        public static int artLayerID;
-
-        private static int m_TemplateValue;
-
-        public static int PSTextLayerCount
-        {
-            get { return m_TemplateValue; }
-            set { m_TemplateValue = value; }
-        }
-
-        public static EventHandler<Progress_Args> TextframeProcessedImport;
-
-        public bool CreateImportContent(object filteredDoc, string filePath, object filterApp)
+        public bool EditWordDocument(object filteredDoc, string filePath, object filterApp)
         {
             // A new GUID per run gives each import its own subfolder under the input folder;
-            // ImportRTFFilesToCDR reads from the same folder, so it has to run on this instance
+            // EditIndexWordDocument reads from the same folder, so it has to run on this instance
             // after this method.
             DocumentSaveFolderGuid = Guid.NewGuid();
             try
@@ -177,7 +150,7 @@ namespace Tellevio.CorelDraw.Import
             return Path.GetFullPath(file).StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }
 
-        public bool ImportRTFFilesToCDR(object filteredDoc)
+        public bool EditIndexWordDocument(object filteredDoc)
         {
             Reporting reporting = new Reporting();
             VGCore.Document document = filteredDoc as VGCore.Document;

@@ -2,7 +2,7 @@ using log4net;
 using Tellevio.CorelDraw.Base;
 using Tellevio.CorelDraw.Language;
 using Tellevio.CorelDraw.Settings;
-using Tellevio.Licensing.TellevioLicensing;
+using static Tellevio.Licensing.TellevioLicensing;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,7 @@ using Syncfusion.DocIO.DLS;
 
 namespace Tellevio.CorelDraw.Import
 {
-    public class ImportTextCreation
+    public partial class ImportTextCreation
     {
         public static EventHandler<Progress_Args> TextframeProcessedImport;
         private Tellevio.Base.MSWord.Reporting m_WrapperService = new Tellevio.Base.MSWord.Reporting();
@@ -176,6 +176,31 @@ namespace Tellevio.CorelDraw.Import
                 return false;
             }
         }
+        /// <summary>
+        /// Splits the Word file into one file for each frame id, then puts each file into the frame
+        /// of that id: both steps on this instance, as ImportRTFFilesToCDR needs.
+        /// </summary>
+        public bool CreatingTextFile(dynamic filteredDoc, string filePath, dynamic filterApp)
+        {
+            return CreateImportContent(filteredDoc, filePath, filterApp) && ImportRTFFilesToCDR(filteredDoc);
+        }
+
+        /// <summary>
+        /// Writes a PDF of the document beside the layout file, as a reference of the import.
+        /// </summary>
+        public bool ExportAsPdf(dynamic filteredDoc)
+        {
+            try
+            {
+                filteredDoc.Export(Path.ChangeExtension(ImportFilePath, ".pdf"));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                serviceService.Error((object)("PDF export failed: " + ex.Message));
+                return false;
+            }
+        }
         public string ImportFilePath
         {
             get
@@ -197,12 +222,12 @@ namespace Tellevio.CorelDraw.Import
                 try
                 {
                     int page = 1;
-                    // Layers are addressed from index 1 up to Count inclusive, and Count is read
+                    // Pages are addressed from index 1 up to Count inclusive, and Count is read
                     // again on every pass.
-                    while (page < runtime.Layers.Count + 1)
+                    while (page < runtime.Pages.Count + 1)
                     {
-                        runtime.Layers[page].Activate();
-                        foreach (dynamic shape in CorelDrawShapes.EnumerateShapes(runtime.Layers[page]))
+                        runtime.Pages[page].Activate();
+                        foreach (dynamic shape in CorelDrawShapes.TextShapes(runtime.Pages[page]))
                         {
                             // The event is raised before the counter is incremented, so it reports
                             // the number of frames already handled.
@@ -242,10 +267,10 @@ namespace Tellevio.CorelDraw.Import
                                 ImportShape(runtime, shape, fileName, m_VisibilityService);
                                 if (SettingsContainer.Instance.CheckOverflowAfterImport)
                                 {
-                                    OverflowEntry overflowEntry = OverflowCheck.CheckFrame(shape, ImportFilePath, page, story);
+                                    OverflowEntry overflowEntry = OverflowCheck.Check(shape, ImportFilePath, page, story);
                                     if (overflowEntry != null)
                                     {
-                                        string line = string.Format(Resources.Overflow_ReportLine, overflowEntry.StaticId, overflowEntry.Page, overflowEntry.TextStart);
+                                        string line = string.Format(Resources.Overflow_ReportLine, overflowEntry.Layer, overflowEntry.FileName, overflowEntry.Page, overflowEntry.StaticId, overflowEntry.TextStart);
                                         serviceService.Warn(line);
                                         m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + line + Environment.NewLine);
                                     }
@@ -326,7 +351,7 @@ namespace Tellevio.CorelDraw.Import
                     }
                 }
                 // This goes to the per-call report instance passed in, not to m_WrapperService.
-                forCountTextReport.AddText((string)oshape.Text.Story);
+                forCountTextReport.CountText((string)oshape.Text.Story);
             }
             finally
             {
