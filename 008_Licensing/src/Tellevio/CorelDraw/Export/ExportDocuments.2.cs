@@ -12,7 +12,7 @@ namespace Tellevio.CorelDraw.Export
     /// <summary>
     /// Export
     /// </summary>
-    public class ExportDocuments
+    public partial class ExportDocuments
     {
         static readonly ILog m_PropertyHelper = LogManager.GetLogger
                                    (MethodBase.GetCurrentMethod().DeclaringType);
@@ -25,13 +25,13 @@ namespace Tellevio.CorelDraw.Export
         /// Erstellt ein PDF-Dokument mit Textpreprocessing.
         /// </summary>
         /// <param name="filePath"></param>
-        public static void ExportDocument(string filePath, dynamic filterApp)
+        public static void ExportTextFrame(string filePath, dynamic filterApp)
         {
             // Failures only close the document after it was opened; when opening fails there is
             // nothing to close, so the method returns before any other work.
             Reporting reporting = new Reporting();
             ExportDocuments exportDocuments = new ExportDocuments();
-            var doc = CorelDraw_Tasks.InitProgram(filterApp, filePath);
+            var doc = CorelDraw_Tasks.OpenFilterDocument(filterApp, filePath);
             // A null result means the file could not be opened, and the rest of the export needs a
             // document.
             if (doc == null)
@@ -52,7 +52,7 @@ namespace Tellevio.CorelDraw.Export
             {
                 // The PDF copy is made before text preprocessing, so it reflects the document as
                 // opened.
-                CorelDraw_Tasks.CreatePDFOfDocument(filePath, doc, filterApp);
+                CorelDraw_Tasks.CreatePDF(filePath, doc, filterApp);
                 // The subdirectory copy is named after filePath with its extension replaced, for
                 // example "a/b.cdr" becomes "a/b.resulttext.toprocess.toexport.pdf".
                 HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, ".resulttext.toprocess.toexport.pdf"));
@@ -69,22 +69,22 @@ namespace Tellevio.CorelDraw.Export
             // The text frame count is set before saving so the save step can use it.
             CountingTextframes.SetNumberOfTextframes(doc);
 
-            // The save is called twice; each failure is reported with its own message and closes
-            // the document without saving before returning.
-            if (!textPreprocessing.SaveDocumentToPDFor(doc, filePath))
+            // Each frame is exported, then the frames are joined into one Word file; each failure
+            // is reported with its own message and closes the document without saving before returning.
+            if (!textPreprocessing.CreateExportContent(doc, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
                m_PropertyHelper.Error("Fehler bei der Aktualisierung des Exports");
-                CorelDraw_Tasks.CloseDocument(doc, false);
+                CorelDraw_Tasks.CloseFilterDocument(doc, false);
 
                 return;
             }
-            if (!textPreprocessing.SaveDocumentToPDFor(doc, filePath))
+            if (!textPreprocessing.JoinExportedRTFFiles(doc, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_Export + Environment.NewLine);
                m_PropertyHelper.Error("Fehler bei der Aktualisierung des Exports");
 
-                CorelDraw_Tasks.CloseDocument(doc, false);
+                CorelDraw_Tasks.CloseFilterDocument(doc, false);
 
                 return;
             }
@@ -98,7 +98,7 @@ namespace Tellevio.CorelDraw.Export
                 }
 
                 // The document is closed on every path that gets past opening.
-                CorelDraw_Tasks.CloseDocument(doc, false);
+                CorelDraw_Tasks.CloseFilterDocument(doc, false);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]

@@ -9,14 +9,14 @@ using Tellevio.Base.Settings;
 using Tellevio.CorelDraw.Base;
 using Tellevio.CorelDraw.Language;
 using Tellevio.CorelDraw.Settings;
-using CryptoNative;
+using CryptoUtilities = StringResources.StringTable;
 
 namespace Tellevio.CorelDraw.Export;
 
 /// <summary>
 /// Zentrale Exportlogik für die Konvertierung von CorelDRAW-Dateien in Word- und DOCM-Texte.
 /// </summary>
-public class ExportDocuments
+public partial class ExportDocuments
 {
     private static readonly ILog m_ConfigurationSerializer = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -34,7 +34,7 @@ public class ExportDocuments
         };
         // The document opened here is used only as a test. If it is null, the path stays the
         // original file, and the original is opened again below.
-        dynamic openedDocument = CorelDraw_Tasks.OpenCdrFile(filterApp, filePath);
+        dynamic openedDocument = CorelDraw_Tasks.OpenFilterDocument(filterApp, filePath);
         string text = filePath;
         dynamic cdrDocument = null;
         try
@@ -52,7 +52,7 @@ public class ExportDocuments
                 m_ConfigurationSerializer.Info(CryptoUtilities.KqT1ttjTA(50) + filePath);
             }
             // A null document is reported, and the method returns. The finally block still runs.
-            cdrDocument = CorelDraw_Tasks.OpenCdrFile(filterApp, text);
+            cdrDocument = CorelDraw_Tasks.OpenFilterDocument(filterApp, text);
             if (cdrDocument == null)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_CorelDRAW_Tasks_AppFileNotOpen + Environment.NewLine);
@@ -66,10 +66,10 @@ public class ExportDocuments
             if (SettingsContainer.Instance.CreatePDFFile)
             {
                 // The PDF is built from the original path, not from the temporary copy.
-                CorelDraw_Tasks.CreateAndSavePDFFile(filePath, cdrDocument, filterApp);
+                CorelDraw_Tasks.CreatePDF(filePath, cdrDocument, filterApp);
                 HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, CryptoUtilities.KqT1ttjTA(368)));
             }
-            CountingTextframes.CountingPages(cdrDocument);
+            CountingTextframes.SetNumberOfTextframes(cdrDocument);
             if (!textPreprocessing.CreateExportText(cdrDocument, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
@@ -92,7 +92,7 @@ public class ExportDocuments
         {
             if (cdrDocument != null)
             {
-                CorelDraw_Tasks.CloseCdrFile(cdrDocument, false);
+                CorelDraw_Tasks.CloseFilterDocument(cdrDocument, false);
             }
             // This always runs, even after the early return, so the next file starts with reset
             // counters.

@@ -115,11 +115,10 @@ namespace Tellevio.CorelDraw.Export
     /// Exports each qualifying text shape as its own RTF file, then turns each into a headed Word
     /// file and joins them into one document.
     /// </summary>
-    public class TextPreprocessing
+    public partial class TextPreprocessing
     {
         private static readonly log4net.ILog serializerHelper = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private Reporting methodHelper = new Reporting();
-        private Guid containerHelper;
         /// <summary>
         /// Keyed by the full RTF path, holding static ID, page number and layer name;
         /// JoinExportedRTFFiles reads it to build each header, so entries must be added before
@@ -127,20 +126,6 @@ namespace Tellevio.CorelDraw.Export
         /// </summary>
         public ConcurrentDictionary<String, Tuple<int, int,string>> infoDict = new ConcurrentDictionary<String, Tuple<int, int, string>>();
         private bool baseHelper;
-        public static EventHandler<Progress_Args> TextframeProcessed;
-        public Guid DocumentSaveFolderGuid
-        {
-            get { return containerHelper; }
-            set { containerHelper = value; }
-        }
-        /// <summary>
-        /// Per-export folder under the input folder, named by the GUID; both the RTF export and the
-        /// join read and write here.
-        /// </summary>
-        public string DocumentSaveFolder
-        {
-            get { return Path.Combine(SettingsContainer.Instance.InputFolder, DocumentSaveFolderGuid.ToString()); }
-        }
         /// <summary>
         /// Walks every page and text shape, unhides and unlocks shapes as the settings allow, and
         /// exports each selected shape to RTF; any exception aborts the whole export and returns
@@ -246,6 +231,7 @@ namespace Tellevio.CorelDraw.Export
                                         dynamic export = document.ExportEx(absolutePath, VGCore.cdrFilter.cdrRTF, VGCore.cdrExportRange.cdrSelection, null, null);
                                         CountingTextframes.NumberRTFilesExported++;
                                         infoDict[absolutePath] = new Tuple<int, int, string>(shape.StaticID, pagenumber,shape.Layer.Name);
+                                        AddExportFrame(shape);
                                         // Finish is called on both paths; a dialog, if present, is
                                         // shown first.
                                         if (export.HasDialog)
@@ -265,7 +251,7 @@ namespace Tellevio.CorelDraw.Export
                         }
                     }
                 }
-                return true;
+                return SaveExportXml(filePath);
             }
             catch (Exception)
             {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using CryptoNative;
+using CryptoUtilities = StringResources.StringTable;
 using Microsoft.CSharp.RuntimeBinder;
 using Tellevio.Base.MSWord;
 using Tellevio.CorelDraw.Base;

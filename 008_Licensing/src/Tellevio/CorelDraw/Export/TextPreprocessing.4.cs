@@ -5,7 +5,6 @@ using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
 using System;
 using System.IO;
-using Syncfusion.DocIO.ReportWriter;
 using Tellevio.Base.Settings;
 using Tellevio.CorelDraw.Language;
 using Tellevio.CorelDraw.Settings;

@@ -13,6 +13,8 @@ namespace Tellevio.CorelDraw.Export
     public partial class TextPreprocessing
     {
         #region types & constructors
+        private static readonly ILog algoSerializer;
+        private readonly Reporting infoSerializer;
         private sealed class ExportedShape
         {
             #region globals

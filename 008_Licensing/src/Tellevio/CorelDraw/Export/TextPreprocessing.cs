@@ -11,7 +11,7 @@ using System.ComponentModel;
 
 namespace Tellevio.CorelDraw.Export
 {
-    [LicenseProvider(typeof(Licensing.CustomLicenseProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public partial class TextPreprocessing
     {
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -21,7 +21,7 @@ namespace Tellevio.CorelDraw.Export
         public static EventHandler<Progress_Args> TextframeProcessed;
         private Reporting reporting = new Reporting();
         private Guid _documentSaveFolderGuid;
-        private readonly List<ExportedShape> list = new List<ExportedShape>();
+        private readonly List<ExportedShape> _RequestSerializer = new List<ExportedShape>();
         const int nCharsPerLine = 8;
 
         //=========================================================================================================================
@@ -42,7 +42,7 @@ namespace Tellevio.CorelDraw.Export
         // Read-only property ExportedCount
         public int ExportedCount
         {
-            get { return list.Count; }
+            get { return _RequestSerializer.Count; }
         }
 
         //======================================================================================
@@ -50,7 +50,7 @@ namespace Tellevio.CorelDraw.Export
         #region Exportieren and FormatExcel
 
         // Generate export content
-        public bool CreateExportContent(dynamic filteredDoc, string filePath)
+        public bool CreateExportText(dynamic filteredDoc, string filePath)
         {
             var report = new Reporting();
 
@@ -65,7 +65,7 @@ namespace Tellevio.CorelDraw.Export
                     filteredDoc.RenderedPages[nPage].Activate();
 
                     //Get the shapes of the current page
-                    foreach (var element in CorelDrawShapes.Elements(filteredDoc.RenderedPages[nPage]))
+                    foreach (var element in CorelDrawShapes.TextShapes(filteredDoc.RenderedPages[nPage]))
                     {
                         //Fire an event for every shape which is processed.
                         TextframeProcessed?.Invoke
@@ -83,7 +83,7 @@ namespace Tellevio.CorelDraw.Export
                         try
                         {
                             nTextFrames = (int)element.Ptr;
-                            ProcessTextFrame(filteredDoc, element, nPage, report);
+                            ExportShape(filteredDoc, element, nPage, report);
                         }
                         catch (Exception e)
                         {

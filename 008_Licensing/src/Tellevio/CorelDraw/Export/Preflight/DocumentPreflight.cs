@@ -65,6 +65,8 @@ namespace Tellevio.CorelDraw.Export.Preflight
             public string lfFaceName;
         }
 
+        private delegate int EnumFontFamExProc(ref LOGFONTW font, IntPtr metric, uint fontType, IntPtr param);
+
         [DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
         private static extern int EnumFontFamiliesExW(IntPtr hdc, ref LOGFONTW logFont, EnumFontFamExProc proc, IntPtr param, uint flags);
 
@@ -103,7 +105,7 @@ namespace Tellevio.CorelDraw.Export.Preflight
         /// Checks the given .cdr file. An already opened document is used, otherwise the file is opened
         /// and closed again after the check.
         /// </summary>
-        public static PreflightFileResult Check(dynamic app, string filePath)
+        public static PreflightFileResult CheckFile(dynamic app, string filePath)
         {
             PreflightFileResult result = new PreflightFileResult {FilePath = filePath};
 
@@ -160,7 +162,7 @@ namespace Tellevio.CorelDraw.Export.Preflight
                     // Every shape yielded here is counted as a text shape and read through
                     // shape.Text; any failure while reading it ends the whole check in the catch
                     // below.
-                    foreach (dynamic shape in CorelDrawShapes.GetShapes(page))
+                    foreach (dynamic shape in CorelDrawShapes.TextShapes(page))
                     {
                         result.TextShapes++;
 

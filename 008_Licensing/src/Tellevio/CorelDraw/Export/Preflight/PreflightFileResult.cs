@@ -29,6 +29,6 @@ namespace Tellevio.CorelDraw.Export.Preflight
         /// <summary>
         /// Any status other than Ok counts as a problem.
         /// </summary>
-        public bool HasProblems => Status != PreflightStatus.Ok;
+        public bool HasProblems => Status != PreflightStatus.OK;
     }
 }

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using Tellevio.Base.MSWord;
+using Tellevio.Base.XML;
+using Tellevio.CorelDraw.Base;
+using Tellevio.CorelDraw.Export;
+using Tellevio.CorelDraw.Models;
+using Tellevio.CorelDraw.Models.UIValues;
+using Tellevio.CorelDraw.Settings;
+using Xunit;
+using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// 008: the text export as 022's Start button runs it, against drawings of the CorelDRAW
+    /// stand-in, with the licence not activated.
+    /// </summary>
+    [Collection("Reporting")]
+    public class CorelDrawExportTests
+    {
+        internal const string Marker = "<scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section>";
+
+        private static readonly string LongText = string.Concat(Enumerable.Repeat("Sommerschlussverkauf in allen Filialen. ", 8));
+
+        /// <summary>
+        /// A new input folder with a report, as 022's ReportPrintingStart makes it, and the drawings
+        /// written into it; the settings point at the folder.
+        /// </summary>
+        internal static string[] NewFolder(params (string Name, string Json)[] drawings)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "cdrexport-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
+            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
+            SettingsContainer.Instance.InputFolder = folder;
+            SettingsContainer.Instance.CorelDrawVersion = CDRVersion.CorelDraw2024;
+            SettingsContainer.Instance.ExportNotEditable = false;
+            SettingsContainer.Instance.ExportLockedText = false;
+            SettingsContainer.Instance.ExportOnlyFromLayer = false;
+            SettingsContainer.Instance.CreatePDFFile = false;
+            SettingsContainer.Instance.SaveSettingsCreateSubFolders = false;
+            return drawings.Select(d =>
+            {
+                string file = Path.Combine(folder, d.Name);
+                File.WriteAllText(file, d.Json);
+                return file;
+            }).ToArray();
+        }
+
+        internal static string Drawing(params string[] shapes) =>
+            "RIFF{\"pages\":[{\"layers\":[{\"name\":\"Texts\",\"shapes\":[" + string.Join(",", shapes) + "]}]}]}";
+
+        internal static string Frame(int id, string text, string more = "") =>
+            "{\"staticID\":" + id + ",\"text\":\"" + text + "\"" + more + "}";
+
+        private static string[] WordParagraphs(string file)
+        {
+            using WordprocessingDocument word = WordprocessingDocument.Open(file, false);
+            return word.MainDocumentPart.Document.Body.Descendants<Paragraph>().Select(p => p.InnerText).Where(t => t.Length > 0).ToArray();
+        }
+
+        /// <summary>
+        /// The per-file loop of 022's export branch: the progress handler on the static event, then
+        /// ExportTextFrame for each selected file.
+        /// </summary>
+        private static List<(int Frame, int Total)> Export(object app, params string[] files)
+        {
+            List<(int, int)> progress = new List<(int, int)>();
+            EventHandler handler = (sender, args) => progress.Add((((Progress_Args)args).TextFrame, ((Progress_Args)args).TextFrameTotal));
+            TextPreprocessing.TextframeProcessed += handler.Invoke;
+            try
+            {
+                foreach (string file in files)
+                {
+                    new Reporting().SetDocumentsAndFrameValues2Zero();
+                    ExportDocuments.ExportTextFrame(file, app);
+                }
+            }
+            finally
+            {
+                TextPreprocessing.TextframeProcessed -= handler.Invoke;
+            }
+            return progress;
+        }
+
+        [Fact]
+        public void ExportWritesXmlAndDocxOfEachDocument()
+        {
+            string[] files = NewFolder(
+                ("flyer.cdr", Drawing(Frame(1, "Summer sale"), Frame(2, LongText), "{\"staticID\":3,\"type\":7,\"shapes\":[" + Frame(4, "In a group") + "]}",
+                    Frame(5, "Hidden frame", ",\"visible\":false"), Frame(6, "Locked frame", ",\"locked\":true"))),
+                ("poster.cdr", Drawing(Frame(7, "Opening hours"), Frame(8, "Mo\\r\\nFr"))));
+            object app = CorelDraw_Tasks.StartCorelDraw();
+
+            List<(int Frame, int Total)> progress = Export(app, files);
+
+            // One event a text frame, before it is counted; each document counts from zero.
+            Assert.Equal(new[] { (0, 5), (1, 5), (2, 5), (3, 5), (4, 5), (0, 2), (1, 2) }, progress);
+
+            PSDocumentAttribute flyer = TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml");
+            Assert.Equal("flyer.cdr", flyer.AIDocumentName);
+            // Hidden and locked frames are left out; a text of the marker's length or more comes out
+            // scrambled, the shorter ones as they are.
+            Assert.Equal(new long[] { 1, 2, 4 }, flyer.AITextFrames.Select(f => f.TFId));
+            Assert.Equal("Summer sale", flyer.AITextFrames[0].ArtlayerContent);
+            Assert.Equal("In a group", flyer.AITextFrames[2].ArtlayerContent);
+            string scrambled = flyer.AITextFrames[1].ArtlayerContent;
+            Assert.Equal(LongText.Length, scrambled.Length);
+            Assert.Contains(Marker, scrambled);
+            Assert.NotEqual(LongText, scrambled);
+            Assert.Equal("Texts", flyer.AITextFrames[0].LayerName);
+
+            // Each frame under its header; the frames follow their files' write times, which may tie.
+            string[] flyerWord = WordParagraphs(files[0] + ".docx");
+            Assert.Equal(6, flyerWord.Length);
+            Assert.All(new[] { "ID: 1  PAGE: 1  LAYER: Texts|Summer sale", "ID: 2  PAGE: 1  LAYER: Texts|" + LongText, "ID: 4  PAGE: 1  LAYER: Texts|In a group" },
+                frame => Assert.Contains(frame + "|", string.Join("|", flyerWord) + "|"));
+            // Paragraph text keeps its line break as a new paragraph.
+            string[] posterWord = WordParagraphs(files[1] + ".docx");
+            Assert.Equal(5, posterWord.Length);
+            Assert.Contains("ID: 8  PAGE: 1  LAYER: Texts|Mo|Fr", string.Join("|", posterWord));
+            Assert.Equal(new[] { "Opening hours", "Mo\nFr" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[1] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
+
+            // The per-export folders are removed, and the drawings are left as they were.
+            Assert.Empty(Directory.GetDirectories(SettingsContainer.Instance.InputFolder));
+            Assert.Contains("\"locked\":true", File.ReadAllText(files[0]));
+        }
+
+        [Fact]
+        public void HiddenAndLockedFramesAreExportedWhenTheSettingsAllowIt()
+        {
+            string[] files = NewFolder(("flyer.cdr", Drawing(Frame(5, "Hidden frame", ",\"visible\":false"), Frame(6, "Locked frame", ",\"locked\":true"))));
+            SettingsContainer.Instance.ExportNotEditable = true;
+            SettingsContainer.Instance.ExportLockedText = true;
+
+            Export(CorelDraw_Tasks.StartCorelDraw(), files);
+
+            Assert.Equal(new[] { "Hidden frame", "Locked frame" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
+        }
+
+        [Fact]
+        public void ExportOfAMissingOrTextlessDocumentWritesNoWordFile()
+        {
+            string[] files = NewFolder(("empty.cdr", Drawing("{\"staticID\":1,\"type\":3}")));
+            object app = CorelDraw_Tasks.StartCorelDraw();
+
+            Export(app, files[0], files[0] + ".missing");
+
+            // A drawing without text frames gets an empty XML and no Word file; a missing one gets
+            // neither.
+            Assert.Empty(TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml").AITextFrames);
+            Assert.False(File.Exists(files[0] + ".docx"));
+            Assert.False(File.Exists(files[0] + ".missing.xml"));
+        }
+
+        [Fact]
+        public void ScrambleKeepsShortTextsAndHidesPartOfLongOnes()
+        {
+            Assert.Equal("Ten chars!", ScrambleText.Scramble("Ten chars!"));
+            string justShort = new string('a', Marker.Length - 1);
+            Assert.Equal(justShort, ScrambleText.Scramble(justShort));
+
+            string text = string.Concat(Enumerable.Range(0, 300).Select(i => (char)('a' + i % 26)));
+            string scrambled = ScrambleText.Scramble(text);
+            // The marker takes the place of the text's first characters, so the length stays.
+            Assert.Equal(text.Length, scrambled.Length);
+            int at = scrambled.IndexOf(Marker, StringComparison.Ordinal);
+            Assert.Equal(text.Substring(Marker.Length), scrambled.Remove(at, Marker.Length));
+        }
+
+        [Fact]
+        public void FramesAreSortedInRowsFromTheTop()
+        {
+            // Y is the top edge and grows upwards: two frames share the top row, one stands below.
+            List<FramePosition> frames = new List<FramePosition>
+            {
+                new FramePosition { X = 0, Y = 50, Width = 10, Height = 10 },
+                new FramePosition { X = 40, Y = 102, Width = 10, Height = 10 },
+                new FramePosition { X = 5, Y = 100, Width = 10, Height = 10 },
+            };
+
+            Assert.Equal(new[] { 0, 1, 2 }, FrameSorter.Order(frames, FrameSortMode.Off));
+            Assert.Equal(new[] { 2, 1, 0 }, FrameSorter.Order(frames, FrameSortMode.RowsLeftToRight));
+            Assert.Equal(new[] { 1, 2, 0 }, FrameSorter.Order(frames, FrameSortMode.RowsRightToLeft));
+        }
+    }
+}
