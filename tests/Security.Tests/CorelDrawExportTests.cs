@@ -131,15 +131,26 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void HiddenAndLockedFramesAreExportedWhenTheSettingsAllowIt()
+        public void ExportSettingsTakeHiddenAndLockedFramesAndCopyResultsIntoLanguageFolders()
         {
             string[] files = NewFolder(("flyer.cdr", Drawing(Frame(5, "Hidden frame", ",\"visible\":false"), Frame(6, "Locked frame", ",\"locked\":true"))));
             SettingsContainer.Instance.ExportNotEditable = true;
             SettingsContainer.Instance.ExportLockedText = true;
+            SettingsContainer.Instance.CreatePDFFile = true;
+            SettingsContainer.Instance.SaveSettingsCreateSubFolders = true;
+            SettingsContainer.Instance.LanguageFolders.Clear();
+            SettingsContainer.Instance.LanguageFolders.Add(new LanguageFoldersforGrid { LanguageFolders = "de", ActivateFolder = true });
+            SettingsContainer.Instance.LanguageFolders.Add(new LanguageFoldersforGrid { LanguageFolders = "fr", ActivateFolder = false });
 
             Export(CorelDraw_Tasks.StartCorelDraw(), files);
 
             Assert.Equal(new[] { "Hidden frame", "Locked frame" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
+            // The PDF and the Word file go into the active language folder only.
+            string folder = SettingsContainer.Instance.InputFolder;
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(folder, "de", "flyer.pdf")));
+            Assert.Equal(WordParagraphs(files[0] + ".docx"), WordParagraphs(Path.Combine(folder, "de", "flyer.cdr.docx")));
+            Assert.Equal(new[] { Path.Combine(folder, "de") }, Directory.GetDirectories(folder));
+            SettingsContainer.Instance.LanguageFolders.Clear();
         }
 
         [Fact]

@@ -53,9 +53,9 @@ namespace Tellevio.CorelDraw.Export
                 // The PDF copy is made before text preprocessing, so it reflects the document as
                 // opened.
                 CorelDraw_Tasks.CreatePDF(filePath, doc, filterApp);
-                // The subdirectory copy is named after filePath with its extension replaced, for
-                // example "a/b.cdr" becomes "a/b.resulttext.toprocess.toexport.pdf".
-                HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, ".resulttext.toprocess.toexport.pdf"));
+                // The PDF beside the drawing, "a/b.cdr" gives "a/b.pdf", is copied into the
+                // language folders.
+                HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, ".pdf"));
             }
 
             TextPreprocessing textPreprocessing = new TextPreprocessing();

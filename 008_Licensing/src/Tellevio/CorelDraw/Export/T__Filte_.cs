@@ -128,8 +128,8 @@ namespace Tellevio.CorelDraw.Export
         private bool baseHelper;
         /// <summary>
         /// Walks every page and text shape, unhides and unlocks shapes as the settings allow, and
-        /// exports each selected shape to RTF; any exception aborts the whole export and returns
-        /// false.
+        /// exports each selected shape to RTF, keeping its text for the XML file written at the end;
+        /// any exception aborts the whole export and returns false.
         /// </summary>
         public bool CreateExportContent(object filteredDoc,string filePath)
         {

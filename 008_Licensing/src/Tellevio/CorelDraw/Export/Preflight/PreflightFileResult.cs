@@ -27,7 +27,7 @@ namespace Tellevio.CorelDraw.Export.Preflight
         public string StatusText      { get; set; }
 
         /// <summary>
-        /// Any status other than Ok counts as a problem.
+        /// Any status other than OK counts as a problem.
         /// </summary>
         public bool HasProblems => Status != PreflightStatus.OK;
     }
