@@ -10,6 +10,8 @@ namespace Tellevio.CorelDraw.Base
 
         public static int TotalNumberOfShapesInDocument { get; set; }
 
+        public static int NumberRTFilesExported { get; set; }
+
         /// <summary>
         /// Counts the text frames of every page, as the import visits them, and starts the count of
         /// handled frames from zero.
@@ -29,6 +31,7 @@ namespace Tellevio.CorelDraw.Base
         {
             CurrentTextframeProcessed = 0;
             TotalNumberOfShapesInDocument = 0;
+            NumberRTFilesExported = 0;
         }
     }
 }

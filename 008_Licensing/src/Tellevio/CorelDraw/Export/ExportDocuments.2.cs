@@ -67,7 +67,7 @@ namespace Tellevio.CorelDraw.Export
                 Directory.CreateDirectory(textPreprocessing.DocumentSaveFolder);
             }
             // The text frame count is set before saving so the save step can use it.
-            CountingTextframes.SetNumberOfTextframes(doc);
+            CountingTextframes.GetCountTextframes(doc);
 
             // Each frame is exported, then the frames are joined into one Word file; each failure
             // is reported with its own message and closes the document without saving before returning.

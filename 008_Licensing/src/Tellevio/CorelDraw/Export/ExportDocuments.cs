@@ -69,7 +69,7 @@ public partial class ExportDocuments
                 CorelDraw_Tasks.CreatePDF(filePath, cdrDocument, filterApp);
                 HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, CryptoUtilities.KqT1ttjTA(368)));
             }
-            CountingTextframes.SetNumberOfTextframes(cdrDocument);
+            CountingTextframes.GetCountTextframes(cdrDocument);
             if (!textPreprocessing.CreateExportText(cdrDocument, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
