@@ -26,7 +26,7 @@ namespace Licensing
         /// A licence object holding an owner and a key. Dispose releases nothing because no
         /// resources are held.
         /// </summary>
-        internal class PendingLicense : License
+        internal class PendingLicense : System.ComponentModel.License
         {
             private readonly object statusWorker;
 
@@ -158,12 +158,12 @@ namespace Licensing
                     return;
                 }
 
-                // When m_ServerConfig is set, only the status field is assigned. Otherwise the
+                // When TrialServerRequest is set, only the status field is assigned. Otherwise the
                 // status is written to whichever licence location is active, HDD or external
                 // assembly.
-                if (IntelliLock.Licensing.EvaluationMonitor.ChangeBroadcaster().m_ServerConfig)
+                if (IntelliLock.Licensing.EvaluationMonitor.ChangeBroadcaster().TrialServerRequest)
                 {
-                    IntelliLock.Licensing.EvaluationMonitor.ChangeBroadcaster().mapConfig =
+                    IntelliLock.Licensing.EvaluationMonitor.ChangeBroadcaster().trialStatus =
                         LicenseStatus.EVALUATION_PROTECTION_EXPIRED_SERVER;
                 }
                 else
@@ -306,7 +306,7 @@ namespace Licensing
 
                         if (m_FieldWorker.indexerAttr)
                         {
-                            if (m_FieldWorker.reponseAttr)
+                            if (m_FieldWorker.CloseApplication)
                             {
                                 // The watchdog is started before the message is shown. It runs on
                                 // its own timer with a due time of m_ExceptionBroadcaster ms and a
@@ -339,7 +339,7 @@ namespace Licensing
                         // Listeners are notified before any termination, so they run even when the
                         // process is ended just after.
                         IntelliLock.Licensing.EvaluationMonitor.LicenseExpiredCall();
-                        if (m_FieldWorker.reponseAttr)
+                        if (m_FieldWorker.CloseApplication)
                         {
                             try
                             {
@@ -459,7 +459,7 @@ namespace Licensing
                         SaveUsageState(ref m_ProducerWorker, m_ManagerWorker, codeWorker);
                     }
 
-                    if (m_ProducerWorker.m_ProccesorPublisher >= m_IndexerWorker._ParameterAttr)
+                    if (m_ProducerWorker.m_ProccesorPublisher >= m_IndexerWorker.ExpirationDate)
                     {
                         if (!systemWorker)
                         {
@@ -508,10 +508,10 @@ namespace Licensing
                                     // The message placeholders are replaced with the expiry date
                                     // and the current time, both formatted in the current culture.
                                     value = value.Replace(EncodedStrings._PropertyPublisher,
-                                        m_IndexerWorker._ParameterAttr.ToString());
+                                        m_IndexerWorker.ExpirationDate.ToString());
                                     value = value.Replace(EncodedStrings.m_ExporterPublisher,
                                         DateTime.Now.ToString());
-                                    if (m_IndexerWorker.reponseAttr)
+                                    if (m_IndexerWorker.CloseApplication)
                                     {
                                         if (rulesBroadcaster)
                                         {
@@ -536,7 +536,7 @@ namespace Licensing
                                 }
 
                                 IntelliLock.Licensing.EvaluationMonitor.LicenseExpiredCall();
-                                if (m_IndexerWorker.reponseAttr)
+                                if (m_IndexerWorker.CloseApplication)
                                 {
                                     try
                                     {
@@ -651,9 +651,9 @@ namespace Licensing
                         SaveUsageState(ref m_InitializerWorker, m_ErrorWorker, _IssuerWorker);
                     }
 
-                    // Day expiry needs the counter strictly above _MapAttr, so a limit of 30 still
+                    // Day expiry needs the counter strictly above ExpirationDays, so a limit of 30 still
                     // allows day 30. Run expiry uses >= instead.
-                    if (m_InitializerWorker.m_TagPublisher > _TaskWorker._MapAttr)
+                    if (m_InitializerWorker.m_TagPublisher > _TaskWorker.ExpirationDays)
                     {
                         if (!m_RegistryWorker)
                         {
@@ -697,7 +697,7 @@ namespace Licensing
                                 {
                                     // Remaining days are clamped at 0 because the counter can pass
                                     // the limit by more than one day at once.
-                                    int num2 = _TaskWorker._MapAttr - m_InitializerWorker.m_TagPublisher;
+                                    int num2 = _TaskWorker.ExpirationDays - m_InitializerWorker.m_TagPublisher;
                                     if (num2 < 0)
                                     {
                                         num2 = 0;
@@ -709,9 +709,9 @@ namespace Licensing
                                     value = value.Replace(EncodedStrings.m_OrderPublisher,
                                         m_InitializerWorker.m_TagPublisher.ToString());
                                     value = value.Replace(EncodedStrings.m_PolicyPublisher,
-                                        _TaskWorker._MapAttr.ToString());
+                                        _TaskWorker.ExpirationDays.ToString());
                                     value = value.Replace(EncodedStrings._PagePublisher, num2.ToString());
-                                    if (_TaskWorker.reponseAttr)
+                                    if (_TaskWorker.CloseApplication)
                                     {
                                         if (rulesBroadcaster)
                                         {
@@ -736,7 +736,7 @@ namespace Licensing
                                 }
 
                                 IntelliLock.Licensing.EvaluationMonitor.LicenseExpiredCall();
-                                if (_TaskWorker.reponseAttr)
+                                if (_TaskWorker.CloseApplication)
                                 {
                                     try
                                     {
@@ -823,9 +823,9 @@ namespace Licensing
                         .ForgotContext(_EventWorker.m_TestsPublisher);
                     SaveUsageState(ref _EventWorker, _FilterWorker, valWorker);
                     SaveUsageState(ref _EventWorker, _FilterWorker, m_DescriptorWorker);
-                    // Expires once the count reaches _IdentifierAttr. With a limit of 10 the tenth
+                    // Expires once the count reaches Executions. With a limit of 10 the tenth
                     // call expires, and the message shows 0 remaining.
-                    if (_EventWorker.m_TestsPublisher >= baseWorker._IdentifierAttr)
+                    if (_EventWorker.m_TestsPublisher >= baseWorker.Executions)
                     {
                         if (!valueWorker)
                         {
@@ -866,7 +866,7 @@ namespace Licensing
                             {
                                 // Remaining runs are clamped at 0 so the message never shows a
                                 // negative count.
-                                int num2 = baseWorker._IdentifierAttr - _EventWorker.m_TestsPublisher;
+                                int num2 = baseWorker.Executions - _EventWorker.m_TestsPublisher;
                                 if (num2 < 0)
                                 {
                                     num2 = 0;
@@ -877,9 +877,9 @@ namespace Licensing
                                 value = value.Replace(EncodedStrings.accountPublisher,
                                     _EventWorker.m_TestsPublisher.ToString());
                                 value = value.Replace(EncodedStrings._ObserverPublisher,
-                                    baseWorker._IdentifierAttr.ToString());
+                                    baseWorker.Executions.ToString());
                                 value = value.Replace(EncodedStrings.m_MessagePublisher, num2.ToString());
-                                if (baseWorker.reponseAttr)
+                                if (baseWorker.CloseApplication)
                                 {
                                     if (rulesBroadcaster)
                                     {
@@ -904,7 +904,7 @@ namespace Licensing
                             }
 
                             IntelliLock.Licensing.EvaluationMonitor.LicenseExpiredCall();
-                            if (baseWorker.reponseAttr)
+                            if (baseWorker.CloseApplication)
                             {
                                 try
                                 {

@@ -7,7 +7,6 @@ using global::System.Runtime.CompilerServices;
 using global::System.Text;
 using global::log4net;
 using global::Tellevio.CorelDraw.Language;
-using global::Tellevio.CorelDraw.Models;
 
 namespace Licensing
 {

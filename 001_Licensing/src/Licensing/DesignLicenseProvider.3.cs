@@ -35,7 +35,7 @@ namespace Licensing
             switch (kind)
             {
                 case 1:
-                    num2 = TopBit;
+                    num2 = tagBroadcaster;
                     break;
 
                 case 2:
@@ -73,7 +73,7 @@ namespace Licensing
         }
         private static int GetCustomerCode()
         {
-            return customerCode;
+            return customerBroadcaster;
         }
 
         // Prüft die Lizenz im Hintergrund
@@ -89,8 +89,8 @@ namespace Licensing
             object obj = objArray[2];
             bool allowExceptions = (bool)objArray[3];
 
-            // Holding SyncRoot serialises this validation with GetLicense and Initialize.
-            lock (SyncRoot)
+            // Holding m_EventBroadcaster serialises this validation with GetLicense and Initialize.
+            lock (m_EventBroadcaster)
             {
                 e.Result = ValidateLicense(licenseContext, type, obj, allowExceptions, false, false, false, "", "", null, false, false, false);
             }
@@ -98,19 +98,19 @@ namespace Licensing
 
         private void OnLicenseWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            lock (SyncRoot)
+            lock (m_EventBroadcaster)
             {
                 EvaluationMonitor.CheckFinished();
             }
         }
 
-        public override License GetLicense(
+        public override System.ComponentModel.License GetLicense(
             LicenseContext licenseContext,
             Type type,
             object instance,
             bool allowExceptions)
         {
-            lock (SyncRoot)
+            lock (m_EventBroadcaster)
             {
                 EvaluationMonitor._DatabaseConfig = true;
 
@@ -130,7 +130,7 @@ namespace Licensing
                     execute = false;
                 }
 
-                if (GetCustomerCode() == customerCode)
+                if (GetCustomerCode() == customerBroadcaster)
                 {
                     execute = false;
                 }
@@ -169,7 +169,7 @@ namespace Licensing
                 // validation throws.
                 isInitialized = true;
 
-                lock (SyncRoot)
+                lock (m_EventBroadcaster)
                 {
                     DesignLicenseProvider provider = new DesignLicenseProvider();
                     provider.ValidateLicense(null, typeof(DesignLicenseProvider), true, true, false, false, false, "", "", null, false, false, false);
@@ -261,26 +261,26 @@ namespace Licensing
         {
             // Only the first word comes from the seed and the other three are fixed, so equal
             // seeds give equal sequences.
-            stateX = (uint)seed;
-            stateY = SeedY;
-            stateZ = SeedZ;
-            stateW = SeedW;
+            m_ClassBroadcaster = (uint)seed;
+            _MerchantBroadcaster = m_ObjectBroadcaster;
+            mappingBroadcaster = m_DicBroadcaster;
+            orderBroadcaster = _ConsumerBroadcaster;
         }
 
         internal int NextInt()
         {
             // One xorshift128 step: the four state words shift down and the new word becomes
-            // stateW. Every Next method repeats this step inline, so a change must be made in all
+            // orderBroadcaster. Every Next method repeats this step inline, so a change must be made in all
             // of them.
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
-            stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8)));
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
+            orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8)));
 
             // Clearing the top bit gives 0..int.MaxValue; int.MaxValue itself is drawn again, so
             // the result always stays below it.
-            uint result = stateW & int.MaxValue;
+            uint result = orderBroadcaster & int.MaxValue;
 
             if (result == int.MaxValue)
             {
@@ -300,11 +300,11 @@ namespace Licensing
                 throw new Exception("Parameter (int " + maxValue.ToString() + ") must be greater or equal to 0");
             }
 
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
-            return (int)(IntToDouble * (int.MaxValue & (int)(stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8))))) * maxValue);
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
+            return (int)(statusBroadcaster * (int.MaxValue & (int)(orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8))))) * maxValue);
         }
 
         internal int NextIntInRange(int minValue, int maxValue)
@@ -328,10 +328,10 @@ namespace Licensing
                 throw new Exception("minValue must be < maxValue");
             }
 
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
             // The int difference wraps when the span exceeds int.MaxValue: for -2000000000 and
             // 2000000000 it turns negative, so the branch below scales the full 32-bit word by a
             // long span.
@@ -339,28 +339,28 @@ namespace Licensing
 
             if (range < 0)
             {
-                return minValue + (int)(UIntToDouble * (stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8)))) * (((long)maxValue) - minValue));
+                return minValue + (int)(creatorBroadcaster * (orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8)))) * (((long)maxValue) - minValue));
             }
 
-            return minValue + (int)(IntToDouble * (int.MaxValue & (int)(stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8))))) * range);
+            return minValue + (int)(statusBroadcaster * (int.MaxValue & (int)(orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8))))) * range);
         }
 
         internal double NextDouble()
         {
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
-            return IntToDouble * ((int.MaxValue & (int)(stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8))))));
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
+            return statusBroadcaster * ((int.MaxValue & (int)(orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8))))));
         }
 
         internal void NextBytes(byte[] buffer)
         {
             // Make copies of the random number generator state on the stack.
-            uint a = stateX;
-            uint b = stateY;
-            uint c = stateZ;
-            uint accum = stateW;
+            uint a = m_ClassBroadcaster;
+            uint b = _MerchantBroadcaster;
+            uint c = mappingBroadcaster;
+            uint accum = orderBroadcaster;
 
             // Four bytes are written per step only while at least four remain. A 10-byte buffer
             // gets two full steps for 8 bytes, and the tail block fills the last two. An empty
@@ -409,29 +409,29 @@ namespace Licensing
             }
 
             // Save the state back to the fields of the class
-            stateX = a;
+            m_ClassBroadcaster = a;
             // Writing the local copies back keeps the next call from repeating the same sequence.
-            stateY = b;
-            stateZ = c;
-            stateW = accum;
+            _MerchantBroadcaster = b;
+            mappingBroadcaster = c;
+            orderBroadcaster = accum;
         }
 
         internal uint NextUInt()
         {
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
-            return stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8)));
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
+            return orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8)));
         }
 
         internal int NextPositiveInt()
         {
-            uint t = stateX ^ (stateX << 11);
-            stateX = stateY;
-            stateY = stateZ;
-            stateZ = stateW;
-            return (int.MaxValue & (int)(stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8)))));
+            uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+            m_ClassBroadcaster = _MerchantBroadcaster;
+            _MerchantBroadcaster = mappingBroadcaster;
+            mappingBroadcaster = orderBroadcaster;
+            return (int.MaxValue & (int)(orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8)))));
         }
 
         internal bool NextFlag()
@@ -439,20 +439,20 @@ namespace Licensing
             // Flags are taken from one 32-bit word, top bit first. A new word is drawn only when
             // the mask has reached bit 0, so 32 calls share one step. A flag is true when its bit
             // is 0.
-            if (bitMask == 0x1)
+            if (messageBroadcaster == 0x1)
             {
-                uint t = stateX ^ (stateX << 11);
-                stateX = stateY;
-                stateY = stateZ;
-                stateZ = stateW;
-                bitBuffer = stateW = ((stateW ^ (stateW >> 19)) ^ (t ^ (t >> 8)));
-                bitMask = TopBit;
+                uint t = m_ClassBroadcaster ^ (m_ClassBroadcaster << 11);
+                m_ClassBroadcaster = _MerchantBroadcaster;
+                _MerchantBroadcaster = mappingBroadcaster;
+                mappingBroadcaster = orderBroadcaster;
+                pageBroadcaster = orderBroadcaster = ((orderBroadcaster ^ (orderBroadcaster >> 19)) ^ (t ^ (t >> 8)));
+                messageBroadcaster = tagBroadcaster;
 
-                return (bitBuffer & bitMask) == 0;
+                return (pageBroadcaster & messageBroadcaster) == 0;
             }
             else
             {
-                return (bitBuffer & (bitMask = (bitMask >> 1))) == 0;
+                return (pageBroadcaster & (messageBroadcaster = (messageBroadcaster >> 1))) == 0;
             }
         }
 
@@ -465,14 +465,14 @@ namespace Licensing
         {
             // ToFileTimeUtc counts 100-nanosecond units, so 10000000 is one second. Because the
             // difference is absolute, the process ends with exit code 1 when two ticks are closer
-            // than that in either direction. lastTick is updated only when the process continues.
-            if (Math.Abs(DateTime.Now.ToFileTimeUtc() - lastTick.ToFileTimeUtc()) < 10000000) // Less than 1 sec
+            // than that in either direction. _ParamBroadcaster is updated only when the process continues.
+            if (Math.Abs(DateTime.Now.ToFileTimeUtc() - _ParamBroadcaster.ToFileTimeUtc()) < 10000000) // Less than 1 sec
             {
 
                 TerminateProcess(GetCurrentProcess(), 1);
             }
 
-            lastTick = DateTime.Now;
+            _ParamBroadcaster = DateTime.Now;
         }
 
         private static bool BytesMatchAt(byte[] source, byte[] target, int sourceOffset, int targetOffset, int length)
@@ -516,10 +516,10 @@ namespace Licensing
             {
                 if (settings.CloseApplication)
                 {
-                    if (showReminder)
+                    if (rulesBroadcaster)
                     {
-                        // The reminder first fires after reminderDelay ms and then every 30000 ms.
-                        ExpiryWatchdog.ReminderTimer = new Timer(new TimerCallback(new ExpiryWatchdog().OnReminderElapsed), null, reminderDelay, 30000);
+                        // The reminder first fires after m_ExceptionBroadcaster ms and then every 30000 ms.
+                        ExpiryWatchdog.reponseWorker = new Timer(new TimerCallback(new ExpiryWatchdog().OnReminderElapsed), null, m_ExceptionBroadcaster, 30000);
                     }
 
                     try
@@ -569,9 +569,9 @@ namespace Licensing
 
                 if (settings.CloseApplication)
                 {
-                    if (showReminder)
+                    if (rulesBroadcaster)
                     {
-                        ExpiryWatchdog.ReminderTimer = new Timer(new TimerCallback(new ExpiryWatchdog().OnReminderElapsed), null, reminderDelay, 30000);
+                        ExpiryWatchdog.reponseWorker = new Timer(new TimerCallback(new ExpiryWatchdog().OnReminderElapsed), null, m_ExceptionBroadcaster, 30000);
                     }
 
                     try
@@ -805,7 +805,7 @@ namespace Licensing
                 byte[] decryptedKey = new byte[0];
 
                 // Decrypting
-                SymmetricAlgorithm cipher = StringResources.StringTable.CreateCipher();
+                SymmetricAlgorithm cipher = StringResources.StringTable.CreateSymmetricAlgorithm();
                 // The mode is set before CreateDecryptor, so the decryptor uses CBC with the given
                 // key and IV.
                 cipher.Mode = CipherMode.CBC;
@@ -826,7 +826,7 @@ namespace Licensing
 
 
                             // Now check the content
-                            if (messageSettings.VerifySignature(decryptedKey))
+                            if (LicenseSettings.TryLoadLicense(decryptedKey))
                             {
                                 // The signature is checked on the whole decrypted block before any
                                 // field is read.

@@ -11,7 +11,7 @@ namespace Licensing
             byte[] initializationVector = Encoding.ASCII.GetBytes("IV_PLACEHOLDER__");
             byte[] key = Encoding.ASCII.GetBytes("KEY_PLACEHOLDER_KEY_PLACEHOLDER_");
 
-            System.Security.Cryptography.SymmetricAlgorithm cipher = StringResources.StringTable.TyTXRgSF4();
+            System.Security.Cryptography.SymmetricAlgorithm cipher = StringResources.StringTable.CreateSymmetricAlgorithm();
             cipher.Mode = System.Security.Cryptography.CipherMode.CBC;
 
             System.Security.Cryptography.ICryptoTransform encryptor = cipher.CreateEncryptor(key, initializationVector);

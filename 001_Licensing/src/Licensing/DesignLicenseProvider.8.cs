@@ -520,6 +520,7 @@ namespace Licensing
             internal static string repositoryPublisher;
 
             internal static string _ProcessPublisher;
+            internal static string DefaultHardwareID = "";
 
             /// <summary>
             /// Runs once, on first use of the type. Each field is fetched by its integer key, and

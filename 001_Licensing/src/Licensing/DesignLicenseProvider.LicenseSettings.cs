@@ -24,7 +24,7 @@ namespace Licensing {
                             byte[] resourceKey = new byte[32];
                             byte[] resourceIv = new byte[16];
 
-                            SymmetricAlgorithm cipher = StringResources.StringTable.CreateCipher();
+                            SymmetricAlgorithm cipher = StringResources.StringTable.CreateSymmetricAlgorithm();
                             cipher.Mode = CipherMode.CBC;
                             ICryptoTransform decryptor = cipher.CreateDecryptor(resourceKey, resourceIv);
                             MemoryStream output = new MemoryStream();

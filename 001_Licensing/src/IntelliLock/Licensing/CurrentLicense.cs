@@ -10,7 +10,7 @@ namespace IntelliLock.Licensing
 		{
 			get
 			{
-				return EvaluationMonitor.License;
+				return EvaluationMonitor.ChangeBroadcaster();
 			}
 		}
 
@@ -18,7 +18,7 @@ namespace IntelliLock.Licensing
 		{
 			get
 			{
-				return EvaluationMonitor.License.Status;
+				return EvaluationMonitor.ChangeBroadcaster().Status;
 			}
 		}
 	}

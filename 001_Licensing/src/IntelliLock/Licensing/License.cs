@@ -29,10 +29,10 @@ namespace IntelliLock.Licensing
 		{
 			DesignLicenseProvider.LicenseSettings settings = null;
 			// The "as" cast turns any other licence type into null, which the check below rejects.
-			DesignLicenseProvider.PendingLicense pending = new DesignLicenseProvider().GetLicense(LicenseManager.CurrentContext, typeof(License_DeActivator), null, true, true, false, false, "", "", licenseData, true, false, false) as DesignLicenseProvider.PendingLicense;
+			DesignLicenseProvider.PendingLicense pending = new DesignLicenseProvider().ValidateLicense(LicenseManager.CurrentContext, typeof(License_DeActivator), null, true, true, false, false, "", "", licenseData, true, false, false) as DesignLicenseProvider.PendingLicense;
 			if (pending != null)
 			{
-				settings = pending.Settings as DesignLicenseProvider.LicenseSettings;
+				settings = pending.m_ObjectWorker as DesignLicenseProvider.LicenseSettings;
 			}
 			if (settings == null)
 			{
@@ -405,7 +405,7 @@ namespace IntelliLock.Licensing
 				{
 					// Held on the shared provider lock so reads and writes of the usage record do
 					// not interleave.
-					lock (DesignLicenseProvider.SyncRoot)
+					lock (DesignLicenseProvider.m_EventBroadcaster)
 					{
 						string keyName = DesignLicenseProvider.DefaultKeyName;
 						// A non-empty custom key name replaces the default for both record keys.
@@ -443,7 +443,7 @@ namespace IntelliLock.Licensing
 			{
 				try
 				{
-					lock (DesignLicenseProvider.SyncRoot)
+					lock (DesignLicenseProvider.m_EventBroadcaster)
 					{
 						string keyName = DesignLicenseProvider.DefaultKeyName;
 						if (!string.IsNullOrEmpty(DesignLicenseProvider.CustomKeyName))
@@ -466,21 +466,21 @@ namespace IntelliLock.Licensing
 						state.CustomData = value.Replace(StringResources.StringTable.GetString(6556), StringResources.StringTable.GetString(11624));
 						// Written under both the plain and the secure key so either read path
 						// finds the new value.
-						DesignLicenseProvider.WriteUsageState(ref state, this.GetType(), licenseKey);
-						DesignLicenseProvider.WriteUsageState(ref state, this.GetType(), secureLicenseKey);
+						DesignLicenseProvider.SaveUsageState(ref state, this.GetType(), licenseKey);
+						DesignLicenseProvider.SaveUsageState(ref state, this.GetType(), secureLicenseKey);
 						// Running timers keep their own copy of the state, so each is updated to
 						// match the stored record.
-						if (DesignLicenseProvider.RunCountTimer.Instance != null && DesignLicenseProvider.RunCountTimer.Instance.State != null)
+						if (DesignLicenseProvider.RunCountTimer.candidateWorker != null && DesignLicenseProvider.RunCountTimer.candidateWorker._EventWorker != null)
 						{
-							DesignLicenseProvider.RunCountTimer.Instance.State.CustomData = state.CustomData;
+							DesignLicenseProvider.RunCountTimer.candidateWorker._EventWorker.CustomData = state.CustomData;
 						}
-						if (DesignLicenseProvider.ExpiryMessageTimer.Instance != null && DesignLicenseProvider.ExpiryMessageTimer.Instance.State != null)
+						if (DesignLicenseProvider.ExpiryMessageTimer.globalWorker != null && DesignLicenseProvider.ExpiryMessageTimer.globalWorker.m_ProducerWorker != null)
 						{
-							DesignLicenseProvider.ExpiryMessageTimer.Instance.State.CustomData = state.CustomData;
+							DesignLicenseProvider.ExpiryMessageTimer.globalWorker.m_ProducerWorker.CustomData = state.CustomData;
 						}
-						if (DesignLicenseProvider.DayCountTimer.Instance != null && DesignLicenseProvider.DayCountTimer.Instance.State != null)
+						if (DesignLicenseProvider.DayCountTimer.bridgeWorker != null && DesignLicenseProvider.DayCountTimer.bridgeWorker.m_InitializerWorker != null)
 						{
-							DesignLicenseProvider.DayCountTimer.Instance.State.CustomData = state.CustomData;
+							DesignLicenseProvider.DayCountTimer.bridgeWorker.m_InitializerWorker.CustomData = state.CustomData;
 						}
 					}
 				}
@@ -701,5 +701,21 @@ namespace IntelliLock.Licensing
 		internal bool TrialServerRequest = false;
 
 		internal LicenseStatus trialStatus;
+
+		// The runtime's setters and getters: the status, the statuses of the external-assembly
+		// and the HDD licence, the location and the used days and runs.
+		internal void CompareContext(LicenseStatus status) => this.Status = status;
+
+		internal void PopContext(LicenseStatus status) => this.SecondaryStatus = status;
+
+		internal void VisitContext(LicenseStatus status) => this.TertiaryStatus = status;
+
+		internal LicenseStatus PublishContext() => this.Status;
+
+		internal LicenseLocation ComputeContext() => this.Location;
+
+		internal void OrderContext(int daysUsed) => this.ExpirationDaysUsed = daysUsed;
+
+		internal void ForgotContext(int executionsUsed) => this.ExecutionsUsed = executionsUsed;
 	}
 }

@@ -10,7 +10,7 @@ namespace Tellevio.Base.Settings;
 /// <summary>
 /// LicenseManager reads this attribute to pick the provider that checks the type.
 /// </summary>
-[LicenseProvider(typeof(AccountLicenseProvider))]
+[LicenseProvider(typeof(DesignLicenseProvider))]
 public class SettingsContainerBase : INotifyPropertyChanged
 {
     /// <summary>

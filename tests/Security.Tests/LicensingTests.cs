@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Tellevio.Base.Settings;
+using Tellevio.Licensing;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class LicensingTests
+    {
+        [Fact]
+        public void TheStartCheckWithoutALicenceLeavesTheProgramNotActivated()
+        {
+            Assert.False(new TellevioLicensing.LicensingTasks().VerifyLicense());
+            Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
+        }
+
+        [Fact]
+        public void ALicenceFileThatIsNotSignedByTheVendorIsRefused()
+        {
+            var file = Path.GetTempFileName();
+            var bytes = new byte[300];
+            new Random(7).NextBytes(bytes);
+            File.WriteAllBytes(file, bytes);
+
+            Assert.False(new TellevioLicensing.LicensingTasks().VerifyLicense(file));
+            Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
+        }
+
+        [Fact]
+        public void TheHardwareIdIsComputedOnThisMachineAndStaysTheSame()
+        {
+            var tasks = new TellevioLicensing.LicensingTasks();
+            var id = tasks.GetHardwareID();
+            Assert.False(string.IsNullOrEmpty(id));
+            Assert.Equal(id, tasks.GetHardwareID());
+        }
+
+        [Fact]
+        public void WithoutALicenceNoDaysAreLeftAndTheDateIsTheCheckDay()
+        {
+            var tasks = new TellevioLicensing.LicensingTasks();
+            tasks.VerifyLicense();
+            Assert.Equal(0, tasks.CheckExpirationDaysLockExpirationDays() - tasks.CheckExpirationDaysLockExpirationDays_Current());
+            Assert.Equal(DateTime.Today, tasks.CheckExpirationDateLock().Date);
+        }
+
+        [Fact]
+        public void WithoutALicenceNothingCanBeDeactivatedOrReactivated()
+        {
+            var tasks = new TellevioLicensing.LicensingTasks();
+            tasks.VerifyLicense();
+            Assert.Equal("", tasks.InvalidateLicense());
+            Assert.False(tasks.ReactivateLicense(Convert.ToBase64String(new byte[32])));
+            Assert.False(tasks.ReactivateLicense("not a key"));
+            Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
+        }
+
+        [Fact]
+        public void SettingsContainerBasePassesTheLicenceCheckAndRaisesPropertyChanged()
+        {
+            var settings = new SettingsContainerBase();
+            var changed = new List<string>();
+            settings.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            settings.ProjectName = "P";
+            settings.ProjectName = "P";
+            settings.ProjectID = "1";
+            settings.ProjectDate = "2024";
+            settings.ProjectManager = "M";
+            settings.ProgressBarMessage = "m";
+            settings.ReportFilePath = "r";
+            settings.DocumentPassword = "d";
+            settings.SaveSettingsCreateSubFolders = true;
+            settings.SaveSettingsCopyOrigFiles2SubFolders = true;
+            settings.SaveSettingsZipFiles = true;
+
+            Assert.Equal(new[] { "ProjectName", "ProjectID", "ProjectDate", "ProjectManager", "ProgressBarMessage", "ReportFilePath", "DocumentPassword", "SaveSettingsCreateSubFolders", "SaveSettingsCopyOrigFiles2SubFolders", "SaveSettingsZipFiles" }, changed);
+        }
+    }
+}
