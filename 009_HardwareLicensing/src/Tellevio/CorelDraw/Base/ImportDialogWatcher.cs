@@ -40,8 +40,8 @@ public sealed class ImportDialogWatcher : IDisposable
             // Call sites are created once, on first construction, and reused by later instances
             // through these static fields.
             CallSiteCache.ConvertToLongSite ??= CallSite<Func<CallSite, object, long>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(long), typeof(ImportDialogWatcher)));
-            CallSiteCache.WindowHandleSite ??= MemberSite(LookupStrings.StringTable.LookupString(1450));
-            CallSiteCache.AppMemberSite ??= MemberSite(LookupStrings.StringTable.LookupString(1466));
+            CallSiteCache.WindowHandleSite ??= MemberSite(StringResources.StringTable.GetString(1450));
+            CallSiteCache.AppMemberSite ??= MemberSite(StringResources.StringTable.GetString(1466));
 
             // Reads a member of the object passed in, then a window handle from it, and converts
             // it to long to find the process that owns that window.
@@ -54,13 +54,13 @@ public sealed class ImportDialogWatcher : IDisposable
         {
             // On failure no thread is started, so m_Thread stays null and Dispose has nothing to
             // join.
-            m_Log.Warn(LookupStrings.StringTable.LookupString(1488) + ex.Message);
+            m_Log.Warn(StringResources.StringTable.GetString(1488) + ex.Message);
             return;
         }
 
         m_ProcessId = processId;
         // A background thread, so an undisposed watcher doesn't keep the process alive.
-        m_Thread = new Thread(Watch) { IsBackground = true, Name = LookupStrings.StringTable.LookupString(1618) };
+        m_Thread = new Thread(Watch) { IsBackground = true, Name = StringResources.StringTable.GetString(1618) };
         m_Thread.Start();
     }
 
@@ -76,7 +76,7 @@ public sealed class ImportDialogWatcher : IDisposable
         {
             // A failed pass is only logged, so one bad window doesn't end the polling loop.
             try { AnswerOpenDialogs(); }
-            catch (Exception ex) { m_Log.Debug(LookupStrings.StringTable.LookupString(1684) + ex.Message); }
+            catch (Exception ex) { m_Log.Debug(StringResources.StringTable.GetString(1684) + ex.Message); }
 
             // 150 ms between passes gives about six to seven polls per second.
             Thread.Sleep(150);
@@ -96,9 +96,9 @@ public sealed class ImportDialogWatcher : IDisposable
         internal bool OnChildWindow(global::System.IntPtr child, global::System.IntPtr __)
         {
             var className = ClassOf(child);
-            if (className == LookupStrings.StringTable.LookupString(2148)) combos++;
-            else if (className == LookupStrings.StringTable.LookupString(2168)) edits++;
-            else if (className == LookupStrings.StringTable.LookupString(2180) && (GetWindowLong(child, GWL_STYLE) & 15) == BS_DEFPUSHBUTTON) ButtonHandle = child;
+            if (className == StringResources.StringTable.GetString(2148)) combos++;
+            else if (className == StringResources.StringTable.GetString(2168)) edits++;
+            else if (className == StringResources.StringTable.GetString(2180) && (GetWindowLong(child, GWL_STYLE) & 15) == BS_DEFPUSHBUTTON) ButtonHandle = child;
             // Returning true keeps the child enumeration going.
             return true;
         }
@@ -117,7 +117,7 @@ public sealed class ImportDialogWatcher : IDisposable
         GetWindowThreadProcessId(hwnd, out int windowProcessId);
         // Only visible windows of the watched process with the expected class are examined
         // further.
-        if (windowProcessId != m_ProcessId || !IsWindowVisible(hwnd) || ClassOf(hwnd) != LookupStrings.StringTable.LookupString(1734)) return true;
+        if (windowProcessId != m_ProcessId || !IsWindowVisible(hwnd) || ClassOf(hwnd) != StringResources.StringTable.GetString(1734)) return true;
 
         state.combos = 0; state.edits = 0; state.ButtonHandle = global::System.IntPtr.Zero;
         EnumChildWindows(hwnd, state.OnChildWindow, global::System.IntPtr.Zero);
@@ -128,7 +128,7 @@ public sealed class ImportDialogWatcher : IDisposable
             // it.
             PostMessage(state.ButtonHandle, BM_CLICK, global::System.IntPtr.Zero, global::System.IntPtr.Zero);
             Answered++;
-            m_Log.Info(LookupStrings.StringTable.LookupString(1750) + TextOf(hwnd) + LookupStrings.StringTable.LookupString(1790));
+            m_Log.Info(StringResources.StringTable.GetString(1750) + TextOf(hwnd) + StringResources.StringTable.GetString(1790));
             // Pauses the enumeration after a click so the dialog can act on it before more windows
             // or the next pass are looked at.
             Thread.Sleep(300);
