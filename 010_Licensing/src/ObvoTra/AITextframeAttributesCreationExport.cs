@@ -186,7 +186,7 @@ namespace ObvoTra {
                     }
 
                     if (artLayerForeachLayerSetsArtlayers.Kind == PsLayerKind.psTextLayer) {
-                        textFrameAttributes = GetTextFromLayer(artLayerForeachLayerSetsArtlayers, (string)((dynamic)CurrentLayerSet).Name);
+                        textFrameAttributes = GetTextFromLayer(artLayerForeachLayerSetsArtlayers, CurrentLayerSet.Name);
                         // Unlike the top-level pass, a null result here is reported but not fatal:
                         // the null list is still stored under the ID and the walk continues.
                         if (textFrameAttributes == null) {

@@ -63,6 +63,8 @@ namespace Photoshop
         LayerSets LayerSets { [DispId(1665948276), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Interface)] get; }
         [DispId(1665354866)]
         ArtLayers ArtLayers { [DispId(1665354866), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(1886282093)]
+        string Name { [DispId(1886282093), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; [DispId(1886282093), MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)] [param: MarshalAs(UnmanagedType.BStr)] set; }
     }
 
     [ComImport, Guid("323DD2BC-0205-4A44-9F8E-0CF2556F00DF"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
