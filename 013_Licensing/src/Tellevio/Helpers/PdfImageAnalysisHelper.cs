@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 namespace Tellevio.Helpers
 {
-    [LicenseProvider(typeof(global::Licensing.AdapterInfoProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public static class PdfImageAnalysisHelper
     {
         /// <summary>

@@ -7,7 +7,7 @@ using System.ComponentModel;
 
 namespace Tellevio.Helpers
 {
-    [LicenseProvider(typeof(global::Licensing.AdapterInfoProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class ScrambleText
     {
         static ScrambleText()

@@ -3,7 +3,7 @@ using static ResourceLookup.AesFactory;
 
 namespace Tellevio.Helpers
 { 
-    [LicenseProvider(typeof(global::Licensing.AdapterInfoProvider))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public static class StopWordRegistry
     {
         /// <summary>

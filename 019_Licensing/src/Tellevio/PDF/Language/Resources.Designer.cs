@@ -4,7 +4,7 @@ namespace Tellevio.PDF.Language
 
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
 	[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-	[global::System.ComponentModel.LicenseProviderAttribute(typeof(global::Licensing.EvaluationLicenseProvider))]
+	[global::System.ComponentModel.LicenseProviderAttribute(typeof(global::Licensing.DesignLicenseProvider))]
 	public class Resources {
 		
 		private static global::System.Resources.ResourceManager resourceMan;

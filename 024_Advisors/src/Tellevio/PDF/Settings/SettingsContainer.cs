@@ -63,7 +63,7 @@ namespace Tellevio.PDF.Settings
         {
             MaxParallelOcrFiles = 3;
 
-            PDFVersion = PDFVersion.PDF_1_7;
+            PDFVersion = PDFVersion.Version1_7;
 
             // The setter only stores the path. The folder is created on the first read of
             // OCRLanguageFolder.
@@ -153,10 +153,10 @@ namespace Tellevio.PDF.Settings
                 // rebuilds it again.
                 if (value == TasksSelections.PDF2DOCXWithLayout || value == TasksSelections.PDF2DOCXviaOCR
                     || value == TasksSelections.PDF2PDFA || value == TasksSelections.Deactivated
-                    || value == TasksSelections.PDF2PDF || value == TasksSelections.Analyze)
+                    || value == TasksSelections.PDF2PDF || value == TasksSelections.PDFAnalyse)
                     InputExtensions = ImportFileTypes.PDF;
-                else if (value == TasksSelections.Images2PDF)
-                    InputExtensions = ImportFileTypes.Image;
+                else if (value == TasksSelections.Convert2PDF)
+                    InputExtensions = ImportFileTypes.ImagesAndDocuments;
 
                 SetFilesToProcess();
             }
@@ -318,7 +318,7 @@ namespace Tellevio.PDF.Settings
                             });
                         }
                     }
-                    if (InputExtensions == ImportFileTypes.Image)
+                    if (InputExtensions == ImportFileTypes.ImagesAndDocuments)
                     {
                         string[] extensions = { ".jpg", ".jpeg", ".gif", ".tiff", ".png", ".docx", ".rtf" };
                         // Matching compares Path.GetExtension case-insensitively against the whole
@@ -337,7 +337,7 @@ namespace Tellevio.PDF.Settings
                             });
                     }
 
-                    if (InputExtensions == ImportFileTypes.OCR_Image)
+                    if (InputExtensions == ImportFileTypes.Images)
                     {
                         string[] extensions = { ".jpg", ".jpeg", ".gif", ".tiff", ".png" };
                         Directory.EnumerateFiles(InputFolder, "*.*", new EnumerationOptions() { IgnoreInaccessible = true, RecurseSubdirectories = InputIncludeSubdirectories })
@@ -352,7 +352,7 @@ namespace Tellevio.PDF.Settings
                                 });
                             });
                     }
-                    if (InputExtensions == ImportFileTypes.Office)
+                    if (InputExtensions == ImportFileTypes.Documents)
                     {
                         string[] extensions = { ".docx", ".rtf" };
                         Directory.EnumerateFiles(InputFolder, "*.*", new EnumerationOptions() { IgnoreInaccessible = true, RecurseSubdirectories = InputIncludeSubdirectories })
@@ -864,7 +864,7 @@ namespace Tellevio.PDF.Settings
             PDFComprSavePath = "";
             #endregion
             #region PDF Version and Conformance Level
-            PDFVersion = PDFVersion.PDF_1_7;
+            PDFVersion = PDFVersion.Version1_7;
             PdfConformanceLevelValue = PdfConformanceLevel.Flat;
             #endregion
 

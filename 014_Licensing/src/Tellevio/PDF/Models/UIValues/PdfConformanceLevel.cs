@@ -34,6 +34,8 @@ namespace Tellevio.PDF.Models.UIValues
         Pdf_A4E = 11,
 
         [System.ComponentModel.Description("L10n_PDF/A-4F")]
-        Pdf_A4F = 12
+        Pdf_A4F = 12,
+
+        Flat = 13
     }
 }

@@ -1,8 +1,8 @@
 namespace Tellevio.PDF.Models.UIValues
 {
     /// <summary>
-    /// Values run 0 to 6 without gaps. PDFAnalyse is 0, so an unset field of this type reads as
-    /// PDFAnalyse.
+    /// Values run 0 to 11 without gaps; the last five have no Description. PDFAnalyse is 0, so an
+    /// unset field of this type reads as PDFAnalyse.
     /// </summary>
     public enum TasksSelections
     {
@@ -25,6 +25,12 @@ namespace Tellevio.PDF.Models.UIValues
         ConvertPDF2Images = 5,
 
         [System.ComponentModel.Description("Localization_Task_Create_Searchable_PDF")]
-        Create_Searchable_PDF = 6
+        Create_Searchable_PDF = 6,
+
+        PDF2DOCXWithLayout = 7,
+        PDF2DOCXviaOCR = 8,
+        PDF2PDFA = 9,
+        Deactivated = 10,
+        PDF2PDF = 11
     }
 }
