@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Tellevio.Base.Settings;
 using Tellevio.Licensing;
 using Xunit;
@@ -19,10 +20,16 @@ namespace Security.Tests
         [Fact]
         public void ALicenceFileThatIsNotSignedByTheVendorIsRefused()
         {
+            // The runtime's layout (signature length, signature, terms), encrypted with its
+            // placeholder key, so that only the signature check can refuse it.
+            var signature = new byte[128];
+            new Random(7).NextBytes(signature);
+            var terms = System.Text.Encoding.UTF8.GetBytes("Licensed to: test");
+            var plain = BitConverter.GetBytes(signature.Length).Concat(signature).Concat(terms).ToArray();
+            using var aes = System.Security.Cryptography.Aes.Create();
+            aes.Key = new byte[32];
             var file = Path.GetTempFileName();
-            var bytes = new byte[300];
-            new Random(7).NextBytes(bytes);
-            File.WriteAllBytes(file, bytes);
+            File.WriteAllBytes(file, aes.EncryptCbc(plain, new byte[16]));
 
             Assert.False(new TellevioLicensing.LicensingTasks().VerifyLicense(file));
             Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
