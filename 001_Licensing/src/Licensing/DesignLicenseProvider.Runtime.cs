@@ -61,7 +61,7 @@ namespace Licensing
                 if (readSignedData)
                 {
                     int offset = 0;
-                    byte[] signature = ReadKeyPart(ref offset, signedData);
+                    ReadKeyPart(ref offset, signedData);
                     DataSignHelper._GlobalConfig = signedData[offset..];
                 }
                 return new PendingLicense(this, "");
