@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Resources;
 using System.Text;
-using System.Xml.Serialization;
+using Tellevio.Base.XML;
 using Tellevio.Helpers;
 using Tellevio.PDF.Models;
 using Tellevio.PDF.Models.UIValues;
@@ -28,17 +27,7 @@ namespace Security.Tests
             return dir;
         }
 
-        const string HiddenResources = "SettingsContainer's static initializer reads 019's Resources, whose hidden resource is "
-            + "missing (MissingManifestResourceException); these run once it resolves";
-
         [Fact]
-        public void PdfSettingsStopAtTheirHiddenResources()
-        {
-            var e = Assert.Throws<TypeInitializationException>(() => SettingsContainer.Instance);
-            Assert.IsType<MissingManifestResourceException>(e.InnerException);
-        }
-
-        [Fact(Skip = HiddenResources)]
         public void PdfSettingsListTheFilesOfTheTaskAndResetToDefaults()
         {
             var dir = NewFolder();
@@ -67,7 +56,7 @@ namespace Security.Tests
             Assert.Equal(0.6, settings.ImageTextProbabilityThreshold);
         }
 
-        [Fact(Skip = HiddenResources)]
+        [Fact]
         public void PdfSettingsFileRoundTrip()
         {
             var settings = SettingsContainer.Instance;
@@ -77,13 +66,9 @@ namespace Security.Tests
             settings.SelectedTaskValue = TasksSelections.PDF2PDFA;
             settings.OCRLanguagePackages.Add(new OCRLanguagePackagesforGriD { OCRLanguageName = "deu.traineddata", ActivateFolderOCR = true });
             var file = Path.Combine(NewFolder(), "settings.xml");
-            var serializer = new XmlSerializer(typeof(SettingsContainer), new XmlRootAttribute("TellevioXML"));
-            using (var writer = new StreamWriter(file))
-                serializer.Serialize(writer, settings);
+            Assert.True(TellevioXmlSerializer.Serialize(file, settings));
 
-            SettingsContainer read;
-            using (var reader = new StreamReader(file))
-                read = (SettingsContainer)serializer.Deserialize(reader);
+            var read = TellevioXmlSerializer.Deserialize<SettingsContainer>(file);
             Assert.NotSame(settings, read);
             Assert.Equal("Project 7", read.ProjectName);
             Assert.Equal(PDFVersion.Version1_4, read.PDFVersion);
