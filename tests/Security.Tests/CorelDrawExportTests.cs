@@ -117,12 +117,12 @@ namespace Security.Tests
             // Each frame under its header; the frames follow their files' write times, which may tie.
             string[] flyerWord = WordParagraphs(files[0] + ".docx");
             Assert.Equal(6, flyerWord.Length);
-            Assert.All(new[] { "ID: 1  PAGE: 1  LAYER: Texts|Summer sale", "ID: 2  PAGE: 1  LAYER: Texts|" + LongText, "ID: 4  PAGE: 1  LAYER: Texts|In a group" },
+            Assert.All(new[] { "[[tellevio-import id=\"1\"]]  PAGE: 1  LAYER: Texts|Summer sale", "[[tellevio-import id=\"2\"]]  PAGE: 1  LAYER: Texts|" + LongText, "[[tellevio-import id=\"4\"]]  PAGE: 1  LAYER: Texts|In a group" },
                 frame => Assert.Contains(frame + "|", string.Join("|", flyerWord) + "|"));
             // Paragraph text keeps its line break as a new paragraph.
             string[] posterWord = WordParagraphs(files[1] + ".docx");
             Assert.Equal(5, posterWord.Length);
-            Assert.Contains("ID: 8  PAGE: 1  LAYER: Texts|Mo|Fr", string.Join("|", posterWord));
+            Assert.Contains("[[tellevio-import id=\"8\"]]  PAGE: 1  LAYER: Texts|Mo|Fr", string.Join("|", posterWord));
             Assert.Equal(new[] { "Opening hours", "Mo\nFr" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[1] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
 
             // The per-export folders are removed, and the drawings are left as they were.

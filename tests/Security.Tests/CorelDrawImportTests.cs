@@ -5,6 +5,7 @@ using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
 using Tellevio.Base.MSWord;
 using Tellevio.CorelDraw.Base;
+using Tellevio.CorelDraw.Export;
 using Tellevio.CorelDraw.Import;
 using Tellevio.CorelDraw.Settings;
 using Xunit;
@@ -126,6 +127,31 @@ namespace Security.Tests
             ImportDocuments.ImportFilesWithText(Word(folder, "Sommerschlussverkauf"), app);
             Assert.Contains("FEHLER BEIM ERSTELLEN DER TEXTDATEI!", Report());
             Assert.Empty(Directory.GetDirectories(folder));
+        }
+
+        [Fact]
+        public void ExportedWordFileComesBackIntoTheDrawingOnceTranslated()
+        {
+            string folder = NewFolder();
+            string drawing = Path.Combine(folder, "flyer.cdr");
+            SettingsContainer.Instance.ExportNotEditable = false;
+            SettingsContainer.Instance.ExportOnlyFromLayer = false;
+            SettingsContainer.Instance.CreatePDFFile = false;
+            SettingsContainer.Instance.SaveSettingsCreateSubFolders = false;
+            dynamic app = CorelDraw_Tasks.StartCorelDraw();
+            ExportDocuments.ExportTextFrame(drawing, app);
+
+            // The translator's work on the exported Word file.
+            using (WordDocument word = new WordDocument(drawing + ".docx"))
+            {
+                word.Replace("Welcome", "Willkommen", true, true);
+                word.Save(drawing + ".docx", FormatType.Docx);
+            }
+            ImportDocuments.ImportFilesWithText(drawing + ".docx", app);
+
+            Dictionary<int, string> texts = SavedTexts(app, folder);
+            Assert.Equal("Willkommen", texts[4]);
+            Assert.Equal("Summer sale", texts[1]);
         }
     }
 }

@@ -271,7 +271,7 @@ namespace Tellevio.CorelDraw.Export
                     // Throws KeyNotFoundException for an RTF file not exported in this session;
                     // the catch below logs it and that file is skipped.
                     Tuple<int, int,string> info = infoDict[item.FullName];
-                    (TextframeBlock.LastSection.AddParagraph() as WParagraph).AppendText(string.Format("ID: {0}  PAGE: {1}  LAYER: {2}", info.Item1, info.Item2,info.Item3));
+                    (TextframeBlock.LastSection.AddParagraph() as WParagraph).AppendText(string.Format("[[tellevio-import id=\"{0}\"]]  PAGE: {1}  LAYER: {2}", info.Item1, info.Item2,info.Item3));
                     WParagraph k = TextframeBlock.LastParagraph;
                     if ((k.ChildEntities.LastItem) is WTextRange)
                     {
