@@ -55,6 +55,11 @@ namespace Tellevio.CorelDraw.UI
         }
 
         private string _Composer = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName, "Local Store");
+
+        /// <summary>
+        /// The licence file that SoftwareActivation loads and that the start checks.
+        /// </summary>
+        internal static string LicenseFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName, "license.dat");
         private string m_Parameter = Tellevio.CorelDraw.Language.Resources.General_ConfigFileName + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version?.ToString() + ".xml";
 
         public App()
@@ -67,7 +72,7 @@ namespace Tellevio.CorelDraw.UI
         {
             //Lizenz prüfen
             TellevioLicensing.LicensingTasks licensingTasks = new TellevioLicensing.LicensingTasks();
-            licensingTasks.VerifyLicense();
+            licensingTasks.VerifyLicense(LicenseFile);
             configFilePathComplete = Path.Combine(_Composer, m_Parameter);
             SetProgramLanguage();
             LoadSettingFile(e);

@@ -24,6 +24,7 @@ using Tellevio.CorelDraw.UI.TellevioViews;
 using Tellevio.CorelDraw.Wpf.Controls;
 using Tellevio.Licensing;
 using LanguageResources = Tellevio.CorelDraw.Language.Resources;
+using UIValues = Tellevio.CorelDraw.Models.UIValues;
 
 namespace Tellevio.CorelDraw.UI {
     public partial class MainWindow : TellevioWindow {
@@ -308,7 +309,7 @@ namespace Tellevio.CorelDraw.UI {
 
                 // The settings section is written only for the export task. An import run reports
                 // the header, start time and document count without it.
-                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextModifier)
+                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport)
                 {
                     // Output Format
                     if (SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly)
@@ -419,7 +420,7 @@ namespace Tellevio.CorelDraw.UI {
             // which the loop reads before the next file.
             CancelButton.Content = LanguageResources.Localize_MainWindow_CancelingProcess;
             CancelButton.IsEnabled = false;
-            m_Mapper.CancelAsync();
+            m_Mapper?.CancelAsync();
         }
 
         /// <summary>
@@ -459,8 +460,8 @@ namespace Tellevio.CorelDraw.UI {
             };
 
             // Can we run the task ?
-            if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextModifier ||
-                Settings.SelectedTaskValue == UIValues.TasksSelections.ImportText) {
+            if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport ||
+                Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport) {
                 // We need to start Corel prior to process something
                 filterApp = CorelDraw_Tasks.StartCorelDraw();
                 // Without a CorelDraw instance the worker is never started. The UI is restored
@@ -488,7 +489,7 @@ namespace Tellevio.CorelDraw.UI {
                     ReportExportEvent(importerTextframes, progressargs, worker, textTemplate2);
                 ImportTextCreation.TextframeProcessedImport += importHandler.Invoke;
 
-                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextModifier) {
+                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport) {
                     try {
                         // The lock is taken on the worker thread, never on the UI thread, so
                         // waiting for another instance does not freeze the window. A Mutex is
@@ -524,7 +525,7 @@ namespace Tellevio.CorelDraw.UI {
                     }
                     finally { if (lockCorelDrawProcess) { m_Publisher.ReleaseMutex(); } }
                     CountTotalReport();
-                } else if (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportText) {
+                } else if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport) {
                     try {
                         lockCorelDrawProcess = AcquireCorelDrawLock();
                         foreach (InputSelectedFileModel inputSelectedFileModel2 in SettingsContainer.Instance.FilesToProcess.Where(f => f.Selected))
@@ -549,11 +550,11 @@ namespace Tellevio.CorelDraw.UI {
 
                 reports.DateProcessEnd = DateTime.Now;
                 reports.AddText(Reporting.reportPath, string.Format(Environment.NewLine + LanguageResources.Localize_MainWindow_ProcessFinished, reports.DateProcessEnd), false, false, 0L, null);
-                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextModifier ||
-                    Settings.SelectedTaskValue == UIValues.TasksSelections.ImportText) {
+                if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport ||
+                    Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport) {
                     // CorelDraw is ended only for the two tasks that started it, matching the
                     // check before RunWorkerAsync.
-                    CorelDraw_Tasks.EndCorelDraw(filterApp);
+                    CorelDraw_Tasks.QuitApp(filterApp);
                     log_Predicate.Info("endCorelDraw - ended");
                 }
 
@@ -566,7 +567,7 @@ namespace Tellevio.CorelDraw.UI {
                 }
 
                 // Disposing and clearing m_Mapper inside its own DoWork leaves it null from here
-                // until the next start.
+                // until the next start, so a late Cancel finds no worker.
                 try {
                     if (m_Mapper == null) {
                         log_Predicate.Error("We dont have a BackgroundWorker");

@@ -57,20 +57,20 @@ public partial class WindowDocumentSelection : TellevioWindow
         var selectedValues = Enum.GetValues(typeof(ImportFileTypes))
                          .OfType<ImportFileTypes>()
                          .ToList();
-        // Only NotSet and CreateArchive produce a list. Any other task leaves ItemsSource null and
-        // the box empty.
+        // The box shows the file type that the task lists: drawings for the export, the export's
+        // Word files for the import.
         IEnumerable filteredSelection = null;
-        if (Settings.SelectedTaskValue == TasksSelections.NotSet)
+        if (Settings.SelectedTaskValue == TasksSelections.TextExport)
         {
-            filteredSelection = selectedValues.Where(v => v == ImportFileTypes.ShowAll);
+            filteredSelection = selectedValues.Where(v => v == ImportFileTypes.CDR);
         }
-        else if (Settings.SelectedTaskValue == TasksSelections.CreateArchive)
-            filteredSelection = selectedValues.Where(v => v == ImportFileTypes.ArchiveOnly);
+        else if (Settings.SelectedTaskValue == TasksSelections.TextImport)
+            filteredSelection = selectedValues.Where(v => v == ImportFileTypes.DOCX);
         InputFileTypesListBox.ItemsSource = filteredSelection;
         #endregion
 
-        #region Preflight-Button: only in NotSet-Task
-        if (Settings.SelectedTaskValue == TasksSelections.NotSet)
+        #region Preflight-Button: only in the export task
+        if (Settings.SelectedTaskValue == TasksSelections.TextExport)
         {
             PreflightBtn.Visibility = Visibility.Visible;
         }

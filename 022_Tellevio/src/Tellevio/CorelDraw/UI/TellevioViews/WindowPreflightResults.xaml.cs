@@ -118,7 +118,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews {
                     }
                     // The final text starts with Preflight_Done. OnlyProblemsCB_Changed relies on
                     // that prefix to rebuild the summary when the filter changes.
-                    Dispatcher.Invoke(() => ProgressText = $"{LanguageResources.Preflight_Done} · {string.Format(LanguageResources.Preflight_Summary, _Results.Count, _VisibleCount)}");
+                    Dispatcher.Invoke(() => ProgressText = $"{LanguageResources.Preflight_Done} · {Summary()}");
                 }, token);
             }
             catch (Exception ex) {
@@ -169,6 +169,11 @@ namespace Tellevio.CorelDraw.UI.TellevioViews {
             }
         }
 
+        /// <summary>
+        /// The files with problems, with warnings and without findings.
+        /// </summary>
+        private string Summary() => string.Format(LanguageResources.Preflight_Summary, _Results.Count(r => r.Status == PreflightStatus.Problem), _Results.Count(r => r.Status == PreflightStatus.Warning), _Results.Count(r => r.Status == PreflightStatus.OK));
+
         private void OnlyProblemsCB_Changed(object sender, RoutedEventArgs e) {
             // The checkbox events can fire during XAML loading, before the window is loaded.
             if (ResultsView == null || !IsLoaded) {
@@ -178,7 +183,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews {
             // While files are still being checked, the progress line is left unchanged. Only the
             // final summary is rewritten.
             if (!string.IsNullOrEmpty(ProgressText) && ProgressText.StartsWith(LanguageResources.Preflight_Done, StringComparison.Ordinal)) {
-                ProgressText = $"{LanguageResources.Preflight_Done} · {string.Format(LanguageResources.Preflight_Summary, _Results.Count, _VisibleCount)}";
+                ProgressText = $"{LanguageResources.Preflight_Done} · {Summary()}";
             }
         }
 

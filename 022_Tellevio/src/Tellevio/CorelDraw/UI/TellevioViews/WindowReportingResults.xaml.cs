@@ -52,7 +52,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 		private void BackBtn_Click(object sender, RoutedEventArgs e)
 		{
 			Close();
-			var main = new MainWindow();
+			var main = Application.Current.MainWindow;
 			if (!main.IsVisible)
 				main.Show();
 			if (main.WindowState == WindowState.Minimized)

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Tellevio.CorelDraw.Differentiation;
 using Tellevio.CorelDraw.Settings;
 using UIValues = Tellevio.CorelDraw.Models.UIValues;
 using Tellevio.CorelDraw.UI;
@@ -7,7 +6,6 @@ using Tellevio.CorelDraw.UI.Helper;
 using Tellevio.CorelDraw.UI.UIModels;
 using Tellevio.CorelDraw.UI.UserSettingsControls;
 using Tellevio.CorelDraw.Wpf.Controls;
-using Tellevio.Language.Desktop.Corel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,7 +33,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 		
 
 			//activate Subfolder Settings if Subfolder function is selected
-			if (Settings.SelectedTaskValue == UIValues.TasksSelections.ConvertToDifferentFileFormat) 
+			if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport) 
 			{
 				CreateSubfolderChkBox.Visibility = Visibility.Visible;
 				// The language grid and its buttons are shown here only if subfolder creation is
@@ -48,7 +46,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 			}
 
 			//Hide Subfolder-Settings if the import function is selected
-			if (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportFileFormats)  
+			if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport)  
 			{
 				// Hidden rather than Collapsed keeps the space of these rows in the layout.
 				CreateSubfolderChkBox.Visibility = Visibility.Hidden;

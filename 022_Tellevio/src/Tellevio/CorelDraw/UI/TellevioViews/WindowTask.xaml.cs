@@ -2,7 +2,6 @@ using Tellevio.CorelDraw.UI;
 using Tellevio.CorelDraw.UI.Helper;
 using Tellevio.CorelDraw.Settings;
 
-using Tellevio.CorelDraw.Differentiation;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -1,7 +1,5 @@
 using Tellevio.CorelDraw.UI;
 using Tellevio.CorelDraw.UI.Helper;
-using Tellevio.CorelDraw.PrinterDriver;
-using Tellevio.CorelDraw.Differentiation;
 using Tellevio.CorelDraw.Settings;
 using UIValues = Tellevio.CorelDraw.Models.UIValues;
 using System;
@@ -28,7 +26,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 			defaultvalue.IsExpanded = true;
 			
 			//Activate last viewed Menuitem
-			if (Settings.SelectedTaskValue == UIValues.TasksSelections.ConvertToDifferentFileFormat)
+			if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport)
 			{
  				// Selecting an item here already raises SelectedItemChanged, because the handler
  				// is wired in XAML. That loads the matching settings control while the window is
@@ -37,7 +35,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 				Exportvalue.IsSelected = true;
 			}
 
-			if (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportFileFormats)
+			if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport)
 			{
 				TreeViewItem Importvalue = (TreeViewItem)TaskSettingsTrv.Items[2];
 				Importvalue.IsSelected = true;
@@ -97,6 +95,8 @@ namespace Tellevio.CorelDraw.UI.TellevioViews
 					break;
 			}
 		}
+		public SettingsContainer Settings => SettingsContainer.Instance;
+
 		private void Closing_Windows(object sender, CancelEventArgs e)
 		{
 			((MainWindow)Application.Current.MainWindow).ShowInTaskbar = true;

@@ -74,7 +74,7 @@ public partial class LicenseTransfer : UserControl
             // UseShellExecute must be true for the string to open through its registered handler
             // instead of being run as an executable.
             Process.Start(new ProcessStartInfo(
-                string.Format("Localize_SoftwareActivation_TemplateMailLink",
+                string.Format(Tellevio.CorelDraw.Language.Resources.ResourceManager.GetString("Localize_SoftwareActivation_TemplateMailLink", Tellevio.CorelDraw.Language.Resources.Culture),
                     SettingsContainer.ActivationMail, SettingsContainer.Assemblyname,
                     SettingsContainer.Instance.DeactivationCode))
             { UseShellExecute = true });

@@ -50,7 +50,7 @@ namespace Tellevio.CorelDraw.UI.UserControlsAppSetings
             {
                 // UseShellExecute lets the mailto URI open the default mail client. Without it,
                 // Process.Start treats the string as a file to run.
-                Process.Start(new ProcessStartInfo(string.Format("mailto:{0}?Subject=Activation {1}&Body=Machine-ID:%0D%A{2}", SettingsContainer.ActivationMail, SettingsContainer.Assemblyname, SettingsContainer.Instance.SoftwareCodeakaHID)) { UseShellExecute = true });
+                Process.Start(new ProcessStartInfo(string.Format("mailto:{0}?Subject=Activation {1}&Body=Machine-ID:%0D%0A{2}", SettingsContainer.ActivationMail, SettingsContainer.Assemblyname, SettingsContainer.Instance.SoftwareCodeakaHID)) { UseShellExecute = true });
 
             }
             catch (Exception)
@@ -84,7 +84,7 @@ namespace Tellevio.CorelDraw.UI.UserControlsAppSetings
                 {
                     // The chosen file is always stored as license.dat in this app's folder under
                     // the machine-wide common application data, whatever its original name.
-                    var isCopied = TellevioHelpers.CopyFile2ComAppData(ofd.FileName, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName, "license.dat"), true);
+                    var isCopied = TellevioHelpers.CopyFile2ComAppData(ofd.FileName, App.LicenseFile, true);
 
                     if(!isCopied)
                     {

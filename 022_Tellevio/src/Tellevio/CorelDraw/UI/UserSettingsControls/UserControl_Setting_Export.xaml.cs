@@ -215,9 +215,9 @@ public partial class UserControl_Setting_Export : UserControl
     private void AddLayerToObservableListCollection(object sender)
     {
         var helper = sender as FrameworkElement;
-        // Only a sender named AddLayerSetButton updates the layer sets. Every other sender goes to
-        // the layer-name list, including either combo box through AddLayerKeyDown.
-        if (helper.Name == "AddLayerSetButton")
+        // The layer-set button and the layer-set combo box (through AddLayerKeyDown) update the
+        // layer sets. Every other sender goes to the layer-name list.
+        if (helper.Name == "AddLayerSetButton" || helper.Name == "LayerNameCmbLayerSet")
         {
             // Empty or whitespace-only text is not added. Duplicates are not checked, so the same
             // name can appear more than once.
