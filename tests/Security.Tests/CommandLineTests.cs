@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Security.Tests
 {
+    [Collection("Reporting")]
     public class CommandLineTests
     {
         [Fact]
