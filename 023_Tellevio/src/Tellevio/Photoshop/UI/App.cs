@@ -24,7 +24,7 @@ using Tellevio.Photoshop.Settings;
 
 namespace Tellevio.Photoshop.UI
 {
-    [LicenseProvider(typeof(Tellevio.Photoshop.UI.Licence))]
+    [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public partial class App : Application
     {
 
@@ -56,6 +56,11 @@ namespace Tellevio.Photoshop.UI
 
         }
 
+        /// <summary>
+        /// The licence file that SoftwareActivation copies in and the start loads.
+        /// </summary>
+        public static string LicenseFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName, "lic");
+
         private string proxy = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName,"config");
         private string message = Language.Resources.General_ConfigFileName + ((System.Reflection.Assembly.GetExecutingAssembly()).GetName().Version)?.ToString() + ".xml";
 
@@ -72,7 +77,7 @@ namespace Tellevio.Photoshop.UI
             m_Helper.Info("Application started");
 
             // Valide Lizenz vorhanden ?
-            new TellevioLicensing.LicensingTasks().VerifyLicense();
+            new TellevioLicensing.LicensingTasks().VerifyLicense(LicenseFile);
             
             // Pfad SETTING FILE COMPLETE
             // C:\ProgramData\Tellevio\Tellevio Toolbox Photoshop

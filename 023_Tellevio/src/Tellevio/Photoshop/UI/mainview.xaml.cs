@@ -24,6 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using LanguageResources = Tellevio.Photoshop.Language.Resources;
+using UIValues = Tellevio.Photoshop.Models.UIValues;
 
 namespace Tellevio.Photoshop.UI
 {
@@ -235,7 +236,7 @@ namespace Tellevio.Photoshop.UI
             // only when this run owns it. ReleaseMutex on a mutex the thread does not own throws.
             bool lockPhotoshopProcess = false;
 
-            if ((Settings.SelectedTaskValue == UIValues.TasksSelections.ExportXMLDOCXfromPhotoshop) || (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportXMLDOCXToPhotoshop))
+            if ((Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport) || (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport))
             {
                 // Photoshop is started on the UI thread before the worker begins, and only for
                 // export and import. For merge and split, filterApp stays null.
@@ -277,7 +278,7 @@ namespace Tellevio.Photoshop.UI
 
                     ObvoTra.AITextframeAttributesCreationImport.TextframeProcessedImport += Importer.Invoke;
 
-                    if (Settings.SelectedTaskValue == UIValues.TasksSelections.ExportXMLDOCXfromPhotoshop)
+                    if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport)
                     {
                         try
                         {
@@ -322,7 +323,7 @@ namespace Tellevio.Photoshop.UI
                         // counting from zero.
                         CountTotalReport();
                     }
-                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportXMLDOCXToPhotoshop)
+                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport)
                     {
                         try
                         {
@@ -356,7 +357,7 @@ namespace Tellevio.Photoshop.UI
 
                         CountTotalReport();
                     }
-                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.MergeXMLDOCXFiles)
+                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.MergeForDeeplTranslate)
                     {
                         MergeFilesHandler MergeFilesInDirectory = null!;
 
@@ -430,7 +431,7 @@ namespace Tellevio.Photoshop.UI
                             return;
                         }
                     }
-                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.SplitXMLDOCXFiles)
+                    else if (Settings.SelectedTaskValue == UIValues.TasksSelections.SplitAfterDeeplTranslate)
                     {
                         SplitFilesHandler? SplitFileinDoc = null;
 
@@ -476,7 +477,7 @@ namespace Tellevio.Photoshop.UI
                     reports.DateProcessEnd = DateTime.Now;
                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, String.Format(Environment.NewLine + LanguageResources.Localize_MainWindow_ProcessFinished, reports.DateProcessEnd), false);
 
-                    if ((Settings.SelectedTaskValue == UIValues.TasksSelections.ExportXMLDOCXfromPhotoshop) || (Settings.SelectedTaskValue == UIValues.TasksSelections.ImportXMLDOCXToPhotoshop))
+                    if ((Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport) || (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport))
                     {
                         // The quit call uses the same task test as the start call, so filterApp is
                         // non-null here.
@@ -649,7 +650,7 @@ namespace Tellevio.Photoshop.UI
             reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, String.Format(LanguageResources.Localize_MainWindow_TotalDoc, reports.NumberDocumentsTotal), true, false, 0);
             reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, $"{Environment.NewLine}", false);
 
-            if (Settings.SelectedTaskValue == UIValues.TasksSelections.ExportXMLDOCXfromPhotoshop)
+            if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextExport)
             {
                 if (Settings.OutputFormatXMLDOCXTextOnly)
                 {
@@ -745,8 +746,9 @@ namespace Tellevio.Photoshop.UI
             CancelButton.IsEnabled = false;
 
             // CancelAsync only sets CancellationPending. The work stops at the next per-file check
-            // in the task loops.
-            code.CancelAsync();
+            // in the task loops. DoWork sets code to null when it ends, so a click after that
+            // finds no run to cancel.
+            code?.CancelAsync();
         }
     }
 }

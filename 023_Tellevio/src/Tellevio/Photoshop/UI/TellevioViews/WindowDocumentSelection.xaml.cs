@@ -7,7 +7,7 @@ using Tellevio.Photoshop.Models.UIValues;
 using Tellevio.Photoshop.Settings;
 using Tellevio.Photoshop.UI.Helper;
 using Tellevio.Photoshop.UI.UIModels;
-using Tellevio.Photoshop.UI.Util;
+using static Tellevio.Photoshop.UI.Util.VisualTreeSearch;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,21 +47,21 @@ namespace Tellevio.Photoshop.UI.TellevioViews
 
             WindowHelper.CenterOnCurrentScreen(this);
             System.Collections.IEnumerable countries = null;
-            // Export allows psd only; Import and both Action tasks allow tif and tiff. Any other
+            // Export allows PSD only; Import, Merge and Split allow DOCX and XML. Any other
             // task leaves the type list empty.
-            if (Settings.SelectedTaskValue == TasksSelections.Photoshop_Export)
-                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.psd);
-            else if (Settings.SelectedTaskValue == TasksSelections.Photoshop_Import)
+            if (Settings.SelectedTaskValue == TasksSelections.TextExport)
+                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.PSD);
+            else if (Settings.SelectedTaskValue == TasksSelections.TextImport)
             {
-                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.tif || v == ImportFileTypes.tiff);
+                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.DOCX || v == ImportFileTypes.XML);
             }
-            else if (Settings.SelectedTaskValue == TasksSelections.Photoshop_Action|| Settings.SelectedTaskValue == TasksSelections.StandAlone_Action)
+            else if (Settings.SelectedTaskValue == TasksSelections.MergeForDeeplTranslate || Settings.SelectedTaskValue == TasksSelections.SplitAfterDeeplTranslate)
             {
-                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.tif || v == ImportFileTypes.tiff);
+                countries = Enum.GetValues(typeof(ImportFileTypes)).OfType<ImportFileTypes>().ToList().Where(v => v == ImportFileTypes.DOCX || v == ImportFileTypes.XML);
             }
 
             InputFileTypesListBox.ItemsSource = countries;
-            PreflightBtn.Visibility = Settings.SelectedTaskValue == TasksSelections.Photoshop_Export
+            PreflightBtn.Visibility = Settings.SelectedTaskValue == TasksSelections.TextExport
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             LeftArrowClicked += WindowTask_LeftArrowClicked;
@@ -268,8 +268,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews
 
             if (selectedFiles == null || selectedFiles.Count == 0)
             {
-                MessageBox.Show(this, Language.Resources.Preflight_NoFilesSelected,
-                    Language.Resources.Preflight_Title, MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show(this, Tellevio.Photoshop.Language.Resources.Preflight_NoFilesSelected,
+                    Tellevio.Photoshop.Language.Resources.Preflight_Title, MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }
 

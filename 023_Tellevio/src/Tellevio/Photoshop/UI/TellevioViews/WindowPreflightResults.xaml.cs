@@ -18,6 +18,7 @@ using Tellevio.Photoshop.Base;
 using Tellevio.Photoshop.Export.Preflight;
 using Tellevio.Photoshop.Language;
 using Tellevio.Photoshop.Wpf.Controls;
+using LanguageResources = Tellevio.Photoshop.Language.Resources;
 
 namespace Tellevio.Photoshop.UI.TellevioViews {
   /// <summary>
@@ -77,7 +78,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
         await Task.Run(() => {
           dynamic psApp = DocumentPreflight.StartPhotoshop();
           if (psApp == null) {
-            string message = Photoshop_Tasks.NotStartedMessage(Resources.Preflight_PhotoshopNotStarted);
+            string message = Photoshop_Tasks.NotStartedMessage(LanguageResources.Preflight_PhotoshopNotStarted);
             Dispatcher.Invoke(() => ProgressText = message);
             return;
           }
@@ -90,13 +91,13 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
             // Cancellation is checked only between files, so a file already being checked finishes
             // first.
             if (token.IsCancellationRequested) {
-              Dispatcher.Invoke(() => ProgressText = Resources.Preflight_Cancelled);
+              Dispatcher.Invoke(() => ProgressText = LanguageResources.Preflight_Cancelled);
               return;
             }
 
             string path = list[i];
             int index = i + 1;
-            Dispatcher.Invoke(() => ProgressText = string.Format(Resources.Preflight_Checking, index, list.Length, Path.GetFileName(path)));
+            Dispatcher.Invoke(() => ProgressText = string.Format(LanguageResources.Preflight_Checking, index, list.Length, Path.GetFileName(path)));
 
             PreflightFileResult result = DocumentPreflight.Check(psApp, path);
             Dispatcher.Invoke(() => {
@@ -105,12 +106,12 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
             });
           }
 
-          Dispatcher.Invoke(() => ProgressText = Resources.Preflight_Done + " " + string.Format(Resources.Preflight_Summary, results.Count, problemFiles));
+          Dispatcher.Invoke(() => ProgressText = LanguageResources.Preflight_Done + " " + string.Format(LanguageResources.Preflight_Summary, results.Count, problemFiles));
         }, token);
       } catch (Exception exc) {
         logger.Error("Preflight failed: " + exc);
         // After the await this runs back on the UI thread, so the property is set directly.
-        ProgressText = string.Format(Resources.Preflight_CheckFailed, exc.Message);
+        ProgressText = string.Format(LanguageResources.Preflight_CheckFailed, exc.Message);
       }
     }
 
@@ -138,8 +139,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
       if (ResultsView == null || !IsLoaded) { return; }
       UpdateSummaryAndSelection();
       // Rewrite the summary only after a finished run; progress, cancel and failure texts stay.
-      if (!string.IsNullOrEmpty(ProgressText) && ProgressText.StartsWith(Resources.Preflight_Done, StringComparison.Ordinal)) {
-        ProgressText = Resources.Preflight_Done + " " + string.Format(Resources.Preflight_Summary, results.Count, problemFiles);
+      if (!string.IsNullOrEmpty(ProgressText) && ProgressText.StartsWith(LanguageResources.Preflight_Done, StringComparison.Ordinal)) {
+        ProgressText = LanguageResources.Preflight_Done + " " + string.Format(LanguageResources.Preflight_Summary, results.Count, problemFiles);
       }
     }
 
@@ -152,8 +153,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
         // Fields are separated by ";", and text fields are quoted because paths and font lists may
         // contain it.
         csv.AppendLine(string.Join(";",
-          Resources.Preflight_ColFile, Resources.Preflight_ColLayers, Resources.Preflight_ColEmpty, Resources.Preflight_ColLocked,
-          Resources.Preflight_ColHidden, Resources.Preflight_ColOverset, Resources.Preflight_ColFonts, Resources.Preflight_ColSavedWith, Resources.Preflight_ColStatus, Resources.Preflight_ColIssues));
+          LanguageResources.Preflight_ColFile, LanguageResources.Preflight_ColLayers, LanguageResources.Preflight_ColEmpty, LanguageResources.Preflight_ColLocked,
+          LanguageResources.Preflight_ColHidden, LanguageResources.Preflight_ColOverset, LanguageResources.Preflight_ColFonts, LanguageResources.Preflight_ColSavedWith, LanguageResources.Preflight_ColStatus, LanguageResources.Preflight_ColIssues));
         foreach (PreflightFileResult r in results) {
           csv.AppendLine(string.Join(";",
             Csv(r.FilePath), r.TextLayers, r.Empty, r.Locked, r.Hidden, r.Overset,

@@ -38,8 +38,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             RightArrowClicked += WindowTask_RightArrowClicked;
 
             // Language Folder Settings
-            if ((Settings.SelectedTaskValue == TasksSelections.TaskSelections_Report_ExportOnly) ||
-                 (Settings.SelectedTaskValue == TasksSelections.TaskSelections_Report_ExportAndWordCount))
+            if ((Settings.SelectedTaskValue == TasksSelections.TextExport) ||
+                 (Settings.SelectedTaskValue == TasksSelections.TextExport))
             {
                 CreateSubfolderChkBox.Visibility = Visibility.Visible;
 
@@ -52,8 +52,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             }
 
 
-            if ((Settings.SelectedTaskValue == TasksSelections.TaskSelections_ReturnImport_Import) ||
-                 (Settings.SelectedTaskValue == TasksSelections.TaskSelections_ReturnImport_ImportAndWordCount))
+            if ((Settings.SelectedTaskValue == TasksSelections.TextImport) ||
+                 (Settings.SelectedTaskValue == TasksSelections.TextImport))
             {
                 CreateSubfolderChkBox.Visibility = Visibility.Hidden;
                 // No language Folder shown

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using Tellevio.Photoshop.Settings;
 using Tellevio.Photoshop.UI.Helper;
 using Tellevio.Photoshop.UI.UserSettingsControls;
 using Tellevio.Photoshop.Wpf.Controls;
@@ -31,11 +32,11 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             ((TreeViewItem)TaskSettingsTrv.Items[0]).IsExpanded = true;
 
             // Set the default selected TreeViewItem based on user settings.
-            if (Settings.SelectedTaskValue == Models.UIValues.TasksSelections.TaskSelections_Report_ExportOnly)
+            if (Settings.SelectedTaskValue == Models.UIValues.TasksSelections.TextExport)
             {
                 ((TreeViewItem)TaskSettingsTrv.Items[1]).IsSelected = true;
             }            
-            if (Settings.SelectedTaskValue == Models.UIValues.TasksSelections.TaskSelections_ReturnImport_Import)
+            if (Settings.SelectedTaskValue == Models.UIValues.TasksSelections.TextImport)
             {
                 ((TreeViewItem)TaskSettingsTrv.Items[2]).IsSelected = true;
             }
@@ -69,6 +70,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             WindowHelper.SetSize(window, width, height, left, top, windowState);
             window.ShowDialog();
         }
+
+        public SettingsContainer Settings => SettingsContainer.Instance;
 
         public void SwitchToFontMapping()
         {

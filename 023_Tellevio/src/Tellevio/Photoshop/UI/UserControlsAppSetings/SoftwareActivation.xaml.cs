@@ -86,9 +86,7 @@ public partial class SoftwareActivation : UserControl
             {
                 // CommonApplicationData is machine-wide, so the licence lands in a folder shared
                 // by all users.
-                var Loaded = TellevioHelpers.CopyFile2ComAppData(clickFileDialog.FileName, Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    SettingsContainer.ShortCompanyFolderName, SettingsContainer.ShortAppName, "lic"), true);
+                var Loaded = TellevioHelpers.CopyFile2ComAppData(clickFileDialog.FileName, App.LicenseFile, true);
 
                 if (!Loaded)
                 {

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Media;
+
+namespace Tellevio.Photoshop.UI.Util
+{
+    /// <summary>
+    /// Searches the elements that a control draws, such as the ScrollViewer inside a list.
+    /// </summary>
+    public static class VisualTreeSearch
+    {
+        /// <summary>
+        /// The first element of type T below parent, depth first; null when there is none.
+        /// </summary>
+        public static T FindVisualChild<T>(DependencyObject parent) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                T found = child as T ?? FindVisualChild<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+// The Photoshop program (023's App) names the built licensing copy's internal provider in its
+// [LicenseProvider] attribute.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("OblaNia")]
