@@ -26,10 +26,7 @@ namespace Security.Tests
 
         private static string NewDrawing()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cdrbase-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
+            string folder = TestFolder.WithReport("cdrbase");
             string file = Path.Combine(folder, "flyer.cdr");
             File.WriteAllText(file, Drawing);
             return file;

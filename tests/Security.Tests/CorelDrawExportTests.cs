@@ -32,10 +32,7 @@ namespace Security.Tests
         /// </summary>
         internal static string[] NewFolder(params (string Name, string Json)[] drawings)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cdrexport-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
+            string folder = TestFolder.WithReport("cdrexport");
             SettingsContainer.Instance.InputFolder = folder;
             SettingsContainer.Instance.CorelDrawVersion = CDRVersion.CorelDraw2024;
             SettingsContainer.Instance.ExportNotEditable = false;

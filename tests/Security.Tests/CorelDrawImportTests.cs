@@ -30,10 +30,7 @@ namespace Security.Tests
 
         private static string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cdrimport-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
+            string folder = TestFolder.WithReport("cdrimport");
             SettingsContainer.Instance.InputFolder = folder;
             SettingsContainer.Instance.CheckOverflowAfterImport = true;
             SettingsContainer.Instance.CreatePDFFileImport = false;

@@ -18,20 +18,13 @@ namespace Security.Tests
     [Collection("Reporting")]
     public class CorelDrawSettingsTests
     {
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "cdrsettings-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static string[] Listed(SettingsContainer settings, string folder) =>
             settings.FilesToProcess.Select(f => Path.GetRelativePath(folder, f.FilePath)).OrderBy(f => f).ToArray();
 
         [Fact]
         public void InputFolderListsTheFilesOfTheTaskWithAndWithoutSubfolders()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("cdrsettings");
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
             // The import lists the exported Word files (as its pattern names them) and selects only
             // those with their drawing beside them.
@@ -92,7 +85,7 @@ namespace Security.Tests
         [Fact]
         public void SettingsFileIsSavedAtExitAndLoadedAtStart()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("cdrsettings");
             string file = Path.Combine(folder, "TellevioSettings.xml");
             SettingsContainer settings = SettingsContainer.Instance;
             settings.ResetSettings2Default();

@@ -20,17 +20,10 @@ namespace Security.Tests
 {
     public class PdfTests
     {
-        static string NewFolder()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         [Fact]
         public void PdfSettingsListTheFilesOfTheTaskAndResetToDefaults()
         {
-            var dir = NewFolder();
+            var dir = TestFolder.New("pdf");
             Directory.CreateDirectory(Path.Combine(dir, "sub"));
             foreach (var name in new[] { "a.pdf", "b.png", "c.docx", "d.txt", "sub/e.pdf" })
                 File.WriteAllText(Path.Combine(dir, name), "");
@@ -60,12 +53,12 @@ namespace Security.Tests
         public void PdfSettingsFileRoundTrip()
         {
             var settings = SettingsContainer.Instance;
-            settings.OCRLanguageFolder = NewFolder();
+            settings.OCRLanguageFolder = TestFolder.New("pdf");
             settings.ProjectName = "Project 7";
             settings.PDFVersion = PDFVersion.Version1_4;
             settings.SelectedTaskValue = TasksSelections.PDF2PDFA;
             settings.OCRLanguagePackages.Add(new OCRLanguagePackagesforGriD { OCRLanguageName = "deu.traineddata", ActivateFolderOCR = true });
-            var file = Path.Combine(NewFolder(), "settings.xml");
+            var file = Path.Combine(TestFolder.New("pdf"), "settings.xml");
             Assert.True(TellevioXmlSerializer.Serialize(file, settings));
 
             var read = TellevioXmlSerializer.Deserialize<SettingsContainer>(file);

@@ -17,22 +17,10 @@ namespace Security.Tests
     /// stand-in, with the layer script TellevioPsText.jsx. The tasks write to the shared report.
     /// </summary>
     [Collection("Reporting")]
-    public class PhotoshopBaseTests
+    public class PhotoshopBaseTests : PhotoshopRun
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "psbase-" + Guid.NewGuid());
-
-        private readonly dynamic app;
-
-        public PhotoshopBaseTests()
+        public PhotoshopBaseTests() : base("psbase")
         {
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
-            // Touching the stand-in loads it, so that its ProgID answers.
-            PsApplication.InstalledFonts.Clear();
-            SettingsContainer.Instance.ResetSettings2Default();
-            SettingsContainer.Instance.PhotoshopVersion = PsVersion.Photoshop2022;
-            app = Photoshop_Tasks.StartPhotoshop();
         }
 
         private string NewDocument(string layers)

@@ -22,22 +22,11 @@ namespace Security.Tests
     /// longer than ten characters come out scrambled.
     /// </summary>
     [Collection("Reporting")]
-    public class PhotoshopExportTests
+    public class PhotoshopExportTests : PhotoshopRun
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "psexport-" + Guid.NewGuid());
-
-        private readonly dynamic app;
-
-        public PhotoshopExportTests()
+        public PhotoshopExportTests() : base("psexport")
         {
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
-            PsApplication.InstalledFonts.Clear();
-            SettingsContainer.Instance.ResetSettings2Default();
-            SettingsContainer.Instance.PhotoshopVersion = PsVersion.Photoshop2022;
             SettingsContainer.Instance.InputFolder = folder;
-            app = Photoshop_Tasks.StartPhotoshop();
         }
 
         private string Document(string name, string layers)

@@ -23,25 +23,14 @@ namespace Security.Tests
     /// import task calls it, against the Photoshop stand-in. The import writes to the shared report.
     /// </summary>
     [Collection("Reporting")]
-    public class PhotoshopImportTests
+    public class PhotoshopImportTests : PhotoshopRun
     {
         private const string Layout = "[{\"name\":\"Group\",\"layers\":[{\"name\":\"Body\",\"text\":\"Short\",\"font\":\"ArialMT\",\"size\":10,\"box\":[100,24]}]},"
             + "{\"name\":\"Photo\",\"kind\":\"psSmartObjectLayer\"},{\"name\":\"Title\",\"text\":\"Hello\",\"font\":\"ArialMT\",\"size\":24}]";
 
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "psimport-" + Guid.NewGuid());
-
-        private readonly dynamic app;
-
-        public PhotoshopImportTests()
+        public PhotoshopImportTests() : base("psimport")
         {
-            Directory.CreateDirectory(folder);
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
-            PsApplication.InstalledFonts.Clear();
-            SettingsContainer.Instance.ResetSettings2Default();
-            SettingsContainer.Instance.PhotoshopVersion = PsVersion.Photoshop2022;
             OverflowCheck.Clear();
-            app = Photoshop_Tasks.StartPhotoshop();
         }
 
         /// <summary>

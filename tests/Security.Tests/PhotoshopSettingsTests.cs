@@ -17,17 +17,10 @@ namespace Security.Tests
     [Collection("Reporting")]
     public class PhotoshopSettingsTests
     {
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "pset-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         [Fact]
         public void FilesToProcessFollowTheTaskAndTheExportedFiles()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("pset");
             foreach (string name in new[] { "a.psd", "b.psd", "a.psd.docx", "a.psd.xml", "c.psd.docx" })
                 File.WriteAllText(Path.Combine(folder, name), "");
             SettingsContainer settings = SettingsContainer.Instance;
@@ -50,7 +43,7 @@ namespace Security.Tests
         public void ResetGivesTheDefaultsAndKeepsTheBoundFontList()
         {
             SettingsContainer settings = SettingsContainer.Instance;
-            settings.InputFolder = NewFolder();
+            settings.InputFolder = TestFolder.New("pset");
             settings.SelectedTaskValue = TasksSelections.TextImport;
             settings.PhotoshopVersion = PsVersion.Photoshop2021;
             settings.PseudoTranslateExtraPercent = 80;
@@ -84,7 +77,7 @@ namespace Security.Tests
             settings.UseFontMappingOnImport = true;
             settings.FontMappings.Add(new FontMappingEntry { SearchFont = "ArialMT", ReplaceFont = "Helvetica" });
             settings.LanguageFolders.Add(new LanguageFoldersforGrid { ActivateFolder = true, LanguageFolders = "de" });
-            string file = Path.Combine(NewFolder(), "STC4Photoshop2022-Config.xml");
+            string file = Path.Combine(TestFolder.New("pset"), "STC4Photoshop2022-Config.xml");
 
             Assert.True(TellevioXmlSerializer.Serialize(file, settings));
             SettingsContainer loaded = TellevioXmlSerializer.Deserialize<SettingsContainer>(file);

@@ -16,13 +16,6 @@ namespace Security.Tests
     [Collection("Reporting")]
     public class WordTests
     {
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "word-" + Guid.NewGuid());
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static string[] Lines(string docx)
         {
             using WordprocessingDocument document = WordprocessingDocument.Open(docx, false);
@@ -32,7 +25,7 @@ namespace Security.Tests
         [Fact]
         public void ReportOfARunHoldsItsLinesAndTheCounts()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("word");
             TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "Report_P7.docx"));
             Assert.True(TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report"));
 
@@ -61,7 +54,7 @@ namespace Security.Tests
         [Fact]
         public void MergedDocxSplitsBackIntoItsFilesWithTheTranslation()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("word");
             string first = Path.Combine(folder, "a.docx"), second = Path.Combine(folder, "sub", "b.docx");
             Directory.CreateDirectory(Path.GetDirectoryName(second));
             // Files written elsewhere: a text in two runs and a table, and a plain paragraph.
@@ -101,7 +94,7 @@ namespace Security.Tests
         [Fact]
         public void ExportTableIsTheTableThatTheImportLooksFor()
         {
-            string folder = NewFolder();
+            string folder = TestFolder.New("word");
             string table = Path.Combine(folder, "t.docx"), plain = Path.Combine(folder, "p.docx");
             Assert.True(TellevioWordTasks.CreateWordDocWithTableExport(table, folder));
             Assert.True(TellevioWordTasks.CreateEmptyWordDoc(plain, "No table"));

@@ -17,14 +17,12 @@ namespace Security.Tests
         [Fact]
         public void MergedXmlFilesSplitBackIntoTheirFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "xml-" + Guid.NewGuid());
+            string folder = TestFolder.WithReport("xml");
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
             string first = Path.Combine(folder, "a.psd.xml");
             string second = Path.Combine(folder, "sub", "b.psd.xml");
             File.WriteAllText(first, "<?xml version=\"1.0\"?><TellevioXML><Text>one</Text></TellevioXML>");
             File.WriteAllText(second, "<?xml version=\"1.0\"?><TellevioXML><Text>two</Text></TellevioXML>");
-            TellevioWordTasks.CreateReportFilePath(Path.Combine(folder, "report.docx"));
-            TellevioWordTasks.CreateEmptyWordDoc(Reporting.reportPath, "Report");
 
             string merged = Path.Combine(Path.GetTempPath(), "merged-" + Guid.NewGuid() + ".xml");
             Assert.True(TellevioXMLMerge.CreateEmptyXML(merged, "Merged"));
@@ -39,8 +37,7 @@ namespace Security.Tests
 
             // The split writes each file to the input folder plus the path recorded at merge time,
             // joined with the Windows separator as the program does.
-            string output = Path.Combine(Path.GetTempPath(), "split-" + Guid.NewGuid());
-            Directory.CreateDirectory(output);
+            string output = TestFolder.New("split");
             Assert.True(TellevioXMLMerge.SplitDocumentsXML(merged, output));
             string one = File.ReadAllText(output + "\\" + first.Replace(folder, ""));
             Assert.Contains("<Text>one</Text>", one);
