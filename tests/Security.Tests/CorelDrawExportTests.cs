@@ -4,10 +4,8 @@ using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using Tellevio.Base.MSWord;
-using Tellevio.Base.XML;
 using Tellevio.CorelDraw.Base;
 using Tellevio.CorelDraw.Export;
-using Tellevio.CorelDraw.Models;
 using Tellevio.CorelDraw.Models.UIValues;
 using Tellevio.CorelDraw.Settings;
 using Xunit;
@@ -22,8 +20,6 @@ namespace Security.Tests
     [Collection("Reporting")]
     public class CorelDrawExportTests
     {
-        internal const string Marker = "<scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section__scramble_section>";
-
         private static readonly string LongText = string.Concat(Enumerable.Repeat("Sommerschlussverkauf in allen Filialen. ", 8));
 
         /// <summary>
@@ -85,7 +81,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ExportWritesXmlAndDocxOfEachDocument()
+        public void ExportWritesTheDocxOfEachDocument()
         {
             string[] files = NewFolder(
                 ("flyer.cdr", Drawing(Frame(1, "Summer sale"), Frame(2, LongText), "{\"staticID\":3,\"type\":7,\"shapes\":[" + Frame(4, "In a group") + "]}",
@@ -98,20 +94,9 @@ namespace Security.Tests
             // One event a text frame, before it is counted; each document counts from zero.
             Assert.Equal(new[] { (0, 5), (1, 5), (2, 5), (3, 5), (4, 5), (0, 2), (1, 2) }, progress);
 
-            PSDocumentAttribute flyer = TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml");
-            Assert.Equal("flyer.cdr", flyer.AIDocumentName);
-            // Hidden and locked frames are left out; a text of the marker's length or more comes out
-            // scrambled, the shorter ones as they are.
-            Assert.Equal(new long[] { 1, 2, 4 }, flyer.AITextFrames.Select(f => f.TFId));
-            Assert.Equal("Summer sale", flyer.AITextFrames[0].ArtlayerContent);
-            Assert.Equal("In a group", flyer.AITextFrames[2].ArtlayerContent);
-            string scrambled = flyer.AITextFrames[1].ArtlayerContent;
-            Assert.Equal(LongText.Length, scrambled.Length);
-            Assert.Contains(Marker, scrambled);
-            Assert.NotEqual(LongText, scrambled);
-            Assert.Equal("Texts", flyer.AITextFrames[0].LayerName);
-
-            // Each frame under its header; the frames follow their files' write times, which may tie.
+            // Each frame under its header, hidden and locked frames left out; the frames follow their
+            // files' write times, which may tie. No XML file is written beside the drawing.
+            Assert.False(File.Exists(files[0] + ".xml"));
             string[] flyerWord = WordParagraphs(files[0] + ".docx");
             Assert.Equal(6, flyerWord.Length);
             Assert.All(new[] { "[[tellevio-import id=\"1\"]]  PAGE: 1  LAYER: Texts|Summer sale", "[[tellevio-import id=\"2\"]]  PAGE: 1  LAYER: Texts|" + LongText, "[[tellevio-import id=\"4\"]]  PAGE: 1  LAYER: Texts|In a group" },
@@ -120,7 +105,6 @@ namespace Security.Tests
             string[] posterWord = WordParagraphs(files[1] + ".docx");
             Assert.Equal(5, posterWord.Length);
             Assert.Contains("[[tellevio-import id=\"8\"]]  PAGE: 1  LAYER: Texts|Mo|Fr", string.Join("|", posterWord));
-            Assert.Equal(new[] { "Opening hours", "Mo\nFr" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[1] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
 
             // The per-export folders are removed, and the drawings are left as they were.
             Assert.Empty(Directory.GetDirectories(SettingsContainer.Instance.InputFolder));
@@ -141,11 +125,13 @@ namespace Security.Tests
 
             Export(CorelDraw_Tasks.StartCorelDraw(), files);
 
-            Assert.Equal(new[] { "Hidden frame", "Locked frame" }, TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml").AITextFrames.Select(f => f.ArtlayerContent));
+            string[] word = WordParagraphs(files[0] + ".docx");
+            Assert.Contains("Hidden frame", word);
+            Assert.Contains("Locked frame", word);
             // The PDF and the Word file go into the active language folder only.
             string folder = SettingsContainer.Instance.InputFolder;
             Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(folder, "de", "flyer.pdf")));
-            Assert.Equal(WordParagraphs(files[0] + ".docx"), WordParagraphs(Path.Combine(folder, "de", "flyer.cdr.docx")));
+            Assert.Equal(word, WordParagraphs(Path.Combine(folder, "de", "flyer.cdr.docx")));
             Assert.Equal(new[] { Path.Combine(folder, "de") }, Directory.GetDirectories(folder));
             SettingsContainer.Instance.LanguageFolders.Clear();
         }
@@ -158,26 +144,9 @@ namespace Security.Tests
 
             Export(app, files[0], files[0] + ".missing");
 
-            // A drawing without text frames gets an empty XML and no Word file; a missing one gets
-            // neither.
-            Assert.Empty(TellevioXmlSerializer.Deserialize<PSDocumentAttribute>(files[0] + ".xml").AITextFrames);
+            // Neither a drawing without text frames nor a missing one gets a Word file.
             Assert.False(File.Exists(files[0] + ".docx"));
-            Assert.False(File.Exists(files[0] + ".missing.xml"));
-        }
-
-        [Fact]
-        public void ScrambleKeepsShortTextsAndHidesPartOfLongOnes()
-        {
-            Assert.Equal("Ten chars!", ScrambleText.Scramble("Ten chars!"));
-            string justShort = new string('a', Marker.Length - 1);
-            Assert.Equal(justShort, ScrambleText.Scramble(justShort));
-
-            string text = string.Concat(Enumerable.Range(0, 300).Select(i => (char)('a' + i % 26)));
-            string scrambled = ScrambleText.Scramble(text);
-            // The marker takes the place of the text's first characters, so the length stays.
-            Assert.Equal(text.Length, scrambled.Length);
-            int at = scrambled.IndexOf(Marker, StringComparison.Ordinal);
-            Assert.Equal(text.Substring(Marker.Length), scrambled.Remove(at, Marker.Length));
+            Assert.False(File.Exists(files[0] + ".missing.docx"));
         }
 
         [Fact]

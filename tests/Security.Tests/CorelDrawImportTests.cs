@@ -127,6 +127,19 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ImportWithCreatePdfWritesThePdfOfTheImportedDrawing()
+        {
+            string folder = NewFolder();
+            SettingsContainer.Instance.CreatePDFFileImport = true;
+            string file = Word(folder, "[[tellevio-import id=\"1\"]]", "Sommerschlussverkauf");
+
+            ImportDocuments.ImportFilesWithText(file, CorelDraw_Tasks.StartCorelDraw());
+
+            SettingsContainer.Instance.CreatePDFFileImport = false;
+            Assert.Contains("Sommerschlussverkauf", File.ReadAllText(Path.ChangeExtension(file, ".pdf")));
+        }
+
+        [Fact]
         public void ExportedWordFileComesBackIntoTheDrawingOnceTranslated()
         {
             string folder = NewFolder();

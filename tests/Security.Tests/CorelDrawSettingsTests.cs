@@ -52,6 +52,21 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AFolderChangeAnnouncesTheFileListThatTheDocumentSelectionReads()
+        {
+            SettingsContainer settings = SettingsContainer.Instance;
+            settings.ResetSettings2Default();
+            List<string> changed = new List<string>();
+            PropertyChangedEventHandler listener = (sender, e) => changed.Add(e.PropertyName);
+            settings.PropertyChanged += listener;
+            settings.InputFolder = TestFolder.New("cdrsettings");
+            settings.PropertyChanged -= listener;
+
+            // WindowDocumentSelection binds its list anew on this name.
+            Assert.Contains(nameof(SettingsContainer.FilesToProcess), changed);
+        }
+
+        [Fact]
         public void ResetSettings2DefaultRestoresTheDefaultsAndAnnouncesBaseProperties()
         {
             SettingsContainer settings = SettingsContainer.Instance;

@@ -216,7 +216,7 @@ namespace Tellevio.CorelDraw.Settings
 					OnPropertyChanged("InputFolder");
 					SetFilesToProcess();
 					// Raised after the rescan, once the collection has been filled.
-					OnPropertyChanged("FilesToProcessCount");
+					OnPropertyChanged("FilesToProcess");
 				}
 			}
 		}
@@ -234,7 +234,7 @@ namespace Tellevio.CorelDraw.Settings
 					_inputExtensions = value;
 					OnPropertyChanged("InputExtensions");
 					SetFilesToProcess();
-					OnPropertyChanged("FilesToProcessCount");
+					OnPropertyChanged("FilesToProcess");
 				}
 			}
 		}
@@ -252,7 +252,7 @@ namespace Tellevio.CorelDraw.Settings
 					_inputIncludeSubdirectories = value;
 					OnPropertyChanged("InputIncludeSubdirectories");
 					SetFilesToProcess();
-					OnPropertyChanged("FilesToProcessCount");
+					OnPropertyChanged("FilesToProcess");
 				}
 			}
 		}
@@ -268,8 +268,8 @@ namespace Tellevio.CorelDraw.Settings
 			{
 				_filesToProcess = value;
 				// Fires when the new empty collection is assigned, before any items are added.
-				// Callers that fill it raise the count again afterwards.
-				OnPropertyChanged("FilesToProcessCount");
+				// Callers that fill it raise it again afterwards.
+				OnPropertyChanged("FilesToProcess");
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace Tellevio.CorelDraw.Import
     {
         public const string DOCXextension = ".docx";
         public const string XMLextension = ".xml";
-        public const string AttributName = "PSDocumentAttribute";
+        public const string AttributName = "TellevioXML";
         public const string CellValueName = "Text";
         /// <summary>
         /// Word's end-of-cell mark, which a cell's text may still carry, is dropped.

@@ -128,8 +128,8 @@ namespace Tellevio.CorelDraw.Export
         private bool baseHelper;
         /// <summary>
         /// Walks every page and text shape, unhides and unlocks shapes as the settings allow, and
-        /// exports each selected shape to RTF, keeping its text for the XML file written at the end;
-        /// any exception aborts the whole export and returns false.
+        /// exports each selected shape to RTF; any exception aborts the whole export and returns
+        /// false.
         /// </summary>
         public bool CreateExportContent(object filteredDoc,string filePath)
         {
@@ -231,7 +231,6 @@ namespace Tellevio.CorelDraw.Export
                                         dynamic export = document.ExportEx(absolutePath, VGCore.cdrFilter.cdrRTF, VGCore.cdrExportRange.cdrSelection, null, null);
                                         CountingTextframes.NumberRTFilesExported++;
                                         infoDict[absolutePath] = new Tuple<int, int, string>(shape.StaticID, pagenumber,shape.Layer.Name);
-                                        AddExportFrame(shape);
                                         // Finish is called on both paths; a dialog, if present, is
                                         // shown first.
                                         if (export.HasDialog)
@@ -251,7 +250,7 @@ namespace Tellevio.CorelDraw.Export
                         }
                     }
                 }
-                return SaveExportXml(filePath);
+                return true;
             }
             catch (Exception)
             {

@@ -324,7 +324,7 @@ namespace Tellevio.CorelDraw.UI {
                         reports.AddText(Reporting.reportPath,string.Format(LanguageResources.Localize_MainWindow_OutputFormat, LanguageResources.LOC_Setting_Export_XMLTags));
                         reports.AddText(Reporting.reportPath, string.Format(Environment.NewLine));
                     }
-                    else if (SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly)
+                    else if (SettingsContainer.Instance.OutputFormatXMLDOCX)
                     {
                         reports.AddText(Reporting.reportPath, string.Format(Environment.NewLine));
                         reports.AddText(Reporting.reportPath,string.Format(LanguageResources.Localize_MainWindow_OutputFormat, LanguageResources.LOC_Setting_Export_DocxXMLTags));
