@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using ObvoTra;
@@ -99,6 +100,31 @@ namespace Security.Tests
             // A document that doesn't open leaves no output.
             ExportDocuments.ExportPhotoshopDocument(Path.Combine(folder, "missing.psd"), app);
             Assert.False(File.Exists(Path.Combine(folder, "missing.psd.xml")));
+        }
+
+        [Fact]
+        public void FormattedExportIsTranslatedAndImportedBack()
+        {
+            SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly = false;
+            SettingsContainer.Instance.OutputFormatXMLDOCX = true;
+            string psd = Document("formatted", "[{\"name\":\"Title\",\"text\":\"Hello\\rWorld\",\"font\":\"ArialMT\",\"size\":24},"
+                + "{\"name\":\"Group\",\"layers\":[{\"name\":\"Body\",\"text\":\"Short\",\"font\":\"ArialMT\",\"size\":10,\"box\":[100,24]}]}]");
+
+            ExportDocuments.ExportPhotoshopDocument(psd, app);
+
+            // A paragraph of a layer is a run in the XML and a row in the DOCX.
+            Assert.Equal(new[] { "Hello|World", "Short" }, Frames(psd).Select(f => string.Join("|", f.TextframeParagraphs.SelectMany(p => p.ParagraphText).Select(c => c.Value))));
+            Assert.Equal(new[] { new[] { "ID", "Text" }, new[] { "1", "Hello" }, new[] { "2", "World" }, new[] { "3", "Short" } }, Rows(psd + ".docx"));
+
+            using (WordprocessingDocument docx = WordprocessingDocument.Open(psd + ".docx", true))
+                foreach (Text text in docx.MainDocumentPart.Document.Body.Descendants<Text>())
+                    text.Text = text.Text.Replace("Hello", "Hallo").Replace("World", "Welt").Replace("Short", "Kurz");
+            ImportDocuments.ImportDocument(psd + ".docx", app);
+
+            JsonElement layers = JsonDocument.Parse(File.ReadAllText(psd)).RootElement.GetProperty("layers");
+            Assert.Equal("Hallo\rWelt", layers[0].GetProperty("text").GetString());
+            JsonElement body = layers[1].GetProperty("layers")[0];
+            Assert.Equal(("Kurz", 100), (body.GetProperty("text").GetString(), body.GetProperty("box")[0].GetInt32()));
         }
 
         [Fact]

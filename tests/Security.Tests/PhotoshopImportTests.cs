@@ -144,6 +144,17 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ChosenTextLanguageIsSetOnTheImportedLayers()
+        {
+            SettingsContainer.Instance.TextLanguageOnImport = "standardGermanLanguage";
+            string psd = Exported(Layout, (1, "Title", "Hallo"), (2, "Body", "Kurz"));
+
+            ImportDocuments.ImportDocument(psd + ".xml", app);
+
+            Assert.Equal(new[] { "standardGermanLanguage", "standardGermanLanguage" }, Saved(psd).Values.Where(l => l.TryGetProperty("text", out _)).Select(l => l.GetProperty("language").GetString()));
+        }
+
+        [Fact]
         public void PseudoTranslationIsSavedBesideTheDocument()
         {
             SettingsContainer.Instance.PseudoTranslateOnImport = true;

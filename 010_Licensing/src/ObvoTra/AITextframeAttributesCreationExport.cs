@@ -33,6 +33,8 @@ namespace ObvoTra {
 
         public static string parentLayer;
         public static int artLayerID;
+        /// <summary>The layer script's read of the document, for the formatted formats; null for text only.</summary>
+        private static List<PsTextLayerDto> textLayers;
         Reporting setterManager;
         private static int _ResolverManager;
         private ConcurrentDictionary<int, List<TextFrameAttributes>> _StubManager;
@@ -45,9 +47,11 @@ namespace ObvoTra {
         /// Calls methods to iterate all layers in Document
         /// </summary>
         /// <param name="filteredDoc">Photoshop document open ready to get used</param>
+        /// <param name="filterApp">Photoshop, which runs the layer script for the formatted formats</param>
         /// <returns>True for successful export of content</returns>
-        public bool CreateExportContent(dynamic filteredDoc, string filePath) {
+        public bool CreateExportContent(dynamic filteredDoc, string filePath, dynamic filterApp) {
             TotalLayersWithText = new ConcurrentDictionary<int, List<TextFrameAttributes>>();
+            textLayers = SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly ? null : PhotoshopTextScript.ReadTextLayers(filterApp, filteredDoc)?.Layers;
             CountPSArtlayers countPSArtlayers = new CountPSArtlayers();
             // The total is counted up front so every progress event can report its position
             // against a fixed total.
@@ -135,14 +139,22 @@ namespace ObvoTra {
                 textFrameAttributes.ArtlayerFont = oArtLayer.TextItem.Font;
                 textFrameAttributes.ArtlayerFontSize = oArtLayer.TextItem.Size;
 
-                // A list is returned only when the text-only output setting is on. Otherwise the
-                // result is null, which callers treat the same as a failed read.
-                if (SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly) {
-                    textFrameAttributesReturnValue.Add(textFrameAttributes);
-                    return textFrameAttributesReturnValue;
+                // The formatted formats take the frame, with its paragraphs and runs, from the layer
+                // script's read. A layer that the script could not read gives null, which callers
+                // treat as a failed read.
+                if (!SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly) {
+                    long layerId = Convert.ToInt64(((dynamic)oArtLayer).Id);
+                    PsTextLayerDto layer = textLayers?.FirstOrDefault(l => l.Id == layerId && string.IsNullOrEmpty(l.Error));
+                    if (layer == null)
+                        return null;
+                    textFrameAttributes = PhotoshopTextScript.ToTextFrame(layer, artLayerID);
+                    textFrameAttributes.ArtlayerContent = ScrambleText.Scramble(textFrameAttributes.ArtlayerContent);
+                    foreach (CharAttributes run in textFrameAttributes.TextframeParagraphs.SelectMany(p => p.ParagraphText))
+                        run.Value = ScrambleText.Scramble(run.Value);
                 }
 
-                return null;
+                textFrameAttributesReturnValue.Add(textFrameAttributes);
+                return textFrameAttributesReturnValue;
             } catch (Exception ex) {
                 // A text layer whose contents are empty still yields one entry, holding whatever
                 // fields were set before the exception, so empty frames keep their ID.

@@ -139,6 +139,12 @@ namespace ObvoTra
 
                 }
 
+                // A chosen text language is set on the layers written by a text-only import; the
+                // formatted import writes it with each run.
+                if (importTextOnlyFlag && TextLanguages.ImportLanguage != null)
+                {
+                    PhotoshopTextScript.SetTextLanguage(filterApp, filteredDoc, tfIdByLayerId.Keys.ToList(), TextLanguages.ImportLanguage);
+                }
                 FontMapping.FinishImport();
                 if (textsBefore != null)
                 {
@@ -195,8 +201,8 @@ namespace ObvoTra
 
                     #region import plain text without attributes only
 
-                    // When importTextOnly is false, nothing is written to the layer and the method
-                    // returns true.
+                    // When importTextOnly is false, the frame's paragraphs and runs are written
+                    // through the layer script (see the else branch below).
                     if (importTextOnly)
                     {
                         try
@@ -245,6 +251,18 @@ namespace ObvoTra
 
                         #endregion
 
+                    }
+                    else
+                    {
+                        long layerId = Convert.ToInt64(((dynamic)oArtLayer).Id);
+                        PsWriteResultDto written = PhotoshopTextScript.WriteTextLayers(illuApp, illuDoc, new List<PsWriteLayerDto> { PhotoshopTextScript.ToWriteLayer(TextFrameAttributes, layerId, SettingsContainer.Instance.ChangeFontSizeWhenImporting, SettingsContainer.Instance.ChangeParagraphOrPointText) });
+                        if (written == null || !written.Layers.All(l => l.Ok))
+                        {
+                            Reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.ImportErrorTF + artLayerID.ToString() + Environment.NewLine, false, false, 0, null);
+                            return false;
+                        }
+                        tfIdByLayerId[layerId] = artLayerID;
+                        Reporting.CountText(string.Join(" ", TextFrameAttributes.TextframeParagraphs.SelectMany(p => p.ParagraphText).Select(c => c.Value)));
                     }
 
                 }
