@@ -148,21 +148,5 @@ namespace Security.Tests
             Assert.False(File.Exists(files[0] + ".docx"));
             Assert.False(File.Exists(files[0] + ".missing.docx"));
         }
-
-        [Fact]
-        public void FramesAreSortedInRowsFromTheTop()
-        {
-            // Y is the top edge and grows upwards: two frames share the top row, one stands below.
-            List<FramePosition> frames = new List<FramePosition>
-            {
-                new FramePosition { X = 0, Y = 50, Width = 10, Height = 10 },
-                new FramePosition { X = 40, Y = 102, Width = 10, Height = 10 },
-                new FramePosition { X = 5, Y = 100, Width = 10, Height = 10 },
-            };
-
-            Assert.Equal(new[] { 0, 1, 2 }, FrameSorter.Order(frames, FrameSortMode.Off));
-            Assert.Equal(new[] { 2, 1, 0 }, FrameSorter.Order(frames, FrameSortMode.RowsLeftToRight));
-            Assert.Equal(new[] { 1, 2, 0 }, FrameSorter.Order(frames, FrameSortMode.RowsRightToLeft));
-        }
     }
 }

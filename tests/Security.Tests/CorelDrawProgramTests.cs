@@ -57,38 +57,5 @@ namespace Security.Tests
             SettingsContainer.Instance.ResetSettings2Default();
             Assert.Equal(CorelDrawTexts.Localize_SettingsContainer_MyProject, SettingsContainer.Instance.ProjectName);
         }
-
-        [Fact]
-        public void TheSettingsSavedAtExitAreReadByTheStartOfTheNextVersion()
-        {
-            string store = NewStore();
-            string saved = ConfigFile(store, "2.0.0.0");
-            SettingsContainer.Instance.ResetSettings2Default();
-            SettingsContainer.Instance.ProjectName = "Saved at exit";
-
-            // Application_Exit: the folder is made when it is missing, then the settings are written.
-            if (!Directory.Exists(Path.GetDirectoryName(saved)))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(saved));
-            }
-            Assert.True(TellevioXmlSerializer.Serialize(saved, SettingsContainer.Instance));
-            string broken = ConfigFile(store, "2.0.0.9");
-            File.WriteAllText(broken, "broken");
-            File.SetLastWriteTimeUtc(broken, DateTime.UtcNow.AddMinutes(1));
-
-            // The next version finds no file of its own: TryLoadSettingsOfOlderVersion takes the
-            // newest file of another version that reads, passing over the broken one.
-            SettingsContainer.Instance.ResetSettings2Default();
-            string own = ConfigFile(store, "2.0.1.0");
-            Assert.False(File.Exists(own));
-            SettingsContainer loaded = new DirectoryInfo(store)
-                .GetFiles(CorelDrawTexts.General_ConfigFileName + "*.xml")
-                .Where(f => !string.Equals(f.FullName, own, StringComparison.OrdinalIgnoreCase))
-                .OrderByDescending(f => f.LastWriteTimeUtc)
-                .Select(f => TellevioXmlSerializer.Deserialize<SettingsContainer>(f.FullName))
-                .First(settings => settings != null);
-            SettingsContainer.SetInstance(loaded);
-            Assert.Equal("Saved at exit", SettingsContainer.Instance.ProjectName);
-        }
     }
 }

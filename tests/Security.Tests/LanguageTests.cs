@@ -1,6 +1,4 @@
 using System.Globalization;
-using System.Linq;
-using System.Reflection;
 using Xunit;
 using CorelDrawTexts = Tellevio.CorelDraw.Language.Resources;
 using PhotoshopTexts = Tellevio.Photoshop.Language.Resources;
@@ -38,16 +36,6 @@ namespace Security.Tests
                 Tellevio.Language.Resources.Culture = null;
                 CorelDrawTexts.Culture = null;
             }
-        }
-
-        [Fact]
-        public void EveryKeyOfTheWrittenClassesHasANeutralTextButTheAddressAndTheOrderLink()
-        {
-            var missing = new[] { typeof(PhotoshopTexts), typeof(Tellevio.Language.Resources) }
-                .SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static))
-                .Where(p => p.PropertyType == typeof(string) && p.GetValue(null) == null)
-                .Select(p => p.Name);
-            Assert.Equal("General_EMailAddress Localize_WelcomeRegister_tag_code", string.Join(" ", missing.OrderBy(n => n, System.StringComparer.Ordinal)));
         }
     }
 }

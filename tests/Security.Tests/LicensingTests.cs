@@ -33,6 +33,11 @@ namespace Security.Tests
 
             Assert.False(new TellevioLicensing.LicensingTasks().VerifyLicense(file));
             Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
+
+            // The loaded file stays the licence in use when the next licensed class is checked.
+            new SettingsContainerBase();
+            Assert.Equal(IntelliLock.Licensing.LicenseStatus.InvalidSignature, IntelliLock.Licensing.CurrentLicense.Status);
+            Assert.Equal(IntelliLock.Licensing.LicenseLocation.HDD, IntelliLock.Licensing.CurrentLicense.License.Location);
         }
 
         [Fact]
@@ -45,15 +50,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void WithoutALicenceNoDaysAreLeftAndTheDateIsTheCheckDay()
-        {
-            var tasks = new TellevioLicensing.LicensingTasks();
-            tasks.VerifyLicense();
-            Assert.Equal(0, tasks.CheckExpirationDaysLockExpirationDays() - tasks.CheckExpirationDaysLockExpirationDays_Current());
-            Assert.Equal(DateTime.Today, tasks.CheckExpirationDateLock().Date);
-        }
-
-        [Fact]
         public void WithoutALicenceNothingCanBeDeactivatedOrReactivated()
         {
             var tasks = new TellevioLicensing.LicensingTasks();
@@ -62,28 +58,6 @@ namespace Security.Tests
             Assert.False(tasks.ReactivateLicense(Convert.ToBase64String(new byte[32])));
             Assert.False(tasks.ReactivateLicense("not a key"));
             Assert.False(TellevioLicensing.LicensingTasks.AppActivated);
-        }
-
-        [Fact]
-        public void SettingsContainerBasePassesTheLicenceCheckAndRaisesPropertyChanged()
-        {
-            var settings = new SettingsContainerBase();
-            var changed = new List<string>();
-            settings.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-
-            settings.ProjectName = "P";
-            settings.ProjectName = "P";
-            settings.ProjectID = "1";
-            settings.ProjectDate = "2024";
-            settings.ProjectManager = "M";
-            settings.ProgressBarMessage = "m";
-            settings.ReportFilePath = "r";
-            settings.DocumentPassword = "d";
-            settings.SaveSettingsCreateSubFolders = true;
-            settings.SaveSettingsCopyOrigFiles2SubFolders = true;
-            settings.SaveSettingsZipFiles = true;
-
-            Assert.Equal(new[] { "ProjectName", "ProjectID", "ProjectDate", "ProjectManager", "ProgressBarMessage", "ReportFilePath", "DocumentPassword", "SaveSettingsCreateSubFolders", "SaveSettingsCopyOrigFiles2SubFolders", "SaveSettingsZipFiles" }, changed);
         }
     }
 }

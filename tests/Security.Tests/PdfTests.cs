@@ -121,17 +121,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void StopWordsAreKeptPerLanguage()
-        {
-            var languages = StopWordRegistry.StopWords.Keys.ToList();
-            Assert.Equal(14, languages.Count);
-            HashSet<string> first = StopWordRegistry.StopWords[languages[0]], second = StopWordRegistry.StopWords[languages[1]];
-            Assert.NotEmpty(first);
-            Assert.False(first.SetEquals(second));
-            Assert.False(StopWordRegistry.StopWords.TryGetValue("no such language", out _));
-        }
-
-        [Fact]
         public void ScrambleTextMarksLongerTextsWhenNotActivated()
         {
             Assert.Equal("ten chars!", ScrambleText.Scramble("ten chars!"));

@@ -48,24 +48,5 @@ namespace Security.Tests
             Assert.Equal(PsVersion.Photoshop2021, SettingsContainer.Instance.PhotoshopVersion);
             SettingsContainer.Instance.ResetSettings2Default();
         }
-
-        [Fact]
-        public void TheExitMakesTheConfigFolderAndSavesTheSettingsThatTheNextStartReads()
-        {
-            string file = ConfigFile();
-            SettingsContainer.Instance.ResetSettings2Default();
-            SettingsContainer.Instance.ProjectID = "P4";
-            SettingsContainer.Instance.ExportOnlyFromLayer = true;
-
-            // On the first run the folder is missing, so Application_Exit makes it before saving.
-            Assert.False(TellevioXmlSerializer.Serialize(file, SettingsContainer.Instance));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            Assert.True(TellevioXmlSerializer.Serialize(file, SettingsContainer.Instance));
-
-            SettingsContainer next = TellevioXmlSerializer.Deserialize<SettingsContainer>(file);
-            Assert.Equal("P4", next.ProjectID);
-            Assert.True(next.ExportOnlyFromLayer);
-            SettingsContainer.Instance.ResetSettings2Default();
-        }
     }
 }

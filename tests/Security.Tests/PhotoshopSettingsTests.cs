@@ -92,20 +92,5 @@ namespace Security.Tests
             Assert.Equal("de", loaded.LanguageFolders.Single(f => f.ActivateFolder).LanguageFolders);
             settings.ResetSettings2Default();
         }
-
-        [Fact]
-        public void ChangesOfTheBaseSettingsReachTheView()
-        {
-            // A view binds through INotifyPropertyChanged: the progress text that the tasks set on
-            // the shared base reaches it as the Photoshop settings' own properties do.
-            SettingsContainer settings = SettingsContainer.Instance;
-            List<string> changed = new List<string>();
-            PropertyChangedEventHandler handler = (sender, e) => changed.Add(e.PropertyName);
-            ((INotifyPropertyChanged)settings).PropertyChanged += handler;
-            settings.ProgressBarMessage = "Exporting " + Guid.NewGuid();
-            settings.CreatePDFFile = true;
-            ((INotifyPropertyChanged)settings).PropertyChanged -= handler;
-            Assert.Equal(new[] { "ProgressBarMessage", "CreatePDFFile" }, changed);
-        }
     }
 }

@@ -82,7 +82,7 @@ namespace Licensing
             if (createRequest)
             {
                 // Only a licence that is in use can be given back.
-                if (_DescriptorBroadcaster.Length == 0 || state.Deactivated)
+                if (EvaluationMonitor.ChangeBroadcaster().Status != LicenseStatus.Licensed || state.Deactivated)
                 {
                     return null;
                 }
@@ -117,7 +117,8 @@ namespace Licensing
             {
                 EvaluationMonitor.m_ParameterConfig = true;
             }
-            byte[] data = checkFile ? (licensePath.Length > 0 ? TryReadLicenseFile(licensePath) : licenseBytes) : FindLicense(context);
+            // The default check takes the licence in use (the one loaded last) before it searches.
+            byte[] data = checkFile ? (licensePath.Length > 0 ? TryReadLicenseFile(licensePath) : licenseBytes) : _DescriptorBroadcaster.Length > 0 ? _DescriptorBroadcaster : FindLicense(context);
             LicenseStatus status = LicenseStatus.LicenseFileNotFound;
             if (data != null && data.Length > 0)
             {
@@ -134,6 +135,10 @@ namespace Licensing
                 return status == LicenseStatus.Licensed ? new PendingLicense(this, "") { m_ObjectWorker = settings } : null;
             }
 
+            if (checkFile)
+            {
+                _DescriptorBroadcaster = data ?? new byte[0];
+            }
             if (status == LicenseStatus.Licensed && state.Deactivated)
             {
                 status = LicenseStatus.Deactivated;
