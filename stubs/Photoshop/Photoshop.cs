@@ -1,14 +1,13 @@
 // Photoshop stand-in. Photoshop is a host program and is not rebuilt: this is a plain stand-in with only the
 // members that the project's code calls on it. Where the code asks COM for "Photoshop.Application.<version>" or
-// "Photoshop.PDFSaveOptions.<version>" and Windows has no such server, Tellevio.Helpers.ComServer answers with
-// the [ProgId] classes below (the assembly must be loaded: a test touches one of its types first, e.g.
-// PsApplication.InstalledFonts). Its objects implement the host's interop interfaces (namespace Photoshop,
-// 017's Microsoft.Web.Photoshop.Activation.cs), so typed code (foreach (ArtLayer l in doc.ArtLayers)) and late
-// bound code (dynamic) both reach them. Late binding acts as through IDispatch: a property may be called like
-// a method, in any case (app.name(), app.Version()). Collections are 1-based for C# (x[i], Count, foreach)
-// and 0-based with length for scripts. Enum arguments are compared by the host's numbers:
-// PsSaveOptions.psSaveChanges = 1 (psDoNotSaveChanges = 2); the others (PsDialogModes,
-// PsJavaScriptExecutionMode, PsPDFEncodingType) are only taken.
+// "Photoshop.PDFSaveOptions.<version>" and Windows has no such server, Tellevio.Helpers.ComServer answers with the
+// [ProgId] classes below, from this assembly beside the program. Its objects implement the host's interop
+// interfaces (namespace Photoshop, 017's Microsoft.Web.Photoshop.Activation.cs), so typed code (foreach (ArtLayer
+// l in doc.ArtLayers)) and late bound code (dynamic) both reach them. Late binding acts as through IDispatch: a
+// property may be called like a method, in any case (app.name(), app.Version()). Collections are 1-based for C#
+// (x[i], Count, foreach) and 0-based with length for scripts. Enum arguments are compared by the host's numbers:
+// PsSaveOptions.psSaveChanges = 1 (psDoNotSaveChanges = 2); the others (PsDialogModes, PsJavaScriptExecutionMode,
+// PsPDFEncodingType) are only taken.
 //
 // Document file: a document (.psd) is a UTF-8 JSON file, read on Open and written on Save, SaveAs and
 // Close(psSaveChanges). Layers stand top to bottom, as Photoshop counts them:
@@ -30,9 +29,9 @@
 // Scripts: DoJavaScript(script, arguments, mode) runs the script with Jint and returns the string of its last
 // value. Globals: arguments (the array given), app, LayerKind (NORMAL, TEXT, SMARTOBJECT, ... as numbers),
 // TextType (POINTTEXT, PARAGRAPHTEXT). The object model, by its script names:
-//   app: name, version, fonts[i].name / .postScriptName, documents, activeDocument
-//   document: id, name, fullName, typename "Document", layers (all, top to bottom), artLayers, layerSets
-//   layer: id, name, visible, typename "ArtLayer" / "LayerSet", parent (layer set or document);
+//   app: name, version, fonts[i].postScriptName, documents
+//   document: id, name, layers (all, top to bottom), artLayers, layerSets
+//   layer: id, name, visible, typename "ArtLayer" / "LayerSet";
 //     art layer: kind (LayerKind), textItem; layer set: layers, artLayers, layerSets
 //   textItem: contents, font, size, kind (TextType), width, height (paragraph box, pt), language
 // The stand-in holds no glyph metrics: a script that checks an overflow measures from size, width and height.
@@ -92,8 +91,7 @@ namespace PhotoshopStandIn
 
     public class PsFont : PsObject
     {
-        public PsFont(string postScriptName) { Name = PostScriptName = postScriptName; }
-        public string Name { get; }
+        public PsFont(string postScriptName) { PostScriptName = postScriptName; }
         public string PostScriptName { get; }
     }
 
@@ -117,7 +115,6 @@ namespace PhotoshopStandIn
         public int Id { get; internal set; }
         public string Name { get; set; }
         public bool Visible { get; set; } = true;
-        public object Parent { get; internal set; }
         public abstract string Typename { get; }
     }
 
@@ -173,7 +170,7 @@ namespace PhotoshopStandIn
             this.app = app;
             FullName = Path.GetFullPath(path);
             List<PsLayer> layers = new();
-            Children = FromFile(JsonSerializer.Deserialize<DocumentFile>(File.ReadAllText(FullName), DocumentFile.Options).Layers, this, layers);
+            Children = FromFile(JsonSerializer.Deserialize<DocumentFile>(File.ReadAllText(FullName), DocumentFile.Options).Layers, layers);
             int next = layers.Select(l => l.Id).DefaultIfEmpty(0).Max();
             foreach (PsLayer layer in layers.Where(l => l.Id == 0))
                 layer.Id = ++next;
@@ -182,7 +179,6 @@ namespace PhotoshopStandIn
         public int Id { get; } = Interlocked.Increment(ref lastId);
         public string FullName { get; private set; }
         public string Name => Path.GetFileName(FullName);
-        public string Typename => "Document";
         public PsCollection Layers => new(Children);
         public PsCollection ArtLayers => new(Children.OfType<PsArtLayer>());
         public PsCollection LayerSets => new(Children.OfType<PsLayerSet>());
@@ -219,17 +215,17 @@ namespace PhotoshopStandIn
         private static IEnumerable<PsArtLayer> TextLayers(IEnumerable<PsLayer> layers) =>
             layers.SelectMany(l => l is PsLayerSet set ? TextLayers(set.Children) : new[] { (PsArtLayer)l }.Where(a => a.Kind == LayerKind.psTextLayer));
 
-        private static List<PsLayer> FromFile(List<DocumentFile.Layer> entries, object parent, List<PsLayer> all)
+        private static List<PsLayer> FromFile(List<DocumentFile.Layer> entries, List<PsLayer> all)
         {
             List<PsLayer> layers = new();
             foreach (DocumentFile.Layer e in entries ?? new())
             {
                 PsLayer layer = e.Layers != null ? new PsLayerSet() : new PsArtLayer { Kind = e.Kind ?? (e.Text != null ? LayerKind.psTextLayer : LayerKind.psNormalLayer) };
-                (layer.Id, layer.Name, layer.Visible, layer.Parent) = (e.Id ?? 0, e.Name, e.Visible, parent);
+                (layer.Id, layer.Name, layer.Visible) = (e.Id ?? 0, e.Name, e.Visible);
                 layers.Add(layer);
                 all.Add(layer);
                 if (layer is PsLayerSet set)
-                    set.Children = FromFile(e.Layers, set, all);
+                    set.Children = FromFile(e.Layers, all);
                 else if (((PsArtLayer)layer).TextItem is PsTextItem t)
                 {
                     (t.Contents, t.Font, t.Size, t.Language) = (e.Text ?? string.Empty, e.Font, e.Size ?? t.Size, e.Language);
@@ -298,7 +294,6 @@ namespace PhotoshopStandIn
         public string Name => "Photoshop stand-in";
         public string Version => "0.0";
         public object DisplayDialogs { get; set; }
-        public PsDocument ActiveDocument { get; set; }
         public PsCollection Documents => new(documents);
         public PsCollection Fonts => new(InstalledFonts.Select(n => new PsFont(n)));
 
@@ -306,15 +301,10 @@ namespace PhotoshopStandIn
         {
             PsDocument document = new(this, path);
             documents.Add(document);
-            return ActiveDocument = document;
+            return document;
         }
 
-        internal void Remove(PsDocument document)
-        {
-            documents.Remove(document);
-            if (ActiveDocument == document)
-                ActiveDocument = documents.LastOrDefault();
-        }
+        internal void Remove(PsDocument document) => documents.Remove(document);
 
         public void Quit()
         {

@@ -46,10 +46,10 @@ namespace ObvoTra {
         /// <summary>
         /// Calls methods to iterate all layers in Document
         /// </summary>
-        /// <param name="filteredDoc">Photoshop document open ready to get used</param>
         /// <param name="filterApp">Photoshop, which runs the layer script for the formatted formats</param>
+        /// <param name="filteredDoc">Photoshop document open ready to get used</param>
         /// <returns>True for successful export of content</returns>
-        public bool CreateExportContent(dynamic filteredDoc, string filePath, dynamic filterApp) {
+        public bool CreateExportContent(dynamic filterApp, dynamic filteredDoc, string filePath) {
             TotalLayersWithText = new ConcurrentDictionary<int, List<TextFrameAttributes>>();
             textLayers = SettingsContainer.Instance.OutputFormatXMLDOCXTextOnly ? null : PhotoshopTextScript.ReadTextLayers(filterApp, filteredDoc)?.Layers;
             CountPSArtlayers countPSArtlayers = new CountPSArtlayers();

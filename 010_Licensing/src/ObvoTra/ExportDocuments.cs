@@ -54,7 +54,7 @@ namespace ObvoTra {
 
             var tftaAICreation = new AITextframeAttributesCreationExport();
             
-            if (!tftaAICreation.CreateExportContent(openFilePS, filePath, filterApp))
+            if (!tftaAICreation.CreateExportContent(filterApp, openFilePS, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
                 listManager.Error("Error: Creating ExportContents");

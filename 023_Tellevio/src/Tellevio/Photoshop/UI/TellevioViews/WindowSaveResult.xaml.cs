@@ -38,8 +38,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             RightArrowClicked += WindowTask_RightArrowClicked;
 
             // Language Folder Settings
-            if ((Settings.SelectedTaskValue == TasksSelections.TextExport) ||
-                 (Settings.SelectedTaskValue == TasksSelections.TextExport))
+            if (Settings.SelectedTaskValue == TasksSelections.TextExport)
             {
                 CreateSubfolderChkBox.Visibility = Visibility.Visible;
 
@@ -52,8 +51,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             }
 
 
-            if ((Settings.SelectedTaskValue == TasksSelections.TextImport) ||
-                 (Settings.SelectedTaskValue == TasksSelections.TextImport))
+            if (Settings.SelectedTaskValue == TasksSelections.TextImport)
             {
                 CreateSubfolderChkBox.Visibility = Visibility.Hidden;
                 // No language Folder shown
