@@ -5,7 +5,7 @@
 // Collections are 1-based, as the host's are: x[1] .. x[Count], x.Item(i), foreach.
 //
 // Document file: the four bytes "RIFF" (the header that the preflight looks for), then the document
-// as JSON. OpenDocument reads it, Save and SaveAs write it. Field names are as below, read without
+// as JSON. OpenDocument reads it, Save writes it. Field names are as below, read without
 // regard to case; an absent field takes its default. For example, a page with one layer holding a
 // text frame, a group with a text frame inside, and a shape of type 21 with text in its PowerClip:
 //   RIFF{"createdByVersion":24,"pages":[{"layers":[{"name":"Layer 1","visible":true,"editable":true,
@@ -188,13 +188,7 @@ namespace VGCore
             return document;
         }
 
-        public void Save() => SaveAs(FilePath);
-
-        public void SaveAs(string fileName)
-        {
-            File.WriteAllText(fileName, "RIFF" + JsonSerializer.Serialize(this, FileFormat));
-            FilePath = Path.GetFullPath(fileName);
-        }
+        public void Save() => File.WriteAllText(FilePath, "RIFF" + JsonSerializer.Serialize(this, FileFormat));
 
         /// <summary>
         /// Closes the document without saving it.

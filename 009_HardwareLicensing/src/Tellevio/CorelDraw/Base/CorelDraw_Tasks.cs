@@ -137,8 +137,8 @@ namespace Tellevio.CorelDraw.Base
 			Tellevio.Base.MSWord.Reporting m_Report = new Tellevio.Base.MSWord.Reporting();
 
 			// The settings value is cast to int and appended to the ProgID, so 24 gives
-			// "CorelDRAW.Application.24". If that ProgID is not registered, GetTypeFromProgID
-			// returns null and CreateInstance throws, which lands in the catch below.
+			// "CorelDRAW.Application.24". If neither Windows nor a stand-in answers for that ProgID,
+			// TypeFromProgID returns null and CreateInstance throws, which lands in the catch below.
 			try
 			{
 				// Get the CorelDRAW version number

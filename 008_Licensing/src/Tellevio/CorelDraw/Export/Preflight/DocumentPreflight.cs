@@ -86,8 +86,8 @@ namespace Tellevio.CorelDraw.Export.Preflight
             try
             {
                 // The setting's numeric value becomes the ProgID suffix, e.g. 24 gives
-                // "CorelDRAW.Application.24". An unknown ProgID yields a null type, CreateInstance
-                // throws, and the caller gets null.
+                // "CorelDRAW.Application.24". A ProgID that neither Windows nor a stand-in answers
+                // yields a null type, CreateInstance throws, and the caller gets null.
                 String version = Convert.ToString((int)SettingsContainer.Instance.CorelDrawVersion);
                 Type type = Tellevio.Helpers.ComServer.TypeFromProgID("CorelDRAW.Application." + version);
                 dynamic app = Activator.CreateInstance(type);
