@@ -190,8 +190,9 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The licence saved in the context, else the licence file beside the module, in its
-        /// Machines folder or in the temp folder, as StoreLicenseAsResource writes them.
+        /// The licence saved in the context, else the licence file beside the module or in the
+        /// temp folder, as StoreLicenseAsResource writes them (its Machines file holds the
+        /// customer and a hash, no licence).
         /// </summary>
         private static byte[] FindLicense(LicenseContext context)
         {
@@ -207,7 +208,7 @@ namespace Licensing
             {
             }
             string name = ToHexHash(StringResources.StringTable.GetString(2128));
-            foreach (string path in new[] { GetUserLicensePath(name), GetMachineLicensePath(name), GetTempLicensePath(name) })
+            foreach (string path in new[] { GetUserLicensePath(name), GetTempLicensePath(name) })
             {
                 if (File.Exists(path))
                 {
@@ -263,8 +264,10 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Compares the hardware ID of the settings with this machine's, part by part in the order
-        /// of BuildHardwareId; an ID that does not split into the six parts is compared whole.
+        /// Compares the hardware ID of the settings with this machine's, part by part; the parts
+        /// stand in BuildPrimaryToken's order, which takes BuildHardwareId's adapter, bios,
+        /// hdserial, cpuid, partition and driveserial. An ID that does not split into the six
+        /// parts is compared whole.
         /// </summary>
         internal static bool CheckHardwareId(int index, LicenseSettings settings, ref bool cpuid, ref bool partition, ref bool bios, ref bool adapter, ref bool hdserial, ref bool driveserial)
         {
@@ -277,11 +280,11 @@ namespace Licensing
             {
                 matches[i] = mine.Length == 6 && theirs.Length == 6 ? mine[i] == theirs[i] : machineId == settings.HardwareID;
             }
-            cpuid = matches[0];
-            partition = matches[1];
-            bios = matches[2];
-            adapter = matches[3];
-            hdserial = matches[4];
+            adapter = matches[0];
+            bios = matches[1];
+            hdserial = matches[2];
+            cpuid = matches[3];
+            partition = matches[4];
             driveserial = matches[5];
             return (!settings.contextAttr || cpuid) && (!settings.m_SetterPublisher || partition) && (!settings.m_ProcPublisher || bios)
                 && (!settings._WorkerAttr || adapter) && (!settings._CollectionPublisher || hdserial) && (!settings.m_BroadcasterAttr || driveserial);
