@@ -612,7 +612,7 @@ namespace Licensing
             }
             public static explicit operator bool(PropertyValue property)
             {
-                if (property == null || property.GetValue() == null)
+                if (property == null || property._value == null)
                 {
                     return false;
                 }
