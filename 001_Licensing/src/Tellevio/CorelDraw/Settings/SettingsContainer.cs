@@ -198,6 +198,7 @@ namespace Tellevio.CorelDraw.Settings
 				// Rescan regardless, because DependingFilesExist depends on the task even when the
 				// filter stays the same.
 				SetFilesToProcess();
+				OnPropertyChanged("FilesToProcess");
 			}
 		}
 
