@@ -79,9 +79,9 @@ namespace AssemblyLoading {
 								if (needTempFile) {
 									string tempDllfullPath = Path.Combine(Path.Combine(Path.GetTempPath(), manifestFilename), simpleName + StringHelpers.LicenseHelpers.iBev22u43(32));
 
-									// An existing file at this path is reused without comparing
-									// its contents.
-									if (!File.Exists(tempDllfullPath)) {
+									// An existing file at this path is reused only when its
+									// contents match.
+									if (!File.Exists(tempDllfullPath) || !BytesEqual(File.ReadAllBytes(tempDllfullPath), buffer)) {
 										System.IO.Directory.CreateDirectory(Path.GetDirectoryName(tempDllfullPath));
 
 										FileStream fileStream = new FileStream(tempDllfullPath, FileMode.Create, FileAccess.Write);
@@ -113,6 +113,18 @@ namespace AssemblyLoading {
 					return (Assembly)cachedAssembly;
 				}
 			}
+		}
+
+		static private bool BytesEqual(byte[] a, byte[] b) {
+			if (a.Length != b.Length) {
+				return false;
+			}
+			for (int i = 0; i < a.Length; i++) {
+				if (a[i] != b[i]) {
+					return false;
+				}
+			}
+			return true;
 		}
 
 		static private String GetSimpleName(String assemblyName) {

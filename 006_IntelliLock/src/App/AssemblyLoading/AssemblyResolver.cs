@@ -125,10 +125,10 @@ namespace App.AssemblyLoading
                                                     resourceName);
                                 string tempFile =
                                     Path.Combine(tempDirectory, shortName + ".tmp");
-                                // An existing file is reused as it is and is never compared with
-                                // the embedded bytes.
+                                // An existing file is reused only when it holds the embedded bytes.
                                 if (!System.IO.File.Exists(
-                                    tempFile))
+                                    tempFile) || !System.Linq.Enumerable.SequenceEqual(
+                                    System.IO.File.ReadAllBytes(tempFile), assemblyBytes))
                                 {
                                     System.IO.Directory.CreateDirectory(
                                         System.IO.Path.GetDirectoryName(
