@@ -42,6 +42,7 @@ public partial class ExportDocuments
             System.IO.Directory.CreateDirectory(textPreprocessing.DocumentSaveFolder);
             if (openedDocument != null)
             {
+                CorelDraw_Tasks.CloseFilterDocument(openedDocument, false);
                 // Each call gets its own GUID folder, so copies from different exports never share
                 // a path.
                 text = Path.Combine(textPreprocessing.DocumentSaveFolder, CryptoUtilities.KqT1ttjTA(36) + Path.GetFileName(filePath));
