@@ -97,6 +97,11 @@ namespace Security.Tests
             Assert.Equal(new[] { (1, 3), (2, 3), (3, 3), (1, 2), (2, 2) }, progress);
             Assert.Equal(0, app.Documents.Count);
 
+            // A document without text layers keeps the table's heading row.
+            string blank = Document("blank", "[{\"name\":\"Photo\"}]");
+            ExportDocuments.ExportPhotoshopDocument(blank, app);
+            Assert.Equal(new[] { new[] { "ID", "Text" } }, Rows(blank + ".docx"));
+
             // A document that doesn't open leaves no output.
             ExportDocuments.ExportPhotoshopDocument(Path.Combine(folder, "missing.psd"), app);
             Assert.False(File.Exists(Path.Combine(folder, "missing.psd.xml")));

@@ -30,6 +30,7 @@ namespace Tellevio.CorelDraw.Export
                 // table throws and the method returns false.
                 WTable table = wordhelper.Sections[0].Tables[0] as WTable;                
                 int count = 0;
+                int initialRows = table.Rows.Count;
                 foreach (var item1 in XDocument.Load(System.IO.Path.ChangeExtension(filepath, ".xml")).Element("Textframes").Elements(node1))
                 {
                     foreach (var item2 in item1.Elements(node2).Elements(node3))
@@ -44,9 +45,9 @@ namespace Tellevio.CorelDraw.Export
                     }
                     table.AddRow();
                 }
-                // Removes the trailing separator row. With no node1 elements this removes the
-                // template's own last row instead.
-                table.Rows.RemoveAt(table.LastRow.GetRowIndex());
+                // Removes the trailing separator row, when any rows were added.
+                if (table.Rows.Count > initialRows)
+                    table.Rows.RemoveAt(table.LastRow.GetRowIndex());
                 TellevioWordTasks.SaveDocx(wordhelper, filepath);
                 return true;
             }
@@ -77,9 +78,9 @@ namespace Tellevio.CorelDraw.Export
                     row.Cells[1].AddParagraph().AppendText(content.ToString());
                     table.AddRow();
                 }
-                // Drops the final separator row. With no entries the template's last row is
-                // removed instead.
-                table.Rows.RemoveAt(table.LastRow.GetRowIndex());
+                // Drops the final separator row, when any entries were added.
+                if (count > 0)
+                    table.Rows.RemoveAt(table.LastRow.GetRowIndex());
                 TellevioWordTasks.SaveDocx(wordhelper, filepath);
                 return true;
             }

@@ -40,6 +40,7 @@ namespace Tellevio.Photoshop.Export
                     // Rows are always appended to the first table of the first section.
                     WTable table = document.Sections[0].Tables[0] as WTable;
                     int i = 0;
+                    int initialRows = table.Rows.Count;
 
                     // The data file sits next to the template, with the same name and an .xml
                     // extension. If the TellevioXML root is missing, the loop below throws and the
@@ -64,9 +65,10 @@ namespace Tellevio.Photoshop.Export
                         // Adds an empty spacer row after each node1 group.
                         table.AddRow();
                     }
-                    // This drops the spacer row added after the last group. If no group matched,
-                    // it removes the template's own last row instead.
-                    table.Rows.RemoveAt(table.LastRow.GetRowIndex());
+                    // This drops the spacer row added after the last group, when any rows were
+                    // added.
+                    if (table.Rows.Count > initialRows)
+                        table.Rows.RemoveAt(table.LastRow.GetRowIndex());
                     TellevioWordTasks.SaveDocx(document, filepath);
                 }
                 return true;
@@ -108,9 +110,9 @@ namespace Tellevio.Photoshop.Export
                         // Adds an empty spacer row after each entry.
                         table.AddRow();
                     }
-                    // This removes the trailing spacer row, or the template's last row when there
-                    // are no entries.
-                    table.Rows.RemoveAt(table.LastRow.GetRowIndex());
+                    // This removes the trailing spacer row, when there are entries.
+                    if (i > 0)
+                        table.Rows.RemoveAt(table.LastRow.GetRowIndex());
                     TellevioWordTasks.SaveDocx(document, filepath);
                 }
                 return true;
