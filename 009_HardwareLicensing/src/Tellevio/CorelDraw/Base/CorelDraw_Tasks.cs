@@ -348,7 +348,8 @@ namespace Tellevio.CorelDraw.Base
 						Environment.NewLine + Resources.Localize_CorelDRAW_Tasks_CloseSaveDocument
 						+ filteredDoc.FileName + Environment.NewLine, true);
 					
-					// Close Document
+					// Save and Close Document
+					filteredDoc.Save();
 					filteredDoc.Close();
 				}
 			}
