@@ -376,7 +376,10 @@ namespace Tellevio.Photoshop.Base
                     for (int i = illuLayer.Layers.Count; i > 0; i--)
                     {
                         // search within every layerset
-                        LayerNameExist(illuLayer.Layers(i), targetLayer);
+                        if (LayerNameExist(illuLayer.Layers(i), targetLayer))
+                        {
+                            return true;
+                        }
                     }
                 }
 
