@@ -91,6 +91,7 @@ namespace wJB9PfBiQuymWOYqIs
                 this.descriptorDic = true;
                 while (this._IndexerDic == null && stopwatch.Elapsed.TotalSeconds < (double)timeoutSeconds)
                     Thread.Sleep(10);
+                this.descriptorDic = false;
                 return this._IndexerDic;
             }
 
@@ -105,8 +106,9 @@ namespace wJB9PfBiQuymWOYqIs
                 stopwatch.Start();
                 while (this._IndexerDic == null && stopwatch.Elapsed.TotalSeconds < (double)timeoutSeconds)
                     Thread.Sleep(10);
-                // Returns null on timeout. The flag stays set in that case, so the next message,
-                // even a late one, is kept here and not forwarded to paramDic.
+                // Returns null on timeout. The flag is cleared in that case, so the next message,
+                // even a late one, is forwarded to paramDic.
+                this.descriptorDic = false;
                 return this._IndexerDic;
             }
 
