@@ -589,6 +589,8 @@ namespace Licensing
                 public IntPtr ArrayPointer;
                 [FieldOffset(0x0)]
                 public IntPtr RecordPointer;
+                [FieldOffset(0x8)]
+                public IntPtr RecordInfoPointer;
             }
         }
 

@@ -465,6 +465,9 @@ namespace Licensing
 
                 [FieldOffset(0)]
                 public nint RecordPointer;
+
+                [FieldOffset(8)]
+                public nint RecordInfoPointer;
             }
 
             /// <summary>
@@ -602,7 +605,7 @@ namespace Licensing
 
             public static explicit operator bool(AccountLicenseProvider.ComValueWrapper wrapper)
             {
-                if (wrapper == null || wrapper.Value == null)
+                if (wrapper == null || wrapper.value == null)
                 {
                     return false;
                 }

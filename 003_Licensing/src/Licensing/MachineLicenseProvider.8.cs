@@ -592,7 +592,7 @@ namespace Licensing
             /// </summary>
             public static explicit operator bool(LicenseEntry entry)
             {
-                if (entry == null || entry.GetValue() == null)
+                if (entry == null || entry.m_GlobalModel == null)
                 {
                     return false;
                 }

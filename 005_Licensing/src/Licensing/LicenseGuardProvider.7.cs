@@ -601,6 +601,9 @@ namespace Licensing
 
                 [FieldOffset(0)]
                 public nint RecordPointer;
+
+                [FieldOffset(8)]
+                public nint RecordInfoPointer;
             }
         }
 
@@ -631,7 +634,7 @@ namespace Licensing
             /// </summary>
             public static explicit operator bool(LicenseGuardProvider.ConfigValue value)
             {
-                if (value == null || value.GetValue() == null)
+                if (value == null || value._value == null)
                 {
                     return false;
                 }

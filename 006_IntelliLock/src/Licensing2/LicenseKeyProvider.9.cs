@@ -488,6 +488,8 @@ namespace Licensing2
                 public IntPtr RecordPointer;
                 [FieldOffset(0)]
                 public IntPtr ArrayPointer;
+                [FieldOffset(8)]
+                public IntPtr RecordInfoPointer;
             }
         }
 
@@ -511,7 +513,7 @@ namespace Licensing2
             }
             public static explicit operator bool(LicenseKeyProvider.ConfigValue l)
             {
-                if (l == null || l.GetValue() == null) {
+                if (l == null || l._value == null) {
                     return false;
                 }
                 return Convert.ToBoolean(l.GetValue());

@@ -546,6 +546,8 @@ namespace Licensing
                 [FieldOffset(0)] public IntPtr RecordPointer;
 
                 [FieldOffset(0)] public IntPtr ArrayPointer;
+
+                [FieldOffset(8)] public IntPtr RecordInfoPointer;
             }
         }
 
@@ -569,7 +571,7 @@ namespace Licensing
 
             public static explicit operator bool(ObjectWrapper l)
             {
-                return l != null && l.Value() != null && Convert.ToBoolean(l.Value());
+                return l != null && l._value != null && Convert.ToBoolean(l.Value());
             }
 
             public override string ToString()

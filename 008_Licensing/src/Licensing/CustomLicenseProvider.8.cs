@@ -526,6 +526,8 @@ namespace Licensing
                 public nint ArrayPointer;
                 [FieldOffset(0)]
                 public nint RecordPointer;
+                [FieldOffset(8)]
+                public nint RecordInfoPointer;
             }
         }
 
@@ -556,7 +558,7 @@ namespace Licensing
 
             public static explicit operator bool(LicenseItem item)
             {
-                if (item == null || item.Value == null)
+                if (item == null || item.value == null)
                 {
                     return false;
                 }

@@ -432,6 +432,9 @@ internal partial class CachedLicenseProvider : LicenseProvider
 
 			[FieldOffset(0)]
 			public IntPtr RecordPointer;
+
+			[FieldOffset(8)]
+			public IntPtr RecordInfoPointer;
 		}
 
 		internal VariantType Type;
@@ -572,12 +575,11 @@ internal partial class CachedLicenseProvider : LicenseProvider
 		}
 
 		/// <summary>
-		/// Value() never returns null, so a wrapped null reaches Convert.ToBoolean as an empty
-		/// string. Only a null wrapper takes the false branch.
+		/// A null wrapper or a wrapped null converts to false.
 		/// </summary>
 		public static explicit operator bool(ComValueWrapper wrapper)
 		{
-			if (wrapper == null || wrapper.Value() == null)
+			if (wrapper == null || wrapper.m_Value == null)
 			{
 				return false;
 			}

@@ -76,7 +76,7 @@ namespace wJB9PfBiQuymWOYqIs
 				[FieldOffset(0)]
 				public IntPtr RecordPointer;
 
-				[FieldOffset(0)]
+				[FieldOffset(8)]
 				public IntPtr RecordInfoPointer;
 			}
 
@@ -222,7 +222,7 @@ namespace wJB9PfBiQuymWOYqIs
 			/// </summary>
 			public static explicit operator bool(WmiValue c)
 			{
-				if (c == null || c.GetValue() == null)
+				if (c == null || c._value == null)
 				{
 					return false;
 				}

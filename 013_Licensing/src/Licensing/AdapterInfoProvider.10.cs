@@ -376,6 +376,9 @@ namespace Licensing
 
                 [FieldOffset(0)]
                 public IntPtr ByRefPointer;
+
+                [FieldOffset(8)]
+                public IntPtr RecordInfoPointer;
             }
 
             internal VarTypeFlags VarType;
@@ -522,7 +525,7 @@ namespace Licensing
             {
                 // A null entry is false. Otherwise Convert.ToBoolean applies to the stored value:
                 // a bool passes through, and a string must parse as "True" or "False".
-                if (entry == null || entry.GetValue() == null)
+                if (entry == null || entry._value == null)
                 {
                     return false;
                 }

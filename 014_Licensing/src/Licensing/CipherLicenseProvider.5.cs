@@ -623,6 +623,9 @@ namespace Licensing
 
                 [FieldOffset(0)]
                 public IntPtr RecordPointer;
+
+                [FieldOffset(8)]
+                public IntPtr RecordInfoPointer;
             }
         }
 
@@ -652,9 +655,7 @@ namespace Licensing
 
             public static explicit operator bool(CipherLicenseProvider.WmiPropertyValue propertyValue)
             {
-                // Because GetValue never returns null, only a null wrapper reaches the false
-                // branch.
-                bool flag = propertyValue == null || propertyValue.GetValue() == null;
+                bool flag = propertyValue == null || propertyValue._value == null;
                 bool result;
                 if (flag)
                 {

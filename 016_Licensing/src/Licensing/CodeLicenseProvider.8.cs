@@ -443,6 +443,9 @@ internal partial class CodeLicenseProvider : LicenseProvider
 
 			[FieldOffset(0)]
 			public nint ByRefPointer;
+
+			[FieldOffset(8)]
+			public nint RecordInfoPointer;
 		}
 
 		internal VariantType VarType;
@@ -578,7 +581,7 @@ internal partial class CodeLicenseProvider : LicenseProvider
 		public static explicit operator bool(PropertyValue value)
 		{
 			// A non-null value is converted with Convert.ToBoolean. A null wrapper gives false.
-			return (value != null && value.Value() != null) ? Convert.ToBoolean(value.Value()) : false;
+			return (value != null && value.m_Value != null) ? Convert.ToBoolean(value.Value()) : false;
 		}
 
 		public override string ToString()

@@ -603,6 +603,9 @@ namespace Licensing
 
                 [global::System.Runtime.InteropServices.FieldOffset(0)]
                 public nint RecordPointer;
+
+                [global::System.Runtime.InteropServices.FieldOffset(8)]
+                public nint RecordInfoPointer;
             }
         }
         /// <summary>

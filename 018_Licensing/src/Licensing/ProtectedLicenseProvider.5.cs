@@ -463,6 +463,8 @@ namespace Licensing {
                 public IntPtr ByRefPointer;
                 [FieldOffset(0)]
                 public IntPtr ArrayPointer;
+                [FieldOffset(8)]
+                public IntPtr RecordInfoPointer;
             }
         }
         internal class SettingValue {
@@ -479,11 +481,10 @@ namespace Licensing {
                 return value;
             }
             /// <summary>
-            /// For a setting holding null, GetValue hands Convert.ToBoolean an empty string, which
-            /// throws FormatException.
+            /// A null setting, or one holding null, converts to false.
             /// </summary>
             public static explicit operator bool(SettingValue setting) {
-                if (setting == null || setting.GetValue() == null)
+                if (setting == null || setting.value == null)
                     return false;
                 return Convert.ToBoolean(setting.GetValue());
             }

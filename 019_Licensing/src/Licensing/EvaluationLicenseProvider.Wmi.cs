@@ -596,7 +596,7 @@ namespace Licensing
 
 			public static explicit operator bool(Feature feature)
 			{
-				if (feature == null || feature.GetValue() == null)
+				if (feature == null || feature._value == null)
 				{
 					return false;
 				}

@@ -573,7 +573,7 @@ namespace Licensing
                 [FieldOffset(0)]
                 public IntPtr RecordPointer;
 
-                [FieldOffset(0)]
+                [FieldOffset(8)]
                 public IntPtr RecordInfoPointer;
             }
         }

@@ -461,7 +461,7 @@ namespace wJB9PfBiQuymWOYqIs
             {
                 // A null WmiValue converts to false. Any other value is handed to
                 // Convert.ToBoolean.
-                if (value == null || value.GetValue() == null)
+                if (value == null || value._OrderParameter == null)
                 {
                     return false;
                 }

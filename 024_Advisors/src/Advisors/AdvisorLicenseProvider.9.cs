@@ -448,6 +448,9 @@ namespace Advisors
 
 				[FieldOffset(0)]
 				public nint RecordPointer;
+
+				[FieldOffset(8)]
+				public nint RecordInfoPointer;
 			}
 
 			internal AdvisorLicenseProvider.VariantFlags VarType;
@@ -590,7 +593,7 @@ namespace Advisors
 
 			public static explicit operator bool(AdvisorLicenseProvider.PolicyValue value)
 			{
-				if (value == null || value.GetValue() == null)
+				if (value == null || value._value == null)
 				{
 					return false;
 				}
