@@ -120,12 +120,17 @@ namespace Tellevio.Base.XML
 
                 xmlDocument.Load(mergedFilename);
 
-                // All elements sharing the first child's name are split, at any depth, so every
-                // merged source must have the same root name as the first one.
+                // Direct children of the merged root sharing the first child's name are split, so
+                // every merged source must have the same root name as the first one.
                 XmlNodeList list = xmlDocument.DocumentElement.GetElementsByTagName(xmlDocument.DocumentElement.FirstChild.Name);
 
                 foreach (XmlNode item in list)
                 {
+                    if (item.ParentNode != xmlDocument.DocumentElement)
+                    {
+                        continue;
+                    }
+
                     // An entry without a splitPath child throws here and ends the whole split.
                     string path = item.SelectSingleNode("splitPath").InnerText;
 
