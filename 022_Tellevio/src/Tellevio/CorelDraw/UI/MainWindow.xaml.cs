@@ -267,9 +267,9 @@ namespace Tellevio.CorelDraw.UI {
         {
             #region Writing Report
             string outputfolder = Settings.InputFolder;
-            // The path is rebuilt from its backslash-separated parts. If the result does not
+            // A trailing separator is removed from the path. If the result does not
             // exist, the report goes to the temp folder instead.
-            outputfolder = Path.Combine(outputfolder.Split('\\'));
+            outputfolder = outputfolder.TrimEnd(Path.DirectorySeparatorChar);
             if (!Directory.Exists(outputfolder)){
                 outputfolder = Path.GetTempPath();
             }
