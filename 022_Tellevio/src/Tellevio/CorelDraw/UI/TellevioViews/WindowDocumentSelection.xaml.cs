@@ -235,7 +235,14 @@ public partial class WindowDocumentSelection : TellevioWindow
             {
                 UseShellExecute = true
             };
-            fileopener.Start();
+            try
+            {
+                fileopener.Start();
+            }
+            catch (Exception)
+            {
+                // The file is gone or no application is associated with it.
+            }
         }
     }
 

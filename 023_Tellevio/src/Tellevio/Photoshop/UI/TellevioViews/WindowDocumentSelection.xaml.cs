@@ -202,7 +202,14 @@ namespace Tellevio.Photoshop.UI.TellevioViews
                 {
                     UseShellExecute = true
                 };
-                sh.Start();
+                try
+                {
+                    sh.Start();
+                }
+                catch (Exception)
+                {
+                    // The file is gone or no application is associated with it.
+                }
             }
         }
         #endregion
