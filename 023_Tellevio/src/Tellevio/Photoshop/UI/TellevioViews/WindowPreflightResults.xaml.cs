@@ -129,9 +129,9 @@ namespace Tellevio.Photoshop.UI.TellevioViews {
       // Refresh re-applies the filter so a new result or a toggled checkbox shows before counting
       // and selecting.
       ResultsView.Refresh();
-      problemFiles = ResultsView.Cast<object>().Count();
+      problemFiles = results.Count(r => r.HasProblems);
       // Select the first row only when nothing is selected, so the user's choice is kept.
-      if (ResultList.SelectedItem == null && problemFiles > 0) { ResultList.SelectedIndex = 0; }
+      if (ResultList.SelectedItem == null && !ResultsView.IsEmpty) { ResultList.SelectedIndex = 0; }
     }
 
     private void OnlyProblemsCB_Changed(object sender, RoutedEventArgs e) {
