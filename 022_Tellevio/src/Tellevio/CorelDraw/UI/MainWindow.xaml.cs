@@ -592,7 +592,12 @@ namespace Tellevio.CorelDraw.UI {
                 }
             };
 
-            m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => EnableUIAfterProcess();
+            m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => {
+                if (runWorkerCompletedEventArgs.Error != null) {
+                    log_Predicate.Error("The process ended with an error.", runWorkerCompletedEventArgs.Error);
+                }
+                EnableUIAfterProcess();
+            };
 
             m_Mapper.RunWorkerAsync();
         }

@@ -514,6 +514,11 @@ namespace Tellevio.Photoshop.UI
             code.RunWorkerCompleted +=
                 (sender, args) =>
                 {
+                    if (args.Error != null)
+                    {
+                        _Importer.Error("The process ended with an error.", args.Error);
+                    }
+
                     EnableUIAfterProcess();
                 };
 
@@ -605,7 +610,7 @@ namespace Tellevio.Photoshop.UI
         {
             string logPath = Tellevio.Photoshop.Settings.SettingsContainer.Instance.InputFolder;
 
-            logPath = Path.Combine(logPath.Split('\\'));
+            logPath = logPath.TrimEnd('\\');
 
             // directory does not (longer) exist, save LOG-File to %temp%
             if (!Directory.Exists(logPath))
