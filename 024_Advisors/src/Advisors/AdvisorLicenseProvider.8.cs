@@ -141,7 +141,7 @@ internal partial class AdvisorLicenseProvider : LicenseProvider {
 
         [System.Runtime.CompilerServices.SpecialName]
         public int TotalCount() {
-            return objectAdvisor.Sum(state => state.GetPort());
+            return objectAdvisor.Count();
         }
 
         /// <summary>
