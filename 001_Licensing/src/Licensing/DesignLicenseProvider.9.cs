@@ -589,6 +589,8 @@ namespace Licensing
                 public IntPtr ArrayPointer;
                 [FieldOffset(0x0)]
                 public IntPtr RecordPointer;
+                [FieldOffset(0x8)]
+                public IntPtr RecordInfoPointer;
             }
         }
 
@@ -612,7 +614,7 @@ namespace Licensing
             }
             public static explicit operator bool(PropertyValue property)
             {
-                if (property == null || property.GetValue() == null)
+                if (property == null || property._value == null)
                 {
                     return false;
                 }

@@ -267,9 +267,9 @@ namespace Tellevio.CorelDraw.UI {
         {
             #region Writing Report
             string outputfolder = Settings.InputFolder;
-            // The path is rebuilt from its backslash-separated parts. If the result does not
+            // A trailing separator is removed from the path. If the result does not
             // exist, the report goes to the temp folder instead.
-            outputfolder = Path.Combine(outputfolder.Split('\\'));
+            outputfolder = outputfolder.TrimEnd(Path.DirectorySeparatorChar);
             if (!Directory.Exists(outputfolder)){
                 outputfolder = Path.GetTempPath();
             }
@@ -592,7 +592,12 @@ namespace Tellevio.CorelDraw.UI {
                 }
             };
 
-            m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => EnableUIAfterProcess();
+            m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => {
+                if (runWorkerCompletedEventArgs.Error != null) {
+                    log_Predicate.Error("The process ended with an error.", runWorkerCompletedEventArgs.Error);
+                }
+                EnableUIAfterProcess();
+            };
 
             m_Mapper.RunWorkerAsync();
         }
