@@ -13,7 +13,7 @@ using System.Runtime.InteropServices;
 
 namespace ObvoTra {
     public class AITextframeAttributesCreationExport {
-        private static readonly ILog m_ManagerManager = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public static EventHandler<Progress_Args> TextframeProcessed;
 
         public static int PSTextLayerCount {
@@ -70,7 +70,7 @@ namespace ObvoTra {
                         textFrameAttributes = GetTextFromLayer(artLayerBaseUnstructuredContent);
                         if (textFrameAttributes == null) {
                             setterManager.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Error + Tellevio.Photoshop.Language.Resources.LOC_Setting_Export_TextframeContentNotExported + Environment.NewLine, false);
-                            m_ManagerManager.Error("Error: Problem to get text from layers" + filePath);
+                            Log.Error("Error: Problem to get text from layers" + filePath);
                             // The filtered document is closed only on this failure path; on
                             // success it stays open for the caller.
                             Photoshop_Tasks.CloseFilterDocument(filteredDoc, false);
@@ -79,7 +79,7 @@ namespace ObvoTra {
 
                         if (TotalLayersWithText.TryAdd(artLayerID, textFrameAttributes) == false) {
                             setterManager.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Warning + Tellevio.Photoshop.Language.Resources.LOC_Setting_Export_CouldNotAddAttributes + Environment.NewLine, false);
-                            m_ManagerManager.Info(string.Format("Could not add attributes (textFrameAttributes.TryAdd), Textframe ID {0}", artLayerID));
+                            Log.Info(string.Format("Could not add attributes (textFrameAttributes.TryAdd), Textframe ID {0}", artLayerID));
                         }
 
                         if (TextframeProcessed != null) {
@@ -163,10 +163,10 @@ namespace ObvoTra {
                     return textFrameAttributesReturnValue;
                 }
 
-                m_ManagerManager.Error("Error exporting textframe attributes." + ex.Message);
+                Log.Error("Error exporting textframe attributes." + ex.Message);
                 logger.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Error + Tellevio.Photoshop.Language.Resources.LOC_Setting_Export_MSG_ExpTextframeAttribute + Environment.NewLine, false);
                 logger.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Error + " Layer Name: " + textFrameAttributes.LayerName + Environment.NewLine + " Content: " + textFrameAttributes.ArtlayerContent + Environment.NewLine, false);
-                m_ManagerManager.Error(ex.Message);
+                Log.Error(ex.Message);
 
                 return null;
             }
@@ -203,12 +203,12 @@ namespace ObvoTra {
                         // the null list is still stored under the ID and the walk continues.
                         if (textFrameAttributes == null) {
                             logger.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Error + Tellevio.Photoshop.Language.Resources.LOC_Setting_Export_TextframeContentNotExported + Environment.NewLine, false);
-                            m_ManagerManager.Error("Error: Problems with attributes in LayerSets");
+                            Log.Error("Error: Problems with attributes in LayerSets");
                         }
 
                         if (totalLayersWithText.TryAdd(artLayerID, textFrameAttributes) == false) {
                             logger.AddText(Reporting.reportPath, Tellevio.Photoshop.Language.Resources.Localize_ExportDocuments_Warning + Tellevio.Photoshop.Language.Resources.LOC_Setting_Export_CouldNotAddAttributes + Environment.NewLine, false);
-                            m_ManagerManager.Info(string.Format("Could not add attributes (textFrameAttributes.TryAdd), Textframe ID {0}", artLayerID));
+                            Log.Info(string.Format("Could not add attributes (textFrameAttributes.TryAdd), Textframe ID {0}", artLayerID));
                         }
 
                         if (TextframeProcessed != null) {
@@ -224,8 +224,8 @@ namespace ObvoTra {
 
                 return totalLayersWithText;
             } catch (Exception ex) {
-                m_ManagerManager.Error("Error: GetTextfromLayerSets" + ex.Message);
-                m_ManagerManager.Error(ex.Message);
+                Log.Error("Error: GetTextfromLayerSets" + ex.Message);
+                Log.Error(ex.Message);
                 return null;
             }
         }

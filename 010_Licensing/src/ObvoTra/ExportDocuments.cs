@@ -18,7 +18,7 @@ namespace ObvoTra {
     [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class ExportDocuments
     {
-        private static readonly ILog listManager = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         private bool CreateXMLSuccessfull { get; set; }
 
@@ -41,7 +41,7 @@ namespace ObvoTra {
             if (openFilePS == null)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_Photoshop_Tasks_AppFileNotOpen + Environment.NewLine);
-                listManager.Error("Error: Photoshop document could not be opened." + filePath);
+                Log.Error("Error: Photoshop document could not be opened." + filePath);
                 return;
             }
 
@@ -50,14 +50,14 @@ namespace ObvoTra {
 
 
             SettingsContainer.Instance.ProgressBarMessage = Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder);
-            listManager.Info("Open File:" + filePath);
+            Log.Info("Open File:" + filePath);
 
             var tftaAICreation = new AITextframeAttributesCreationExport();
             
             if (!tftaAICreation.CreateExportContent(filterApp, openFilePS, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
-                listManager.Error("Error: Creating ExportContents");
+                Log.Error("Error: Creating ExportContents");
                 return;
             }
 
@@ -82,7 +82,7 @@ namespace ObvoTra {
             catch (Exception ex)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.LOC_Setting_Export_SerializeError + Environment.NewLine);
-                listManager.Error("Error: Export Serialize Error." + ex?.ToString());
+                Log.Error("Error: Export Serialize Error." + ex?.ToString());
                 Photoshop_Tasks.CloseFilterDocument(openFilePS, false);
                 return;
             }
@@ -127,7 +127,7 @@ namespace ObvoTra {
             catch (Exception)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.LOC_Setting_Export_DocInfoCouldNotCreated + Environment.NewLine);
-                listManager.Error("Error:  DocInfo could not be created." + filePath);
+                Log.Error("Error:  DocInfo could not be created." + filePath);
                 Photoshop_Tasks.CloseFilterDocument(openFilePS, false);
                 return;
             }
@@ -171,7 +171,7 @@ namespace ObvoTra {
                 if ((!exportDocuments.CreateWordDocWithTableExportSuccess) || (!exportDocuments.CreateDOCXfromXMLSuccess))
                 {
                     reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.LOC_Setting_Export_DOCXNotCreated + Environment.NewLine);
-                    listManager.Error("Error: DOCX document (incl. Formattings) could not be created." + filePath);
+                    Log.Error("Error: DOCX document (incl. Formattings) could not be created." + filePath);
 
                     Photoshop_Tasks.CloseFilterDocument(openFilePS, false);
                     return;

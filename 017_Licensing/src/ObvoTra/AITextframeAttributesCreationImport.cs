@@ -20,7 +20,7 @@ namespace ObvoTra
 
         public static EventHandler<Progress_Args> TextframeProcessedImport;
 
-        static readonly ILog Log4NetLog = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         private Tellevio.Base.MSWord.Reporting Reporting = new Tellevio.Base.MSWord.Reporting();
 
@@ -73,7 +73,7 @@ namespace ObvoTra
             catch (Exception)
             {
                 Reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_NotCountTextframes + Environment.NewLine, false, false, 0, null);
-                Log4NetLog.Error("Error: Could not count text frames");
+                Log.Error("Error: Could not count text frames");
                 //zamykamy dokument
                 Photoshop_Tasks.CloseFilterDocument(filteredDoc, false);
 
@@ -101,7 +101,7 @@ namespace ObvoTra
                         if (!PutTextIntoArtlayer(filteredDoc, toImportComplete, filterApp, importTextOnlyFlag, oArtLayer))
                         {
                             Reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_TFimportError + Environment.NewLine, false, false, 0, null);
-                            Log4NetLog.Error("Error: Importing textframe.");
+                            Log.Error("Error: Importing textframe.");
                         }
 
                         //callback for TextframeProcessed
@@ -241,11 +241,11 @@ namespace ObvoTra
                             // report and return false.
                             if (String.IsNullOrEmpty(TextFrameAttributes.ArtlayerContent))
                             {
-                                Log4NetLog.Error("Error importing textframe importTextOnly:" + e2);
+                                Log.Error("Error importing textframe importTextOnly:" + e2);
                                 return true;
                             }
                             Reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.ImportErrorTF + artLayerID.ToString() + Environment.NewLine, false, false, 0, null);
-                            Log4NetLog.Error("Error importing textframe importTextOnly:" + e2);
+                            Log.Error("Error importing textframe importTextOnly:" + e2);
                             return false;
                         }
 
@@ -270,7 +270,7 @@ namespace ObvoTra
             }
             catch (Exception ex5)
             {
-                Log4NetLog.Error("Error putting  TextIntoArtlayer" + ex5);
+                Log.Error("Error putting  TextIntoArtlayer" + ex5);
                 return false;
             }
 
@@ -321,7 +321,7 @@ namespace ObvoTra
                         if (AWData_List == null)
                         {
                             Reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.LOC_Setting_Export_TextframeContentNotExported + Environment.NewLine, false, false, 0, null);
-                            Log4NetLog.Error("Error: Problems with attributes in LayerSets");
+                            Log.Error("Error: Problems with attributes in LayerSets");
                         }
                         //callback for TextframeProcessed
                         if (TextframeProcessedImport != null)
@@ -344,8 +344,8 @@ namespace ObvoTra
             }
             catch (Exception ex4)
             {
-                Log4NetLog.Error("Error:  PutTextIntoArtlayerSets" + ex4.Message);
-                Log4NetLog.Error(ex4.Message);
+                Log.Error("Error:  PutTextIntoArtlayerSets" + ex4.Message);
+                Log.Error(ex4.Message);
                 return false;
             }
         }

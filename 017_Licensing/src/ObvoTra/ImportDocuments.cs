@@ -20,7 +20,7 @@ namespace ObvoTra
     {
         #region variables
         private static bool interpreterAttribute;
-        private static readonly ILog m_ManagerAttribute = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         #endregion
         #region properties
         /// <summary>
@@ -65,7 +65,7 @@ namespace ObvoTra
             if (File.Exists(strPSDDocFilePath) == false)
             {
                 rObj.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_ILUDocNOTexist + strPSDDocFilePath + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: Photoshop document could not be opened.");
+                Log.Error("Error: Photoshop document could not be opened.");
                 return;
             }
             // For an input that is neither .docx nor .xml the XML path stays empty, so this check
@@ -73,7 +73,7 @@ namespace ObvoTra
             if (File.Exists(strPSDDocXMLFilePath) == false)
             {
                 rObj.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_XMLDocNOTexist + strPSDDocXMLFilePath + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: XML document could not be opened.");
+                Log.Error("Error: XML document could not be opened.");
                 return;
             }
             rObj.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ImportDocuments_ProcessingDoc + Environment.NewLine, false, false, 0);
@@ -81,7 +81,7 @@ namespace ObvoTra
             if (tsDocument == null)
             {
                 rObj.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_XMLnotOpen + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: XML document could not be opened." + filePath);
+                Log.Error("Error: XML document could not be opened." + filePath);
                 return;
             }
             try
@@ -93,7 +93,7 @@ namespace ObvoTra
             catch (Exception)
             {
                 rObj.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_ExportSettingTypeTextOnlyTagMissing + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: XML ExportSettingTypeTextOnly Tag not found" + filePath);
+                Log.Error("Error: XML ExportSettingTypeTextOnly Tag not found" + filePath);
                 return;
             }
             UIValues.ImportFileTypes fileType = UIValues.ImportFileTypes.NotDefined;
@@ -117,7 +117,7 @@ namespace ObvoTra
             if (blnIsDocxFile && DocxX2XML.FromDOCX2XML(ref tsDocument, strPSDDocDocxFilePath, "Textframes", "Paragraphs", "CharacterAttributes", ImportTextOnlyFlag) == false)
             {
                 rObj.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_NotConvertDOCXTable + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: Could not convert DOCX table to XML." + filePath);
+                Log.Error("Error: Could not convert DOCX table to XML." + filePath);
                 Photoshop_Tasks.CloseFilterDocument(objAppFilterAppDocRef, false);
                 return;
             }
@@ -134,7 +134,7 @@ namespace ObvoTra
             if (!tsFrameCreationObj.CreateImportContent(objAppFilterAppDocRef, filePath, listTextFrames, filterApp, ImportTextOnlyFlag))
             {
                 rObj.AddText(Reporting.reportPath, "Error: Looping textframes." + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: Looping textframes.");
+                Log.Error("Error: Looping textframes.");
             }
             // A failure in save, PDF export or close is caught here; later steps are skipped, so
             // after a failed save no PDF is written and the document is not closed.
@@ -162,7 +162,7 @@ namespace ObvoTra
             catch(Exception ex)
             {
                 rObj.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + "Error Save Process" + Environment.NewLine, false, false, 0);
-                m_ManagerAttribute.Error("Error: Error Saving Process PDF/PDF: " + ex.Message);
+                Log.Error("Error: Error Saving Process PDF/PDF: " + ex.Message);
             }
         }
         #endregion

@@ -128,7 +128,7 @@ namespace Tellevio.CorelDraw.Base
 			}
 		}
 
-		private static readonly ILog m_ManagerTokenizer = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		// Start CorelDraw Application
 		public static dynamic StartCorelDraw()
@@ -151,7 +151,7 @@ namespace Tellevio.CorelDraw.Base
 				CorelDrawStarted = true;
 
 				// Write to Logger
-				m_ManagerTokenizer.Info("CorelDRAW Version: " + appRef.Version);
+				Log.Info("CorelDRAW Version: " + appRef.Version);
 
 				// Write Report
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
@@ -169,7 +169,7 @@ namespace Tellevio.CorelDraw.Base
 			catch (Exception)
 			{
 				// Write to Logger
-				m_ManagerTokenizer.Info("CorelDRAW Application cannot be started!");
+				Log.Info("CorelDRAW Application cannot be started!");
 
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
 					Resources.Localize_MainWindow_AppsNotStarted, true, true, 14);
@@ -206,7 +206,7 @@ namespace Tellevio.CorelDraw.Base
 
 			catch (Exception ex)
 			{
-				m_ManagerTokenizer.Warn("Could not check open documents: " + ex.Message);
+				Log.Warn("Could not check open documents: " + ex.Message);
 			}
 
 			// Null means no match, and also that the documents could not be read.
@@ -244,7 +244,7 @@ namespace Tellevio.CorelDraw.Base
 			{
 				// FileNotFoundException and DirectoryNotFoundException derive from IOException, so
 				// these two catches must stay ahead of the IOException one.
-				m_ManagerTokenizer.Error("Failed to open document" + ex + " Press any key to exit...");
+				Log.Error("Failed to open document" + ex + " Press any key to exit...");
 				
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
 					Resources.Localize_CorelDRAW_Tasks_DocNotFound + Environment.NewLine);
@@ -254,7 +254,7 @@ namespace Tellevio.CorelDraw.Base
 
 			catch (DirectoryNotFoundException ex)
 			{
-				m_ManagerTokenizer.Error("Failed to open document" + ex + " Press any key to exit...");
+				Log.Error("Failed to open document" + ex + " Press any key to exit...");
 				
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
 					Resources.Localize_CorelDRAW_Tasks_PathNotFound + Environment.NewLine);
@@ -264,7 +264,7 @@ namespace Tellevio.CorelDraw.Base
 
 			catch (IOException ex)
 			{
-				m_ManagerTokenizer.Error("Failed to open document" + ex + " Press any key to exit...");
+				Log.Error("Failed to open document" + ex + " Press any key to exit...");
 				
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
 					Resources.Localize_CorelDRAW_Tasks_FileNotOpen + Environment.NewLine);
@@ -312,7 +312,7 @@ namespace Tellevio.CorelDraw.Base
 					Resources.Localize_CorelDRAW_Tasks_AppNotClose + Environment.NewLine);
 
 				// Write to Logger
-				m_ManagerTokenizer.Error(e.Message);
+				Log.Error(e.Message);
 			}
 		}
 
@@ -357,7 +357,7 @@ namespace Tellevio.CorelDraw.Base
 			catch (Exception e)
 			{
 				// Write to Logger
-				m_ManagerTokenizer.Error("CloseFilterDocument Error: " + e + " Press any key to exit...");
+				Log.Error("CloseFilterDocument Error: " + e + " Press any key to exit...");
 
 				// Write to Report
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
@@ -388,7 +388,7 @@ namespace Tellevio.CorelDraw.Base
 			catch (Exception e)
 			{
 				// Write to Logger
-				m_ManagerTokenizer.Error("CloseFilterDocument Error: " + e + " Press any key to exit...");
+				Log.Error("CloseFilterDocument Error: " + e + " Press any key to exit...");
 
 				// Write to Report
 				m_Report.AddText(Tellevio.Base.MSWord.Reporting.reportPath,
@@ -451,7 +451,7 @@ namespace Tellevio.CorelDraw.Base
 					Resources.Localize_CorelDRAW_Tasks_PdfNotCreate + Path.ChangeExtension(filepath, ".pdf") + Environment.NewLine);
 
 				// Write to Logger
-				m_ManagerTokenizer.Error(e.Message);
+				Log.Error(e.Message);
 			}
 		}
 	}

@@ -18,7 +18,7 @@ namespace Tellevio.Photoshop.Export
     [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class XML2Docx
     {
-        private static readonly ILog m_AccountManager =
+        private static readonly ILog Log =
                LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         static XML2Docx()
@@ -75,7 +75,7 @@ namespace Tellevio.Photoshop.Export
             }
             catch (Exception ex)
             {
-                m_AccountManager.Error($"Error creating table from XML: '{ex}'");
+                Log.Error($"Error creating table from XML: '{ex}'");
                 return false;
             }
         }
@@ -119,7 +119,7 @@ namespace Tellevio.Photoshop.Export
             }
             catch (Exception ex)
             {
-                m_AccountManager.Error($"Error creating table from XML - 'text only': {ex}");
+                Log.Error($"Error creating table from XML - 'text only': {ex}");
                 return false;
             }
         }

@@ -51,7 +51,7 @@ namespace Tellevio.Photoshop.Base
         /// One logger is shared by all the static methods. It is named after this class through
         /// reflection, so renaming the class also renames the log source.
         /// </summary>
-        private static readonly ILog _Broadcaster = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
         /// Starts Photoshop application
@@ -71,7 +71,7 @@ namespace Tellevio.Photoshop.Base
                 // The flag is set only after CreateInstance succeeds. If creation throws, it keeps
                 // its previous value.
                 PhotoshopStarted = true;
-                _Broadcaster.Info("Adobe Photoshop version: " + filterApp.Version);
+                Log.Info("Adobe Photoshop version: " + filterApp.Version);
 
                 // Add new paragraph to word report - telling us photoshop started and adding the version number
                 reporter.AddText(Reporting.reportPath, string.Format(Resources.Localize_Photoshop_Tasks_AppStarted, filterApp.Version));
@@ -84,7 +84,7 @@ namespace Tellevio.Photoshop.Base
             {
                 // No exception leaves this method. Failure is signalled only by the null return
                 // and the report line.
-                _Broadcaster.Info("Adobe Photoshop not started.");
+                Log.Info("Adobe Photoshop not started.");
 
                 // informing the user that Photoshop wasn't started, the application closes then
                 reporter.AddText(Reporting.reportPath, Resources.Localize_MainWindow_AppsNotStarted, true, true, 14);
@@ -134,7 +134,7 @@ namespace Tellevio.Photoshop.Base
             {
                 // The three specific catches come before the general catch, so the most specific
                 // report message wins. Every failure returns null instead of throwing.
-                _Broadcaster.Error($"The file was not found: '{e}'");
+                Log.Error($"The file was not found: '{e}'");
 
                 // Add message about the error to Word report
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_DocNotFound + Environment.NewLine);
@@ -144,7 +144,7 @@ namespace Tellevio.Photoshop.Base
             }
             catch (DirectoryNotFoundException e)
             {
-                _Broadcaster.Error($"The directory was not found: '{e}'");
+                Log.Error($"The directory was not found: '{e}'");
 
                 // Add message about the error to Word report
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_PathNotFound + Environment.NewLine);
@@ -152,7 +152,7 @@ namespace Tellevio.Photoshop.Base
             }
             catch (IOException e)
             {
-                _Broadcaster.Error($"The file could not be opened: '{e}'");
+                Log.Error($"The file could not be opened: '{e}'");
 
                 // Add message about the error to Word report
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_FileNotOpen + Environment.NewLine);
@@ -194,7 +194,7 @@ namespace Tellevio.Photoshop.Base
             {
                 // A failed Quit leaves PhotoshopStarted true.
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_AppNotClose + Environment.NewLine);
-                _Broadcaster.Error(e.Message);
+                Log.Error(e.Message);
             }
         }
 
@@ -235,7 +235,7 @@ namespace Tellevio.Photoshop.Base
             }
             catch (Exception e)
             {
-                _Broadcaster.Error($"The file could not be closed or saved: '{e}'");
+                Log.Error($"The file could not be closed or saved: '{e}'");
 
                 // Add message about the error to Word report
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_FileNotCloseSave + Environment.NewLine);
@@ -266,7 +266,7 @@ namespace Tellevio.Photoshop.Base
             }
             catch (Exception e)
             {
-                _Broadcaster.Error($"The file could not be closed or saved: '{e}'");
+                Log.Error($"The file could not be closed or saved: '{e}'");
 
                 // Add message about the error to Word report
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_FileNotCloseSave + Environment.NewLine);
@@ -344,7 +344,7 @@ namespace Tellevio.Photoshop.Base
                 // On failure, the report still names the target PDF path, so the log entry can be
                 // matched to it.
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_PdfNotCreate + Path.ChangeExtension(filepath, ".pdf") + Environment.NewLine);
-                _Broadcaster.Error(e.Message);
+                Log.Error(e.Message);
             }
         }
 
@@ -392,7 +392,7 @@ namespace Tellevio.Photoshop.Base
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_CheckingLayerError + Environment.NewLine);
                 // The catch returns true, which treats an unreadable layer tree the same as a
                 // match.
-                _Broadcaster.Error("Error checking if layer exists: " + e.Message);
+                Log.Error("Error checking if layer exists: " + e.Message);
 
                 // return true anyways, saving process on this particular document will not be executed
                 return true;
@@ -458,7 +458,7 @@ namespace Tellevio.Photoshop.Base
                 // Any exception in this layer or a child is reported once at the level where it
                 // happens. At that level the method returns false, but the parent ignores that
                 // result.
-                _Broadcaster.Error($"Error renaming layer: {e.Message}");
+                Log.Error($"Error renaming layer: {e.Message}");
 
                 // return false
                 return false;
@@ -532,7 +532,7 @@ namespace Tellevio.Photoshop.Base
                 reporter.AddText(Reporting.reportPath, Resources.Localize_Photoshop_Tasks_ErrorDeletingLayer + Environment.NewLine);
                 // Errors are only logged and reported. Nothing is rethrown, so the caller cannot
                 // tell whether the removal happened.
-                _Broadcaster.Error($"Error deleting layer: {e.Message}");
+                Log.Error($"Error deleting layer: {e.Message}");
             }
         }
     }

@@ -22,7 +22,7 @@ namespace Tellevio.CorelDraw.Models
 		/// Set only in the static constructor, after the licence check has passed. It is static, so
 		/// it is never part of an instance's serialized state.
 		/// </summary>
-		private static readonly ILog workerPool;
+		private static readonly ILog Log;
 
 		private string m_PoolPool;
 
@@ -721,7 +721,7 @@ namespace Tellevio.CorelDraw.Models
 			{
 				// Any exception during the comparison is logged and treated as "not equal" rather
 				// than rethrown.
-				workerPool.Error(StringDecoder.GetString(0) + ((ex == null) ? ((string)null) : ex.ToString()));
+				Log.Error(StringDecoder.GetString(0) + ((ex == null) ? ((string)null) : ex.ToString()));
 				return false;
 			}
 		}
@@ -787,7 +787,7 @@ namespace Tellevio.CorelDraw.Models
 			{
 				// Failures are logged, and the caller gets null instead of an exception. Callers
 				// must check for null.
-				workerPool.Error(StringDecoder.GetString(30) + ((ex == null) ? ((string)null) : ex.ToString()));
+				Log.Error(StringDecoder.GetString(30) + ((ex == null) ? ((string)null) : ex.ToString()));
 				return null;
 			}
 		}
@@ -823,7 +823,7 @@ namespace Tellevio.CorelDraw.Models
 			InitGuard.Initialize();
 			// The logger is named after the declaring type, found by reflection, so log output is
 			// grouped under this class's full name.
-			workerPool = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+			Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Tellevio.Base.XML
     [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class TellevioXMLMerge
     {
-        static readonly ILog _ParamsConfig = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         static TellevioXMLMerge()
         {
@@ -54,7 +54,7 @@ namespace Tellevio.Base.XML
             }
             catch (Exception e)
             {
-                _ParamsConfig.Error(e.Message);
+                Log.Error(e.Message);
 
                 return false;
             }
@@ -99,7 +99,7 @@ namespace Tellevio.Base.XML
             }
             catch (Exception e)
             {
-                _ParamsConfig.Error("Error: Merging docx file:" + e.Message);
+                Log.Error("Error: Merging docx file:" + e.Message);
 
                 return false;
             }
@@ -180,7 +180,7 @@ namespace Tellevio.Base.XML
             }
             catch (Exception e)
             {
-                _ParamsConfig.Error(e.Message);
+                Log.Error(e.Message);
 
                 reportFile.AddText(Reporting.reportPath, string.Format(Language.Resources.Localize_Word_Tasks_Error + Environment.NewLine, e.Message), false, false, 0, null);
 

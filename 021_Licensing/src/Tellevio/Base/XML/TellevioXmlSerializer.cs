@@ -11,7 +11,7 @@ namespace Tellevio.Base.XML
     public static class TellevioXmlSerializer
     {
 
-        static readonly ILog _ConfigConfig = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         static TellevioXmlSerializer()
         {
@@ -34,7 +34,7 @@ namespace Tellevio.Base.XML
             }
             catch (Exception e)
             {
-                _ConfigConfig.Error("Error Serializing document:" + e?.ToString());
+                Log.Error("Error Serializing document:" + e?.ToString());
 
                 return false;
             }
@@ -58,7 +58,7 @@ namespace Tellevio.Base.XML
             }
             catch (Exception e)
             {
-                _ConfigConfig.Error("Error Deserializing document:" + e?.ToString());
+                Log.Error("Error Deserializing document:" + e?.ToString());
             }
             return default(T);
         }

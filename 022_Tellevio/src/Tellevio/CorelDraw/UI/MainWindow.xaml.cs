@@ -30,7 +30,7 @@ namespace Tellevio.CorelDraw.UI {
     public partial class MainWindow : TellevioWindow {
         public delegate bool MergeFilesHandler(string value1, string value2, string value3 = null);
         public delegate bool SplitFilesHandler(string value1, string value2);
-        private static readonly ILog log_Predicate = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private BackgroundWorker m_Mapper;
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Tellevio.CorelDraw.UI {
             // Events
             AppSettingsClicked += MainWindow_AppSettingsClicked;
             AboutClicked += MainWindow_AboutViewClicked;
-            log_Predicate.Info(logEntry);
+            Log.Info(logEntry);
             string version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductVersion;
 
             // Title of window
@@ -166,14 +166,14 @@ namespace Tellevio.CorelDraw.UI {
                 if (m_Publisher.WaitOne(0)) {
                     return true;
                 }
-                log_Predicate.Info("CorelDraw is used by another instance - waiting");
+                Log.Info("CorelDraw is used by another instance - waiting");
                 // This message is bound to the ProgressMessages text block, so waiting for the
                 // lock is visible to the user.
                 SettingsContainer.Instance.ProgressBarMessage = LanguageResources.Localize_MainWindow_WaitingForOtherInstance;
                 m_Publisher.WaitOne();
                 return true;
             } catch (AbandonedMutexException) {
-                log_Predicate.Warn("CorelDraw lock was abandoned by another instance");
+                Log.Warn("CorelDraw lock was abandoned by another instance");
                 return true;
             }
         }
@@ -366,7 +366,7 @@ namespace Tellevio.CorelDraw.UI {
             }
             else
             {
-                log_Predicate.Error(@"Can't create the report file.");
+                Log.Error(@"Can't create the report file.");
             }
 
             #endregion
@@ -382,14 +382,14 @@ namespace Tellevio.CorelDraw.UI {
 
             if (CorelDraw_Tasks.CorelDrawStarted)
             {
-                log_Predicate.Info("CorelDraw app started - " + CorelDraw_Tasks.CorelDrawStarted);
+                Log.Info("CorelDraw app started - " + CorelDraw_Tasks.CorelDrawStarted);
 
-                log_Predicate.Info(LanguageResources.Localize_CorelDRAW_Tasks_AppStarted + " " + filterApp);
+                Log.Info(LanguageResources.Localize_CorelDRAW_Tasks_AppStarted + " " + filterApp);
                 reports.AddText(Reporting.reportPath, LanguageResources.Localize_CorelDRAW_Tasks_AppStarted + " " + filterApp);
                 return true;
             }
 
-            log_Predicate.Info("CorelDraw app not started.");
+            Log.Info("CorelDraw app not started.");
             reports.AddText(Reporting.reportPath, LanguageResources.Localize_MainWindow_AppsNotStarted);
             return false;
         }
@@ -555,29 +555,29 @@ namespace Tellevio.CorelDraw.UI {
                     // CorelDraw is ended only for the two tasks that started it, matching the
                     // check before RunWorkerAsync.
                     CorelDraw_Tasks.QuitApp(filterApp);
-                    log_Predicate.Info("endCorelDraw - ended");
+                    Log.Info("endCorelDraw - ended");
                 }
 
                 try {
-                    log_Predicate.Info("unregister events from import and export");
+                    Log.Info("unregister events from import and export");
                     TextPreprocessing.TextframeProcessed -= exportHandler.Invoke;
                     ImportTextCreation.TextframeProcessedImport -= importHandler.Invoke;
                 } catch (Exception ex) {
-                    log_Predicate.Error("Unregisterd events from import and export", ex);
+                    Log.Error("Unregisterd events from import and export", ex);
                 }
 
                 // Disposing and clearing m_Mapper inside its own DoWork leaves it null from here
                 // until the next start, so a late Cancel finds no worker.
                 try {
                     if (m_Mapper == null) {
-                        log_Predicate.Error("We dont have a BackgroundWorker");
+                        Log.Error("We dont have a BackgroundWorker");
                     }
                     if (m_Mapper != null) {
                         m_Mapper.Dispose();
                         m_Mapper = null;
                     }
                 } catch (Exception ex) {
-                    log_Predicate.Error("Dispose form importer/exporter", ex);
+                    Log.Error("Dispose form importer/exporter", ex);
                 }
             };
 
@@ -594,7 +594,7 @@ namespace Tellevio.CorelDraw.UI {
 
             m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => {
                 if (runWorkerCompletedEventArgs.Error != null) {
-                    log_Predicate.Error("The process ended with an error.", runWorkerCompletedEventArgs.Error);
+                    Log.Error("The process ended with an error.", runWorkerCompletedEventArgs.Error);
                 }
                 EnableUIAfterProcess();
             };

@@ -28,7 +28,7 @@ namespace Tellevio.Photoshop.UI
     public partial class App : Application
     {
 
-        private static readonly ILog m_Helper = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         // Auflisten der möglichen Pfade zu der Konfigurations-Datei. Die CommandLine kann wahlweise Parameter in der Kommandozeile haben oder NULL sein.
         // Bei NULL, werden die Settings auf die default-Einstellungen gesetzt.
@@ -51,7 +51,7 @@ namespace Tellevio.Photoshop.UI
             {
                 // Errors are only logged, so shutdown continues even if the settings cannot be
                 // saved.
-                m_Helper.Error("Error Serializing document:" + ex);
+                Log.Error("Error Serializing document:" + ex);
             }
 
         }
@@ -74,7 +74,7 @@ namespace Tellevio.Photoshop.UI
             // The process id is set before the first log line so every entry can carry it.
             log4net.GlobalContext.Properties["ProcessId"] = Process.GetCurrentProcess().Id;
 
-            m_Helper.Info("Application started");
+            Log.Info("Application started");
 
             // Valide Lizenz vorhanden ?
             new TellevioLicensing.LicensingTasks().VerifyLicense(LicenseFile);
@@ -119,7 +119,7 @@ namespace Tellevio.Photoshop.UI
                     // and the loaded-settings step is skipped.
                     if (set == null)
                     {
-                        m_Helper.Error("Error: Config file could not be loaded: " + configFilePathComplete);
+                        Log.Error("Error: Config file could not be loaded: " + configFilePathComplete);
                         SettingsContainer.Instance.ResetSettings2Default();
                         return;
                     }
@@ -139,7 +139,7 @@ namespace Tellevio.Photoshop.UI
             catch (Exception ex)
             {
                 // Only logged; no reset to defaults happens on this path.
-                m_Helper.Error("The process failed: {0}" + ex);
+                Log.Error("The process failed: {0}" + ex);
             }
         }
 
@@ -180,18 +180,18 @@ namespace Tellevio.Photoshop.UI
 
                     if (set == null)
                     {
-                        m_Helper.Warn("Config of an older version could not be loaded, skipped: " + oldConfig.FullName);
+                        Log.Warn("Config of an older version could not be loaded, skipped: " + oldConfig.FullName);
                         continue;
                     }
 
                     ApplyLoadedSettings(set);
-                    m_Helper.Info("Settings taken over from the config of an older version: " + oldConfig.FullName);
+                    Log.Info("Settings taken over from the config of an older version: " + oldConfig.FullName);
                     return true;
                 }
             }
             catch (Exception ex)
             {
-                m_Helper.Error("Taking over the settings of an older version failed: " + ex);
+                Log.Error("Taking over the settings of an older version failed: " + ex);
             }
 
             return false;
@@ -240,7 +240,7 @@ namespace Tellevio.Photoshop.UI
             }
             catch (Exception ex)
             {
-                m_Helper.Error("Error setting the language:" + ex);
+                Log.Error("Error setting the language:" + ex);
             }
         }
     }

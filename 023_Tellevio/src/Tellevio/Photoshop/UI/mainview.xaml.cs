@@ -33,7 +33,7 @@ namespace Tellevio.Photoshop.UI
     /// </summary>
     public partial class MainWindow : TellevioWindow
     {
-        private static readonly ILog _Importer = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private BackgroundWorker code;
 
@@ -49,7 +49,7 @@ namespace Tellevio.Photoshop.UI
 
             AboutClicked += new EventHandler(MainWindow_AboutViewClicked);
 
-            _Importer.Info($"Starting UI");
+            Log.Info($"Starting UI");
 
             // The version shown in the title comes from the ProductVersion of the entry assembly's
             // file.
@@ -172,7 +172,7 @@ namespace Tellevio.Photoshop.UI
                 }
                 else
                 {
-                    _Importer.Info("Another Tellevio for Photoshop instance is using " +
+                    Log.Info("Another Tellevio for Photoshop instance is using " +
                         "Photoshop, waiting.");
                     SettingsContainer.Instance.ProgressBarMessage =
                         LanguageResources.Localize_MainWindow_WaitingForOtherInstance;
@@ -186,7 +186,7 @@ namespace Tellevio.Photoshop.UI
             }
             catch (AbandonedMutexException)
             {
-                _Importer.Warn("The Photoshop lock of a terminated Tellevio instance " +
+                Log.Warn("The Photoshop lock of a terminated Tellevio instance " +
                     "was taken over.");
                 return true;
             }
@@ -482,7 +482,7 @@ namespace Tellevio.Photoshop.UI
                         // The quit call uses the same task test as the start call, so filterApp is
                         // non-null here.
                         Photoshop_Tasks.QuitApp(filterApp);
-                        _Importer.Info("App quited.");
+                        Log.Info("App quited.");
                     }
 
                     ObvoTra.AITextframeAttributesCreationExport.TextframeProcessed -= Exporter.Invoke;
@@ -516,7 +516,7 @@ namespace Tellevio.Photoshop.UI
                 {
                     if (args.Error != null)
                     {
-                        _Importer.Error("The process ended with an error.", args.Error);
+                        Log.Error("The process ended with an error.", args.Error);
                     }
 
                     EnableUIAfterProcess();
@@ -641,7 +641,7 @@ namespace Tellevio.Photoshop.UI
             }
             else
             {
-                _Importer.Error($"Error: Could not create a LOG file.");
+                Log.Error($"Error: Could not create a LOG file.");
                 return;
             }
 
@@ -708,14 +708,14 @@ namespace Tellevio.Photoshop.UI
 
             if (Photoshop_Tasks.PhotoshopStarted)
             {
-                _Importer.Info("Adobe Photoshop started: " + Photoshop_Tasks.PhotoshopStarted);
-                _Importer.Info("Adobe Photoshop version: " + filterApp.Version());
+                Log.Info("Adobe Photoshop started: " + Photoshop_Tasks.PhotoshopStarted);
+                Log.Info("Adobe Photoshop version: " + filterApp.Version());
                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, String.Format(LanguageResources.Localize_Photoshop_Tasks_AppStarted, filterApp.Version()));
                 return true;
             }
             else
             {
-                _Importer.Info("Adobe Photoshop not started.");
+                Log.Info("Adobe Photoshop not started.");
                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Photoshop_Tasks.NotStartedMessage($"{LanguageResources.Localize_MainWindow_AppsNotStarted}"), false);
                 return false;
             }

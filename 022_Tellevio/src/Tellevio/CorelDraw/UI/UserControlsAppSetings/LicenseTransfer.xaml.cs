@@ -21,7 +21,7 @@ public partial class LicenseTransfer : UserControl
     /// <summary>
     /// The logger is named after the declaring type, LicenseTransfer.
     /// </summary>
-    private static readonly ILog container =
+    private static readonly ILog Log =
         LogManager.GetLogger(MethodBase.GetCurrentMethod()!.DeclaringType);
 
     private TellevioLicensing.LicensingTasks exporter;
@@ -122,7 +122,7 @@ public partial class LicenseTransfer : UserControl
         }
         catch (Exception ex)
         {
-            container.Error("Cant load setting " + ex);
+            Log.Error("Cant load setting " + ex);
         }
     }
 

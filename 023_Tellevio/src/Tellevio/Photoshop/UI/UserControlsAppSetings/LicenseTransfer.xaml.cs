@@ -16,7 +16,7 @@ namespace Tellevio.Photoshop.UI.UserControlsAppSetings
     /// </summary>
     public partial class LicenseTransfer : UserControl
     {
-        private static readonly ILog _Request
+        private static readonly ILog Log
             = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod()!.DeclaringType!);
 
         private TellevioLicensing.LicensingTasks m_List;
@@ -80,7 +80,7 @@ namespace Tellevio.Photoshop.UI.UserControlsAppSetings
             }
             catch (Exception ex)
             {
-                _Request.Error("License reactivation" + ex);
+                Log.Error("License reactivation" + ex);
             }
         }
     }
