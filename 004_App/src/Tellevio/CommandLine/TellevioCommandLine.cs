@@ -10,20 +10,20 @@ namespace Tellevio.CommandLine
 
     public class TellevioCommandLine
     {
-        private static readonly ILog m_Container_Getter = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private string _getterGetter;
-        private static bool _proccesorGetter;
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private string _externalSettingPath;
+        private static bool _commandLineModeActive;
 
         public string ExternalSettingPath
         {
-            get => _getterGetter;
-            set => _getterGetter = value;
+            get => _externalSettingPath;
+            set => _externalSettingPath = value;
         }
 
         public static bool CommandLineModeActive
         {
-            get => _proccesorGetter;
-            set => _proccesorGetter = value;
+            get => _commandLineModeActive;
+            set => _commandLineModeActive = value;
         }
 
         //REM CommandLine settings
@@ -54,13 +54,13 @@ namespace Tellevio.CommandLine
                         else
                         {
                             CommandLineModeActive = false;
-                            m_Container_Getter.ErrorFormat("Not a valid path: {0}", kvp.Value);
+                            Log.ErrorFormat("Not a valid path: {0}", kvp.Value);
                         }
                     }
             }
             catch (Exception ex)
             {
-                m_Container_Getter.Error("Error reading CommandLineSettings: " + ex);
+                Log.Error("Error reading CommandLineSettings: " + ex);
             }
         }
     }
