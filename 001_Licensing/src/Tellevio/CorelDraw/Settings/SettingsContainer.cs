@@ -638,7 +638,7 @@ namespace Tellevio.CorelDraw.Settings
 			}
 			catch (Exception ex)
 			{
-				Log.Error((object)(Tellevio.CorelDraw.Language.Resources.General_StringStart + ex.Message));
+				Log.Error(Tellevio.CorelDraw.Language.Resources.General_StringStart + ex.Message);
 				return true;
 			}
 		}
@@ -703,7 +703,7 @@ namespace Tellevio.CorelDraw.Settings
 			}
 			catch (Exception ex)
 			{
-				Log.Error((object)(Tellevio.CorelDraw.Language.Resources.General_Exception_GetFolders + ex.Message));
+				Log.Error(Tellevio.CorelDraw.Language.Resources.General_Exception_GetFolders + ex.Message);
 			}
 		}
 
