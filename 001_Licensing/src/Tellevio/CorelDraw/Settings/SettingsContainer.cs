@@ -620,16 +620,16 @@ namespace Tellevio.CorelDraw.Settings
 			{
 				if (path.Length == 2)
 				{
-					int num = path[0];
-					if (path[1] == ':' && ((num >= 65 && num <= 90) || (num >= 97 && num <= 122)))
+					int letter = path[0];
+					if (path[1] == ':' && ((letter >= 65 && letter <= 90) || (letter >= 97 && letter <= 122)))
 					{
 						return true;
 					}
 				}
 				else if (path.Length == 3)
 				{
-					int num2 = path[0];
-					if (path[1] == ':' && path[2] == '\\' && ((num2 >= 65 && num2 <= 90) || (num2 >= 97 && num2 <= 122)))
+					int letter = path[0];
+					if (path[1] == ':' && path[2] == '\\' && ((letter >= 65 && letter <= 90) || (letter >= 97 && letter <= 122)))
 					{
 						return true;
 					}
@@ -690,13 +690,13 @@ namespace Tellevio.CorelDraw.Settings
 							});
 						});
 					}
-					foreach (InputSelectedFileModel item2 in FilesToProcess)
+					foreach (InputSelectedFileModel fileModel in FilesToProcess)
 					{
-						item2.DependingFilesExist = true;
+						fileModel.DependingFilesExist = true;
 						if (_selectedTaskValue == TasksSelections.TextImport && InputExtensions == ImportFileTypes.DOCX)
 						{
-							string input = Path.ChangeExtension(item2.FilePath, null);
-							item2.DependingFilesExist = System.IO.File.Exists(input);
+							string input = Path.ChangeExtension(fileModel.FilePath, null);
+							fileModel.DependingFilesExist = System.IO.File.Exists(input);
 						}
 					}
 				}
