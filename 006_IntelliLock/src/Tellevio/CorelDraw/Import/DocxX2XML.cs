@@ -22,7 +22,7 @@ namespace Tellevio.CorelDraw.Import
     [LicenseProvider(typeof(global::Licensing.DesignLicenseProvider))]
     public class DocxX2XML
     {
-        private static readonly ILog productValue = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         static DocxX2XML()
         {
@@ -163,9 +163,9 @@ namespace Tellevio.CorelDraw.Import
             {
                 report.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error +
                                               Resources.Localize_ImportDocuments_NoXMLfromDOCXtable + Environment.NewLine, false, false, 0L, null);
-                productValue.Error("FromDOCX2XML " + Path.ChangeExtension(filePath, XmlSettings.DOCXextension));
+                Log.Error("FromDOCX2XML " + Path.ChangeExtension(filePath, XmlSettings.DOCXextension));
                 report.AddText(Reporting.reportPath, ex.Message + Environment.NewLine, false, false, 0L, null);
-                productValue.Error("FromDOCX2XML loading Exception: " + ex.Message);
+                Log.Error("FromDOCX2XML loading Exception: " + ex.Message);
                 return false;
             }
             // xdoc is assigned at this point, because each path through the first try either loads
@@ -180,7 +180,7 @@ namespace Tellevio.CorelDraw.Import
                 {
                     report.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error +
                                   Resources.Localize_ImportDocuments_XMLnotOpen + Environment.NewLine, false, false, 0L, null);
-                    productValue.Error("FromDOCX2XML " + filePath);
+                    Log.Error("FromDOCX2XML " + filePath);
                     return false;
                 }
             }
@@ -189,7 +189,7 @@ namespace Tellevio.CorelDraw.Import
                 report.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error +
                                                                    Resources.Localize_ImportDocuments_NOTsaveXML + Path.ChangeExtension(filePath, XmlSettings.XMLextension) +
                                                                    Environment.NewLine, false, false, 0L, null);
-                productValue.Error("FromDOCX2XML save XML");
+                Log.Error("FromDOCX2XML save XML");
                 return false;
             }
 

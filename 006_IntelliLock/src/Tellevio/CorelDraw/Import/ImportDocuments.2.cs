@@ -17,7 +17,6 @@ namespace Tellevio.CorelDraw.Import
 {
     public partial class ImportDocuments
     {
-        private static readonly ILog m_ValueValue = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public static void ImportDocument(string filePath, dynamic filterApp)
         {
             Reporting reporting = new Reporting();
@@ -35,7 +34,7 @@ namespace Tellevio.CorelDraw.Import
             if (!File.Exists(savedIDMLFilePath))
             {
                 reporting.AddText(Reporting.reportPath, "" + Environment.NewLine + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_ILUDocNOTexist + savedIDMLFilePath + "" + Environment.NewLine + "", false, false, 0, null);
-                m_ValueValue.Error("can not found <FileNameWithouExtension>.idml in the folder of <FileNameWithouExtension>.doc");
+                Log.Error("can not found <FileNameWithouExtension>.idml in the folder of <FileNameWithouExtension>.doc");
                 return;
             }
 
@@ -71,13 +70,13 @@ namespace Tellevio.CorelDraw.Import
             if (!importWordCreation.EditWordDocument(filterAppWithCorelDocument, filePath, filterApp))
             {
                 reporting.AddText(Reporting.reportPath, "" + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_MainFileNotCreated + "" + Environment.NewLine, false, false, 0, null);
-                m_ValueValue.Error("");
+                Log.Error("");
                 return;
             }
             if (!importWordCreation.EditIndexWordDocument(filterAppWithCorelDocument))
             {
                 reporting.AddText(Reporting.reportPath, "" + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_IndexFileNotCreated + "" + Environment.NewLine, false, false, 0, null);
-                m_ValueValue.Error("" + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_IndexFileNotCreated + "");
+                Log.Error("" + Resources.Localize_ImportDocuments_Error + Resources.Localize_ImportDocuments_IndexFileNotCreated + "");
                 return;
             }
 
@@ -118,7 +117,7 @@ namespace Tellevio.CorelDraw.Import
             catch (Exception ex)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ImportDocuments_Error + Resources.Localize_InDesignImport_CleanUpError + "" + Environment.NewLine, false, false, 0, null);
-                m_ValueValue.Error("Clean up error: " + ex.Message);
+                Log.Error("Clean up error: " + ex.Message);
             }
         }
     }

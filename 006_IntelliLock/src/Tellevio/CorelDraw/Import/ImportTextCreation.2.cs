@@ -21,7 +21,6 @@ namespace Tellevio.CorelDraw.Import
 
         private Reporting m_BroadcasterValue = new Reporting();
 
-        private static readonly ILog TextValue = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
 
         static ImportTextCreation()
         {

@@ -18,7 +18,7 @@ namespace Tellevio.CorelDraw.Import
     {
         public static EventHandler<Progress_Args> TextframeProcessedImport;
         private Tellevio.Base.MSWord.Reporting m_WrapperService = new Tellevio.Base.MSWord.Reporting();
-        private static readonly ILog serviceService = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private Guid infoService;
         public static int artLayerID;
         private static int _ConsumerService;
@@ -94,7 +94,7 @@ namespace Tellevio.CorelDraw.Import
                                 // valid one, as are paragraphs before the first marker.
                                 currentBlock = null;
                                 string message = ("Marker not supported (expected [[tellevio-import id=\"N\"]]): " + trimmed + "");
-                                serviceService.Warn((object)message);
+                                Log.Warn(message);
                                 m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + message + Environment.NewLine);
                             }
                             else
@@ -108,7 +108,7 @@ namespace Tellevio.CorelDraw.Import
                     if (blocks.Count == 0)
                     {
                         string message = ("No text was found in Word file for " + filePath);
-                        serviceService.Warn((object)message);
+                        Log.Warn(message);
                         m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + message + Environment.NewLine);
                         return false;
                     }
@@ -127,7 +127,7 @@ namespace Tellevio.CorelDraw.Import
                             // also warn that this frame was never imported.
                             candidateService.Add(id);
                             string message = $"Extra [[tellevio-import id=\"{id}\"]] marker in text body. Ignoring text block.";
-                            serviceService.Warn((object)message);
+                            Log.Warn(message);
                             m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + message + Environment.NewLine);
                             continue;
                         }
@@ -172,7 +172,7 @@ namespace Tellevio.CorelDraw.Import
             catch (Exception ex)
             {
                 // The folder created above is left in place on failure.
-                serviceService.Error((object)("Unable to read Word file." + ex));
+                Log.Error("Unable to read Word file." + ex);
                 return false;
             }
         }
@@ -197,7 +197,7 @@ namespace Tellevio.CorelDraw.Import
             }
             catch (Exception ex)
             {
-                serviceService.Error((object)("PDF export failed: " + ex.Message));
+                Log.Error("PDF export failed: " + ex.Message);
                 return false;
             }
         }
@@ -246,7 +246,7 @@ namespace Tellevio.CorelDraw.Import
                                 // only blank paragraphs.
                                 if (!string.IsNullOrWhiteSpace(story) && !candidateService.Contains(staticId))
                                 {
-                                    serviceService.Warn($"Frame {staticId} is on page {page}, but was not imported from Word. Text: «{Shorten(story)}»");
+                                    Log.Warn($"Frame {staticId} is on page {page}, but was not imported from Word. Text: «{Shorten(story)}»");
                                 }
                                 continue;
                             }
@@ -271,7 +271,7 @@ namespace Tellevio.CorelDraw.Import
                                     if (overflowEntry != null)
                                     {
                                         string line = string.Format(Resources.Overflow_ReportLine, overflowEntry.Layer, overflowEntry.FileName, overflowEntry.Page, overflowEntry.StaticId, overflowEntry.TextStart);
-                                        serviceService.Warn(line);
+                                        Log.Warn(line);
                                         m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + line + Environment.NewLine);
                                     }
                                 }
@@ -279,7 +279,7 @@ namespace Tellevio.CorelDraw.Import
                             catch (Exception ex)
                             {
                                 string message = "Frame " + staticId + " is on page " + page + ", import failed: " + ex.Message;
-                                serviceService.Error((object)(message + " " + ex));
+                                Log.Error(message + " " + ex);
                                 m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + message + Environment.NewLine);
                             }
                         }
@@ -289,7 +289,7 @@ namespace Tellevio.CorelDraw.Import
                 catch (Exception ex2)
                 {
                     // Returning here skips the unmatched-id report below.
-                    serviceService.Error((object)("Error while importing Word file contents." + ex2));
+                    Log.Error("Error while importing Word file contents." + ex2);
                     return false;
                 }
                 // These ids were saved as files but no frame with text consumed them.
@@ -298,12 +298,12 @@ namespace Tellevio.CorelDraw.Import
                                     select id).ToList())
                 {
                     string message = $"Import: a file with ID {id} was found, but it did not match a text body on any page. Please make sure that the ID tag in the content file and the frame name match exactly.";
-                    serviceService.Warn((object)message);
+                    Log.Warn(message);
                     m_WrapperService.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Environment.NewLine + message + Environment.NewLine);
                 }
                 if (importDialogWatcher.Answered > 0)
                 {
-                    serviceService.Info($"Import dialogs answered automatically: {importDialogWatcher.Answered}.");
+                    Log.Info($"Import dialogs answered automatically: {importDialogWatcher.Answered}.");
                 }
                 return true;
             }

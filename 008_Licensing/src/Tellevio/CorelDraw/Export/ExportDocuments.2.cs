@@ -14,9 +14,6 @@ namespace Tellevio.CorelDraw.Export
     /// </summary>
     public partial class ExportDocuments
     {
-        static readonly ILog m_PropertyHelper = LogManager.GetLogger
-                                   (MethodBase.GetCurrentMethod().DeclaringType);
-
         bool _HelperHelper;
         bool parameterHelper;
         bool dispatcherHelper;
@@ -37,7 +34,7 @@ namespace Tellevio.CorelDraw.Export
             if (doc == null)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_CorelDRAW_Tasks_AppFileNotOpen + Environment.NewLine);
-               m_PropertyHelper.Error("Nicht möglich die Datei zu öffnen. Pfad : " + filePath);
+               Log.Error("Nicht möglich die Datei zu öffnen. Pfad : " + filePath);
                 return;
             }
             
@@ -46,7 +43,7 @@ namespace Tellevio.CorelDraw.Export
             // taken from the input folder setting, not from filePath.
             reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder) + Environment.NewLine, false, false, 0, Path.GetDirectoryName(SettingsContainer.Instance.InputFolder));
             SettingsContainer.Instance.ProgressBarMessage = Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder);
-          m_PropertyHelper.Info("Ergebnisdatei wird gespeichert unter dem Pfad: " + filePath);
+          Log.Info("Ergebnisdatei wird gespeichert unter dem Pfad: " + filePath);
 
             if (SettingsContainer.Instance.CreatePDFFile)
             {
@@ -74,7 +71,7 @@ namespace Tellevio.CorelDraw.Export
             if (!textPreprocessing.CreateExportContent(doc, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
-               m_PropertyHelper.Error("Fehler bei der Aktualisierung des Exports");
+               Log.Error("Fehler bei der Aktualisierung des Exports");
                 CorelDraw_Tasks.CloseFilterDocument(doc, false);
 
                 return;
@@ -82,7 +79,7 @@ namespace Tellevio.CorelDraw.Export
             if (!textPreprocessing.JoinExportedRTFFiles(doc, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_Export + Environment.NewLine);
-               m_PropertyHelper.Error("Fehler bei der Aktualisierung des Exports");
+               Log.Error("Fehler bei der Aktualisierung des Exports");
 
                 CorelDraw_Tasks.CloseFilterDocument(doc, false);
 

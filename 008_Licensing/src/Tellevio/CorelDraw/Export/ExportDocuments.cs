@@ -18,7 +18,7 @@ namespace Tellevio.CorelDraw.Export;
 /// </summary>
 public partial class ExportDocuments
 {
-    private static readonly ILog m_ConfigurationSerializer = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+    private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
     /// <summary>
     /// Führt den Export einer CorelDRAW-Datei aus, erzeugt Berichte und optional PDFs.
@@ -50,20 +50,20 @@ public partial class ExportDocuments
                 // This clears a read-only attribute taken over from the source. Otherwise the
                 // recursive delete in the finally block fails on that file.
                 File.SetAttributes(text, FileAttributes.Normal);
-                m_ConfigurationSerializer.Info(CryptoUtilities.KqT1ttjTA(50) + filePath);
+                Log.Info(CryptoUtilities.KqT1ttjTA(50) + filePath);
             }
             // A null document is reported, and the method returns. The finally block still runs.
             cdrDocument = CorelDraw_Tasks.OpenFilterDocument(filterApp, text);
             if (cdrDocument == null)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_CorelDRAW_Tasks_AppFileNotOpen + Environment.NewLine);
-                m_ConfigurationSerializer.Error(CryptoUtilities.KqT1ttjTA(226) + filePath);
+                Log.Error(CryptoUtilities.KqT1ttjTA(226) + filePath);
                 return;
             }
             reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ExportDocuments_ExportingText);
             reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder) + Environment.NewLine, bNewLine: false, bBold: false, 0L, Path.GetDirectoryName(SettingsContainer.Instance.InputFolder));
             SettingsContainer.Instance.ProgressBarMessage = Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder);
-            m_ConfigurationSerializer.Info(CryptoUtilities.KqT1ttjTA(322) + filePath);
+            Log.Info(CryptoUtilities.KqT1ttjTA(322) + filePath);
             if (SettingsContainer.Instance.CreatePDFFile)
             {
                 // The PDF is built from the original path, not from the temporary copy.
@@ -74,17 +74,17 @@ public partial class ExportDocuments
             if (!textPreprocessing.CreateExportText(cdrDocument, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
-                m_ConfigurationSerializer.Error(CryptoUtilities.KqT1ttjTA(462));
+                Log.Error(CryptoUtilities.KqT1ttjTA(462));
             }
             else if (!textPreprocessing.CreateDocMText(cdrDocument, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + CryptoUtilities.KqT1ttjTA(570) + Environment.NewLine);
-                m_ConfigurationSerializer.Error(CryptoUtilities.KqT1ttjTA(634));
+                Log.Error(CryptoUtilities.KqT1ttjTA(634));
             }
         }
         catch (Exception ex)
         {
-            m_ConfigurationSerializer.Error(CryptoUtilities.KqT1ttjTA(706) + filePath + CryptoUtilities.KqT1ttjTA(740) + ex);
+            Log.Error(CryptoUtilities.KqT1ttjTA(706) + filePath + CryptoUtilities.KqT1ttjTA(740) + ex);
             // Exceptions are logged and written to the report but not rethrown, so the caller
             // never sees them.
             reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + ex.Message + Environment.NewLine);
@@ -117,7 +117,7 @@ public partial class ExportDocuments
         }
         catch (Exception ex)
         {
-            m_ConfigurationSerializer.Warn(CryptoUtilities.KqT1ttjTA(790) + folder + CryptoUtilities.KqT1ttjTA(740) + ex.Message);
+            Log.Warn(CryptoUtilities.KqT1ttjTA(790) + folder + CryptoUtilities.KqT1ttjTA(740) + ex.Message);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace Tellevio.CorelDraw.Export
                 // and logged as info instead of retried.
                 if (savedText != null && LettersAndDigits(savedText) == LettersAndDigits(expectedText))
                 {
-                    algoSerializer.Info($"{CryptoUtilities.KqT1ttjTA(966)}{shapeId}{CryptoUtilities.KqT1ttjTA(1584)}");
+                    log.Info($"{CryptoUtilities.KqT1ttjTA(966)}{shapeId}{CryptoUtilities.KqT1ttjTA(1584)}");
                     break;
                 }
                 if (attempt == maxAttempts)
@@ -177,7 +177,7 @@ namespace Tellevio.CorelDraw.Export
                 }
                 string warningFormat = CryptoUtilities.KqT1ttjTA(1878);
                 object difference = InvokeMemberOf(this, CryptoUtilities.KqT1ttjTA(2082), false, null, doc, rtfPath, expectedText, savedText);
-                algoSerializer.Warn(string.Format(warningFormat, shapeId, attempt, difference));
+                log.Warn(string.Format(warningFormat, shapeId, attempt, difference));
                 Thread.Sleep(100 * attempt);
                 attempt++;
             }

@@ -32,23 +32,16 @@ namespace Tellevio.CorelDraw.Export
 				// Logged only if a widening happened.
 				if ((double)oshape.Width != width)
 				{
-					ILog ilog = TextPreprocessing.algoSerializer;
-					string arg = "[TextPreprocessing] ";
-					int num2 = staticId;
-					ilog.Info(arg + num2 + " : Переполнили ширину, было: " + width + " стало: " + (double)oshape.Width);
+					log.Info("[TextPreprocessing] " + staticId + " : Переполнили ширину, было: " + width + " стало: " + (double)oshape.Width);
 				}
 				if ((bool)oshape.TextFrame.IsTextOverflown)
 				{
-					ILog ilog2 = TextPreprocessing.algoSerializer;
-					string message = "[TextPreprocessing] " + staticId + " : Переполнен текст";
-					ilog2.Warn(message);
+					log.Warn("[TextPreprocessing] " + staticId + " : Переполнен текст");
 				}
 			}
 			catch (Exception ex)
 			{
-				ILog ilog3 = TextPreprocessing.algoSerializer;
-				string message2 = "[TextPreprocessing] " + staticId + " : Exception - " + ex.Message;
-				ilog3.Warn(message2);
+				log.Warn("[TextPreprocessing] " + staticId + " : Exception - " + ex.Message);
 			}
 		}
 	}

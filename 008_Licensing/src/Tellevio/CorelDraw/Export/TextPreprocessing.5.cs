@@ -13,7 +13,6 @@ namespace Tellevio.CorelDraw.Export
     public partial class TextPreprocessing
     {
         #region types & constructors
-        private static readonly ILog algoSerializer;
         private readonly Reporting infoSerializer;
         private sealed class ExportedShape
         {
@@ -63,11 +62,6 @@ namespace Tellevio.CorelDraw.Export
 
         #endregion
         #region public methods
-
-        static TextPreprocessing()
-        {
-            algoSerializer = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        }
 
         public TextPreprocessing()
         {
