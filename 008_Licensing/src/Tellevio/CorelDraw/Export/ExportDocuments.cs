@@ -9,7 +9,7 @@ using Tellevio.Base.Settings;
 using Tellevio.CorelDraw.Base;
 using Tellevio.CorelDraw.Language;
 using Tellevio.CorelDraw.Settings;
-using CryptoUtilities = StringResources.StringTable;
+using StringTable = StringResources.StringTable;
 
 namespace Tellevio.CorelDraw.Export;
 
@@ -45,46 +45,46 @@ public partial class ExportDocuments
                 CorelDraw_Tasks.CloseFilterDocument(openedDocument, false);
                 // Each call gets its own GUID folder, so copies from different exports never share
                 // a path.
-                text = Path.Combine(textPreprocessing.DocumentSaveFolder, CryptoUtilities.KqT1ttjTA(36) + Path.GetFileName(filePath));
+                text = Path.Combine(textPreprocessing.DocumentSaveFolder, StringTable.KqT1ttjTA(36) + Path.GetFileName(filePath));
                 File.Copy(filePath, text, overwrite: true);
                 // This clears a read-only attribute taken over from the source. Otherwise the
                 // recursive delete in the finally block fails on that file.
                 File.SetAttributes(text, FileAttributes.Normal);
-                Log.Info(CryptoUtilities.KqT1ttjTA(50) + filePath);
+                Log.Info(StringTable.KqT1ttjTA(50) + filePath);
             }
             // A null document is reported, and the method returns. The finally block still runs.
             cdrDocument = CorelDraw_Tasks.OpenFilterDocument(filterApp, text);
             if (cdrDocument == null)
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_CorelDRAW_Tasks_AppFileNotOpen + Environment.NewLine);
-                Log.Error(CryptoUtilities.KqT1ttjTA(226) + filePath);
+                Log.Error(StringTable.KqT1ttjTA(226) + filePath);
                 return;
             }
             reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ExportDocuments_ExportingText);
             reporting.AddText(Reporting.reportPath, Environment.NewLine + Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder) + Environment.NewLine, bNewLine: false, bBold: false, 0L, Path.GetDirectoryName(SettingsContainer.Instance.InputFolder));
             SettingsContainer.Instance.ProgressBarMessage = Resources.Localize_ExportDocuments_TargetFolder + Path.GetDirectoryName(SettingsContainer.Instance.InputFolder);
-            Log.Info(CryptoUtilities.KqT1ttjTA(322) + filePath);
+            Log.Info(StringTable.KqT1ttjTA(322) + filePath);
             if (SettingsContainer.Instance.CreatePDFFile)
             {
                 // The PDF is built from the original path, not from the temporary copy.
                 CorelDraw_Tasks.CreatePDF(filePath, cdrDocument, filterApp);
-                HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, CryptoUtilities.KqT1ttjTA(368)));
+                HelpersGeneral.SaveinSubDirectories(Path.ChangeExtension(filePath, StringTable.KqT1ttjTA(368)));
             }
             CountingTextframes.GetCountTextframes(cdrDocument);
             if (!textPreprocessing.CreateExportText(cdrDocument, filePath))
             {
                 reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + Resources.Localize_ErrorCreating_exportText + Environment.NewLine);
-                Log.Error(CryptoUtilities.KqT1ttjTA(462));
+                Log.Error(StringTable.KqT1ttjTA(462));
             }
             else if (!textPreprocessing.CreateDocMText(cdrDocument, filePath))
             {
-                reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + CryptoUtilities.KqT1ttjTA(570) + Environment.NewLine);
-                Log.Error(CryptoUtilities.KqT1ttjTA(634));
+                reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + StringTable.KqT1ttjTA(570) + Environment.NewLine);
+                Log.Error(StringTable.KqT1ttjTA(634));
             }
         }
         catch (Exception ex)
         {
-            Log.Error(CryptoUtilities.KqT1ttjTA(706) + filePath + CryptoUtilities.KqT1ttjTA(740) + ex);
+            Log.Error(StringTable.KqT1ttjTA(706) + filePath + StringTable.KqT1ttjTA(740) + ex);
             // Exceptions are logged and written to the report but not rethrown, so the caller
             // never sees them.
             reporting.AddText(Reporting.reportPath, Resources.Localize_ExportDocuments_Error + ex.Message + Environment.NewLine);
@@ -117,7 +117,7 @@ public partial class ExportDocuments
         }
         catch (Exception ex)
         {
-            Log.Warn(CryptoUtilities.KqT1ttjTA(790) + folder + CryptoUtilities.KqT1ttjTA(740) + ex.Message);
+            Log.Warn(StringTable.KqT1ttjTA(790) + folder + StringTable.KqT1ttjTA(740) + ex.Message);
         }
     }
 }

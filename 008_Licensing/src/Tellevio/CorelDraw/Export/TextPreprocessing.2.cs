@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using CryptoUtilities = StringResources.StringTable;
+using StringTable = StringResources.StringTable;
 using Microsoft.CSharp.RuntimeBinder;
 using Tellevio.Base.MSWord;
 using Tellevio.CorelDraw.Base;
@@ -24,15 +24,15 @@ namespace Tellevio.CorelDraw.Export
 
         private void ExportShape(object doc, object oshape, int page, Reporting forCountTextReport)
         {
-            string textMember = CryptoUtilities.KqT1ttjTA(1174);
-            string contentMember = CryptoUtilities.KqT1ttjTA(1154);
-            string layerMember = CryptoUtilities.KqT1ttjTA(1198);
-            string nameMember = CryptoUtilities.KqT1ttjTA(1186);
-            string editableMember = CryptoUtilities.KqT1ttjTA(1212);
-            string layerLockMember = CryptoUtilities.KqT1ttjTA(1230);
-            string lockedMember = CryptoUtilities.KqT1ttjTA(1250);
-            string replaceMember = CryptoUtilities.KqT1ttjTA(1360);
-            string replaceOptionName = CryptoUtilities.KqT1ttjTA(1378);
+            string textMember = StringTable.KqT1ttjTA(1174);
+            string contentMember = StringTable.KqT1ttjTA(1154);
+            string layerMember = StringTable.KqT1ttjTA(1198);
+            string nameMember = StringTable.KqT1ttjTA(1186);
+            string editableMember = StringTable.KqT1ttjTA(1212);
+            string layerLockMember = StringTable.KqT1ttjTA(1230);
+            string lockedMember = StringTable.KqT1ttjTA(1250);
+            string replaceMember = StringTable.KqT1ttjTA(1360);
+            string replaceOptionName = StringTable.KqT1ttjTA(1378);
 
             // Null or empty content skips the shape before anything is counted or changed.
             if (string.IsNullOrEmpty((string)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), contentMember)))
@@ -62,10 +62,10 @@ namespace Tellevio.CorelDraw.Export
 
             // Size and position are read before any edits to the shape and are stored with the
             // export record for re-import.
-            double sizeWidth = (dynamic)GetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(1266));
-            double sizeHeight = (dynamic)GetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(1280));
-            double positionX = (dynamic)GetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(1292));
-            double positionY = (dynamic)GetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(1314));
+            double sizeWidth = (dynamic)GetMemberOf(oshape, StringTable.KqT1ttjTA(1266));
+            double sizeHeight = (dynamic)GetMemberOf(oshape, StringTable.KqT1ttjTA(1280));
+            double positionX = (dynamic)GetMemberOf(oshape, StringTable.KqT1ttjTA(1292));
+            double positionY = (dynamic)GetMemberOf(oshape, StringTable.KqT1ttjTA(1314));
 
             if (SettingsContainer.Instance.ExportNotEditable)
             {
@@ -92,7 +92,7 @@ namespace Tellevio.CorelDraw.Export
 
             // Counting happens after all filters and before any replacement, so the report sees
             // the text as it was in the drawing.
-            InvokeMemberOf(forCountTextReport, CryptoUtilities.KqT1ttjTA(1338), true, null, GetMemberOf(GetMemberOf(oshape, textMember), contentMember));
+            InvokeMemberOf(forCountTextReport, StringTable.KqT1ttjTA(1338), true, null, GetMemberOf(GetMemberOf(oshape, textMember), contentMember));
 
             foreach (ValueTuple<char, string> characterToReplace in RtfSafeText.Characters)
             {
@@ -106,10 +106,10 @@ namespace Tellevio.CorelDraw.Export
                 }
             }
 
-            string marker = CryptoUtilities.KqT1ttjTA(1414);
+            string marker = StringTable.KqT1ttjTA(1414);
             // Both branches do the same work and differ only in the replacement string, chosen by
             // whether this member is zero.
-            if ((int)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), CryptoUtilities.KqT1ttjTA(1402)) == 0)
+            if ((int)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), StringTable.KqT1ttjTA(1402)) == 0)
             {
                 if (((string)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), contentMember)).Contains(marker))
                 {
@@ -117,10 +117,10 @@ namespace Tellevio.CorelDraw.Export
                     // general replace runs.
                     if (((string)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), contentMember)).StartsWith(marker))
                     {
-                        object leading = InvokeMemberOf(GetMemberOf(oshape, textMember), CryptoUtilities.KqT1ttjTA(1436), false, null, 0, 1);
-                        InvokeMemberOf(leading, CryptoUtilities.KqT1ttjTA(1420), true, null);
+                        object leading = InvokeMemberOf(GetMemberOf(oshape, textMember), StringTable.KqT1ttjTA(1436), false, null, 0, 1);
+                        InvokeMemberOf(leading, StringTable.KqT1ttjTA(1420), true, null);
                     }
-                    InvokeMemberOf(GetMemberOf(oshape, textMember), replaceMember, true, replaceOptionName, marker, CryptoUtilities.KqT1ttjTA(1450), false, true);
+                    InvokeMemberOf(GetMemberOf(oshape, textMember), replaceMember, true, replaceOptionName, marker, StringTable.KqT1ttjTA(1450), false, true);
                 }
             }
             else
@@ -129,19 +129,19 @@ namespace Tellevio.CorelDraw.Export
                 {
                     if (((string)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), contentMember)).StartsWith(marker))
                     {
-                        object leading = InvokeMemberOf(GetMemberOf(oshape, textMember), CryptoUtilities.KqT1ttjTA(1436), false, null, 0, 1);
-                        InvokeMemberOf(leading, CryptoUtilities.KqT1ttjTA(1420), true, null);
+                        object leading = InvokeMemberOf(GetMemberOf(oshape, textMember), StringTable.KqT1ttjTA(1436), false, null, 0, 1);
+                        InvokeMemberOf(leading, StringTable.KqT1ttjTA(1420), true, null);
                     }
-                    InvokeMemberOf(GetMemberOf(oshape, textMember), replaceMember, true, replaceOptionName, marker, CryptoUtilities.KqT1ttjTA(1466), false, true);
+                    InvokeMemberOf(GetMemberOf(oshape, textMember), replaceMember, true, replaceOptionName, marker, StringTable.KqT1ttjTA(1466), false, true);
                 }
             }
 
-            int shapeId = (dynamic)GetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(920));
-            InvokeMemberOf(this, CryptoUtilities.KqT1ttjTA(1472), true, null, oshape, shapeId);
+            int shapeId = (dynamic)GetMemberOf(oshape, StringTable.KqT1ttjTA(920));
+            InvokeMemberOf(this, StringTable.KqT1ttjTA(1472), true, null, oshape, shapeId);
             // The expected text is taken after both character and marker replacement, so the saved
             // RTF is compared against the cleaned text.
             string expectedText = Comparable((string)(dynamic)GetMemberOf(GetMemberOf(oshape, textMember), contentMember));
-            string rtfPath = Path.Combine(DocumentSaveFolder, shapeId.ToString() + CryptoUtilities.KqT1ttjTA(1504));
+            string rtfPath = Path.Combine(DocumentSaveFolder, shapeId.ToString() + StringTable.KqT1ttjTA(1504));
 
             // Sleeps follow attempts 1 to 7 only, at 100, 200, up to 700 ms, which adds up to 2.8
             // s of waiting before the eighth attempt.
@@ -149,8 +149,8 @@ namespace Tellevio.CorelDraw.Export
             int attempt = 1;
             while (true)
             {
-                InvokeMemberOf(this, CryptoUtilities.KqT1ttjTA(1516), true, null, doc, oshape, shapeId);
-                InvokeMemberOf(this, CryptoUtilities.KqT1ttjTA(1540), true, null, doc, rtfPath);
+                InvokeMemberOf(this, StringTable.KqT1ttjTA(1516), true, null, doc, oshape, shapeId);
+                InvokeMemberOf(this, StringTable.KqT1ttjTA(1540), true, null, doc, rtfPath);
                 // A missing file yields null, which counts as a mismatch and leads to another
                 // attempt.
                 string savedText = File.Exists(rtfPath) ? Comparable(RtfText(rtfPath)) : null;
@@ -162,7 +162,7 @@ namespace Tellevio.CorelDraw.Export
                 // and logged as info instead of retried.
                 if (savedText != null && LettersAndDigits(savedText) == LettersAndDigits(expectedText))
                 {
-                    log.Info($"{CryptoUtilities.KqT1ttjTA(966)}{shapeId}{CryptoUtilities.KqT1ttjTA(1584)}");
+                    log.Info($"{StringTable.KqT1ttjTA(966)}{shapeId}{StringTable.KqT1ttjTA(1584)}");
                     break;
                 }
                 if (attempt == maxAttempts)
@@ -173,16 +173,16 @@ namespace Tellevio.CorelDraw.Export
                     {
                         File.Delete(rtfPath);
                     }
-                    throw new InvalidOperationException($"{CryptoUtilities.KqT1ttjTA(1734)}{maxAttempts}{CryptoUtilities.KqT1ttjTA(1856)}");
+                    throw new InvalidOperationException($"{StringTable.KqT1ttjTA(1734)}{maxAttempts}{StringTable.KqT1ttjTA(1856)}");
                 }
-                string warningFormat = CryptoUtilities.KqT1ttjTA(1878);
-                object difference = InvokeMemberOf(this, CryptoUtilities.KqT1ttjTA(2082), false, null, doc, rtfPath, expectedText, savedText);
+                string warningFormat = StringTable.KqT1ttjTA(1878);
+                object difference = InvokeMemberOf(this, StringTable.KqT1ttjTA(2082), false, null, doc, rtfPath, expectedText, savedText);
                 log.Warn(string.Format(warningFormat, shapeId, attempt, difference));
                 Thread.Sleep(100 * attempt);
                 attempt++;
             }
 
-            SetMemberOf(oshape, CryptoUtilities.KqT1ttjTA(2108), false);
+            SetMemberOf(oshape, StringTable.KqT1ttjTA(2108), false);
             // Only shapes that were saved successfully reach this point and are counted.
             CountingTextframes.NumberRTFilesExported++;
             _RequestSerializer.Add(new ExportedShape

@@ -31,13 +31,13 @@ namespace Tellevio.CorelDraw.UI {
         public delegate bool MergeFilesHandler(string value1, string value2, string value3 = null);
         public delegate bool SplitFilesHandler(string value1, string value2);
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private BackgroundWorker m_Mapper;
+        private BackgroundWorker m_Worker;
 
         /// <summary>
         /// Named system mutex shared by every running instance, so only one process drives
         /// CorelDraw at a time. It is created unowned and is taken only by AcquireCorelDrawLock.
         /// </summary>
-        private static readonly Mutex m_Publisher = new Mutex(false, "maxPower83TelleVioMutex");
+        private static readonly Mutex m_CorelDrawLock = new Mutex(false, "maxPower83TelleVioMutex");
 
         public MainWindow() {
             const string logEntry = "MainWindow - called by ";
@@ -163,14 +163,14 @@ namespace Tellevio.CorelDraw.UI {
                 // A zero timeout tries the lock without blocking. Only when another instance holds
                 // it does the status message change and the call block with no timeout until that
                 // instance releases or exits.
-                if (m_Publisher.WaitOne(0)) {
+                if (m_CorelDrawLock.WaitOne(0)) {
                     return true;
                 }
                 Log.Info("CorelDraw is used by another instance - waiting");
                 // This message is bound to the ProgressMessages text block, so waiting for the
                 // lock is visible to the user.
                 SettingsContainer.Instance.ProgressBarMessage = LanguageResources.Localize_MainWindow_WaitingForOtherInstance;
-                m_Publisher.WaitOne();
+                m_CorelDrawLock.WaitOne();
                 return true;
             } catch (AbandonedMutexException) {
                 Log.Warn("CorelDraw lock was abandoned by another instance");
@@ -420,7 +420,7 @@ namespace Tellevio.CorelDraw.UI {
             // which the loop reads before the next file.
             CancelButton.Content = LanguageResources.Localize_MainWindow_CancelingProcess;
             CancelButton.IsEnabled = false;
-            m_Mapper?.CancelAsync();
+            m_Worker?.CancelAsync();
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace Tellevio.CorelDraw.UI {
             // Show diagnosis text after process is done
             OverflowCheck.Clear();
 
-            m_Mapper = new BackgroundWorker {
+            m_Worker = new BackgroundWorker {
                 WorkerReportsProgress      = true,
                 WorkerSupportsCancellation = true
             };
@@ -478,7 +478,7 @@ namespace Tellevio.CorelDraw.UI {
             this.Activate();
             this.Topmost = true;
 
-            m_Mapper.DoWork += (worker, args) => {
+            m_Worker.DoWork += (worker, args) => {
                 EventHandler exportHandler = (exporterTextframes, progressargs) =>
                     ReportExportEvent(exporterTextframes, progressargs, worker, textTemplate2);
                 // Handlers are attached to static events for this run only and detached at the end
@@ -506,7 +506,7 @@ namespace Tellevio.CorelDraw.UI {
                             // Cancellation is checked only between files. A file that has started
                             // is always finished. After the break, the totals and end time are
                             // still written.
-                            if (m_Mapper.CancellationPending)
+                            if (m_Worker.CancellationPending)
                             {
                                 reports.AddText(Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine);
                                 break;
@@ -523,14 +523,14 @@ namespace Tellevio.CorelDraw.UI {
                             reports.CountingTotals();
                         }
                     }
-                    finally { if (lockCorelDrawProcess) { m_Publisher.ReleaseMutex(); } }
+                    finally { if (lockCorelDrawProcess) { m_CorelDrawLock.ReleaseMutex(); } }
                     CountTotalReport();
                 } else if (Settings.SelectedTaskValue == UIValues.TasksSelections.TextImport) {
                     try {
                         lockCorelDrawProcess = AcquireCorelDrawLock();
                         foreach (InputSelectedFileModel inputSelectedFileModel2 in SettingsContainer.Instance.FilesToProcess.Where(f => f.Selected))
                         {
-                            if (m_Mapper.CancellationPending)
+                            if (m_Worker.CancellationPending)
                             {
                                 reports.AddText(Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine);
                                 break;
@@ -544,7 +544,7 @@ namespace Tellevio.CorelDraw.UI {
                             reports.CountingTotals();
                         }
                     }
-                    finally { if (lockCorelDrawProcess) { m_Publisher.ReleaseMutex(); } }
+                    finally { if (lockCorelDrawProcess) { m_CorelDrawLock.ReleaseMutex(); } }
                     CountTotalReport();
                 }
 
@@ -566,22 +566,22 @@ namespace Tellevio.CorelDraw.UI {
                     Log.Error("Unregisterd events from import and export", ex);
                 }
 
-                // Disposing and clearing m_Mapper inside its own DoWork leaves it null from here
+                // Disposing and clearing m_Worker inside its own DoWork leaves it null from here
                 // until the next start, so a late Cancel finds no worker.
                 try {
-                    if (m_Mapper == null) {
+                    if (m_Worker == null) {
                         Log.Error("We dont have a BackgroundWorker");
                     }
-                    if (m_Mapper != null) {
-                        m_Mapper.Dispose();
-                        m_Mapper = null;
+                    if (m_Worker != null) {
+                        m_Worker.Dispose();
+                        m_Worker = null;
                     }
                 } catch (Exception ex) {
                     Log.Error("Dispose form importer/exporter", ex);
                 }
             };
 
-            m_Mapper.ProgressChanged += (o, progressChangedEventArgs) => {
+            m_Worker.ProgressChanged += (o, progressChangedEventArgs) => {
                 // ProgressPercentage is used as a step count, not a percentage. Each "Page" report
                 // moves the file bar by 1. The frame bar is driven mainly by ReportExportEvent.
                 if (progressChangedEventArgs.UserState.ToString() == "Page") {
@@ -592,14 +592,14 @@ namespace Tellevio.CorelDraw.UI {
                 }
             };
 
-            m_Mapper.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => {
+            m_Worker.RunWorkerCompleted += (o, runWorkerCompletedEventArgs) => {
                 if (runWorkerCompletedEventArgs.Error != null) {
                     Log.Error("The process ended with an error.", runWorkerCompletedEventArgs.Error);
                 }
                 EnableUIAfterProcess();
             };
 
-            m_Mapper.RunWorkerAsync();
+            m_Worker.RunWorkerAsync();
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Tellevio.Photoshop.UI
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        private BackgroundWorker code;
+        private BackgroundWorker worker;
 
         public MainWindow()
         {
@@ -155,7 +155,7 @@ namespace Tellevio.Photoshop.UI
         // try to take this lock before accessing the Photoshop.Application COM object; this lock
         // ensures that only a single process may use Photoshop.Application at any time. Any
         // other instances of ObvoTra should wait to acquire this lock.
-        private static readonly Mutex global = new Mutex(false, "PhotoshopProcessRunning");
+        private static readonly Mutex photoshopLock = new Mutex(false, "PhotoshopProcessRunning");
 
         /// <summary>
         /// This either returns true or keeps waiting, so callers treat true as holding the lock.
@@ -166,7 +166,7 @@ namespace Tellevio.Photoshop.UI
         {
             try
             {
-                if (global.WaitOne(0))
+                if (photoshopLock.WaitOne(0))
                 {
                     return true;
                 }
@@ -179,7 +179,7 @@ namespace Tellevio.Photoshop.UI
                     // There is no timeout, so the worker thread waits until the other process
                     // releases or ends. The UI thread is not blocked because this runs inside
                     // DoWork.
-                    global.WaitOne();
+                    photoshopLock.WaitOne();
 
                     return true;
                 }
@@ -228,9 +228,9 @@ namespace Tellevio.Photoshop.UI
             dynamic? filterApp = null;
 
             // perform the task
-            code = new BackgroundWorker();
-            code.WorkerReportsProgress = true;
-            code.WorkerSupportsCancellation = true;
+            worker = new BackgroundWorker();
+            worker.WorkerReportsProgress = true;
+            worker.WorkerSupportsCancellation = true;
 
             // This is set only after the lock is taken, so the finally blocks release the mutex
             // only when this run owns it. ReleaseMutex on a mutex the thread does not own throws.
@@ -256,7 +256,7 @@ namespace Tellevio.Photoshop.UI
             Activate();
             Topmost = true;
 
-            code.DoWork +=
+            worker.DoWork +=
                 (sender, args) =>
                 {
                     EventHandler Exporter =
@@ -288,7 +288,7 @@ namespace Tellevio.Photoshop.UI
                                 // Cancellation is checked only between files. A document already
                                 // being exported or imported runs to completion before the loop
                                 // stops.
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
                                     break;
@@ -315,7 +315,7 @@ namespace Tellevio.Photoshop.UI
                             // an export throws.
                             if (lockPhotoshopProcess)
                             {
-                                global.ReleaseMutex();
+                                photoshopLock.ReleaseMutex();
                             }
                         }
 
@@ -330,7 +330,7 @@ namespace Tellevio.Photoshop.UI
                             lockPhotoshopProcess = AcquirePhotoshopLock();
                             foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                             {
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
                                     break;
@@ -351,7 +351,7 @@ namespace Tellevio.Photoshop.UI
                         {
                             if (lockPhotoshopProcess)
                             {
-                                global.ReleaseMutex();
+                                photoshopLock.ReleaseMutex();
                             }
                         }
 
@@ -387,7 +387,7 @@ namespace Tellevio.Photoshop.UI
 
                             foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                             {
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
 
@@ -437,7 +437,7 @@ namespace Tellevio.Photoshop.UI
 
                         foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                         {
-                            if (code.CancellationPending)
+                            if (worker.CancellationPending)
                             {
                                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
 
@@ -488,11 +488,11 @@ namespace Tellevio.Photoshop.UI
                     ObvoTra.AITextframeAttributesCreationExport.TextframeProcessed -= Exporter.Invoke;
                     ObvoTra.AITextframeAttributesCreationImport.TextframeProcessedImport -= Importer.Invoke;
 
-                    code.Dispose();
-                    code = null!;
+                    worker.Dispose();
+                    worker = null!;
                 };
 
-            code.ProgressChanged +=
+            worker.ProgressChanged +=
                 (sender, args) =>
                 {
                     // A UserState of "1" means one file is done and moves the file bar. "2" moves
@@ -511,7 +511,7 @@ namespace Tellevio.Photoshop.UI
                     }
                 };
 
-            code.RunWorkerCompleted +=
+            worker.RunWorkerCompleted +=
                 (sender, args) =>
                 {
                     if (args.Error != null)
@@ -522,7 +522,7 @@ namespace Tellevio.Photoshop.UI
                     EnableUIAfterProcess();
                 };
 
-            code.RunWorkerAsync();
+            worker.RunWorkerAsync();
         }
 
         private void PrepareUIForProcess()
@@ -751,9 +751,9 @@ namespace Tellevio.Photoshop.UI
             CancelButton.IsEnabled = false;
 
             // CancelAsync only sets CancellationPending. The work stops at the next per-file check
-            // in the task loops. DoWork sets code to null when it ends, so a click after that
+            // in the task loops. DoWork sets worker to null when it ends, so a click after that
             // finds no run to cancel.
-            code?.CancelAsync();
+            worker?.CancelAsync();
         }
     }
 }

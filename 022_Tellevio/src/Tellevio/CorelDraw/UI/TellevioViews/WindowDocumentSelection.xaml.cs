@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using MW = Tellevio.CorelDraw.Language.Resources;
 using MessageBox = System.Windows.MessageBox;
 
 namespace Tellevio.CorelDraw.UI.TellevioViews;
