@@ -15,9 +15,9 @@ namespace Tellevio.CorelDraw.Export
             DateTime written = DateTime.Now;
             foreach (ExportedShape shape in new OrderedShapeIterator(-2) { Owner = this })
             {
-                infoDict[shape.interpreterSerializer] = new Tuple<int, int, string>(shape._ProccesorSerializer, shape.m_TokenizerSerializer, shape._SchemaSerializer);
+                infoDict[shape.RtfPath] = new Tuple<int, int, string>(shape.ShapeId, shape.Page, shape.LayerName);
                 // The join takes the files in the order of their write times.
-                File.SetLastWriteTime(shape.interpreterSerializer, written = written.AddSeconds(1));
+                File.SetLastWriteTime(shape.RtfPath, written = written.AddSeconds(1));
             }
             return JoinExportedRTFFiles(filteredDoc, filePath);
         }
@@ -30,11 +30,11 @@ namespace Tellevio.CorelDraw.Export
         {
             public static readonly ShapeMapping Instance = new ShapeMapping();
 
-            public int GetGroupIndex(ExportedShape shape) => shape.m_TokenizerSerializer;
+            public int GetGroupIndex(ExportedShape shape) => shape.Page;
 
             public int GetKey(IGrouping<int, ExportedShape> page) => page.Key;
 
-            public FramePosition CreateFramePosition(ExportedShape shape) => new FramePosition { X = shape.pageSerializer, Y = shape._BaseSerializer, Width = shape._ExceptionSerializer, Height = shape.ruleSerializer };
+            public FramePosition CreateFramePosition(ExportedShape shape) => new FramePosition { X = shape.X, Y = shape.Y, Width = shape.Width, Height = shape.Height };
         }
     }
 }

@@ -185,16 +185,16 @@ namespace Tellevio.CorelDraw.Export
             SetMemberOf(oshape, StringTable.KqT1ttjTA(2108), false);
             // Only shapes that were saved successfully reach this point and are counted.
             CountingTextframes.NumberRTFilesExported++;
-            _RequestSerializer.Add(new ExportedShape
+            exportedShapes.Add(new ExportedShape
             {
-                interpreterSerializer = rtfPath,
-                _ProccesorSerializer = shapeId,
-                m_TokenizerSerializer = page,
-                _SchemaSerializer = (dynamic)GetMemberOf(GetMemberOf(oshape, layerMember), nameMember),
-                _ExceptionSerializer = sizeWidth,
-                ruleSerializer = sizeHeight,
-                pageSerializer = positionX,
-                _BaseSerializer = positionY
+                RtfPath = rtfPath,
+                ShapeId = shapeId,
+                Page = page,
+                LayerName = (dynamic)GetMemberOf(GetMemberOf(oshape, layerMember), nameMember),
+                Width = sizeWidth,
+                Height = sizeHeight,
+                X = positionX,
+                Y = positionY
             });
         }
 

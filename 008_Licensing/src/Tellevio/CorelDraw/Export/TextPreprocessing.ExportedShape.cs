@@ -13,18 +13,17 @@ namespace Tellevio.CorelDraw.Export
     public partial class TextPreprocessing
     {
         #region types & constructors
-        private readonly Reporting infoSerializer;
         private sealed class ExportedShape
         {
             #region globals
-            public string interpreterSerializer;
-            public int _ProccesorSerializer;
-            public int m_TokenizerSerializer;
-            public string _SchemaSerializer;
-            public double _ExceptionSerializer;
-            public double ruleSerializer;
-            public double pageSerializer;
-            public double _BaseSerializer;
+            public string RtfPath;
+            public int ShapeId;
+            public int Page;
+            public string LayerName;
+            public double Width;
+            public double Height;
+            public double X;
+            public double Y;
             #endregion
         }
         #endregion
@@ -65,8 +64,7 @@ namespace Tellevio.CorelDraw.Export
 
         public TextPreprocessing()
         {
-            infoSerializer = new Reporting();
-            _RequestSerializer = new List<ExportedShape>();
+            exportedShapes = new List<ExportedShape>();
         }
 
         #endregion

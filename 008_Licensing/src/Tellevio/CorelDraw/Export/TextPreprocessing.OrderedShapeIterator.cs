@@ -87,7 +87,7 @@ public partial class TextPreprocessing
 					// The sort mode is read once, on the first MoveNext, so a settings change
 					// during enumeration does not reorder later groups.
 					sortMode = (FrameSortMode)SettingsContainer.Instance.SortFramesMode;
-					groupEnumerator = Owner._RequestSerializer.GroupBy(ShapeMapping.Instance.GetGroupIndex).OrderBy(ShapeMapping.Instance.GetKey)
+					groupEnumerator = Owner.exportedShapes.GroupBy(ShapeMapping.Instance.GetGroupIndex).OrderBy(ShapeMapping.Instance.GetKey)
 						.GetEnumerator();
 					state = -3;
 					break;

@@ -21,7 +21,7 @@ namespace Tellevio.CorelDraw.Export
         public static EventHandler<Progress_Args> TextframeProcessed;
         private Reporting reporting = new Reporting();
         private Guid _documentSaveFolderGuid;
-        private readonly List<ExportedShape> _RequestSerializer = new List<ExportedShape>();
+        private readonly List<ExportedShape> exportedShapes = new List<ExportedShape>();
         const int nCharsPerLine = 8;
 
         //=========================================================================================================================
@@ -42,7 +42,7 @@ namespace Tellevio.CorelDraw.Export
         // Read-only property ExportedCount
         public int ExportedCount
         {
-            get { return _RequestSerializer.Count; }
+            get { return exportedShapes.Count; }
         }
 
         //======================================================================================
