@@ -22,18 +22,18 @@ namespace Tellevio.CorelDraw.UI
     {
 
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private string m_Database = string.Empty;
-        private bool m_Singleton = false;
+        private string m_ConfigFilePathComplete = string.Empty;
+        private bool _contentLoaded = false;
 
         public string configFilePathComplete
         {
             get
             {
-                return m_Database;
+                return m_ConfigFilePathComplete;
             }
             set
             {
-                m_Database = value;
+                m_ConfigFilePathComplete = value;
             }
         }
 
@@ -195,11 +195,11 @@ namespace Tellevio.CorelDraw.UI
         [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "11.0.0.0")]
         public void InitializeComponent()
         {
-            if (m_Singleton)
+            if (_contentLoaded)
             {
                 return;
             }
-            m_Singleton = true;
+            _contentLoaded = true;
 
             this.Startup += new System.Windows.StartupEventHandler(this.Application_Startup);
             this.Exit += new System.Windows.ExitEventHandler(this.Application_Exit);

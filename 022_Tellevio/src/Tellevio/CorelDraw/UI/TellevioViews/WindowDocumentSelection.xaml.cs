@@ -24,7 +24,7 @@ namespace Tellevio.CorelDraw.UI.TellevioViews;
 /// </summary>
 public partial class WindowDocumentSelection : TellevioWindow
 {
-    private ICollectionView? _Info;
+    private ICollectionView? _FilesView;
     /// <summary>
     /// Set while SyncSelectionWithCurrentFilter rewrites Selected on every file, so the CheckBox
     /// handlers do not refresh once per file. A single refresh follows the loop.
@@ -101,9 +101,9 @@ public partial class WindowDocumentSelection : TellevioWindow
         if (Settings.FilesToProcess == null)
             return;
 
-        _Info = CollectionViewSource.GetDefaultView(Settings.FilesToProcess);
-        _Info.Filter = FilterFiles;
-        _Info.Refresh();
+        _FilesView = CollectionViewSource.GetDefaultView(Settings.FilesToProcess);
+        _FilesView.Filter = FilterFiles;
+        _FilesView.Refresh();
     }
 
     /// <summary>
@@ -258,7 +258,7 @@ public partial class WindowDocumentSelection : TellevioWindow
     }
     private void SyncSelectionWithCurrentFilter()
     {
-        if (_Info == null || Settings.FilesToProcess == null)
+        if (_FilesView == null || Settings.FilesToProcess == null)
             return;
 
         // Wenn kein Filter aktiv ist, nichts tun
@@ -266,7 +266,7 @@ public partial class WindowDocumentSelection : TellevioWindow
             return;
         // The view enumerates only files passing the filter. With a filter active, visible files
         // become checked and hidden ones unchecked.
-        var selectedSet = new HashSet<InputSelectedFileModel>(_Info.Cast<InputSelectedFileModel>());
+        var selectedSet = new HashSet<InputSelectedFileModel>(_FilesView.Cast<InputSelectedFileModel>());
 
         _suppressCheckToggleHandling = true;
         try
@@ -289,10 +289,10 @@ public partial class WindowDocumentSelection : TellevioWindow
     /// </summary>
     private void FilterTextBox_TextChanged(object sender, TextChangedEventArgs e)
     {
-        _Info?.Refresh();
+        _FilesView?.Refresh();
         SyncSelectionWithCurrentFilter();
         // Wichtig: beim Wechsel des Filters Selection sauber setzen
-        var first = _Info?.Cast<InputSelectedFileModel>().FirstOrDefault();
+        var first = _FilesView?.Cast<InputSelectedFileModel>().FirstOrDefault();
         FileList.SelectedItem = first;
 
         if (first != null)

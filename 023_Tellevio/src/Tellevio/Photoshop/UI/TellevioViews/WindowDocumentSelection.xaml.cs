@@ -32,8 +32,8 @@ namespace Tellevio.Photoshop.UI.TellevioViews
     /// </summary>
     public partial class WindowDocumentSelection : TellevioWindow
     {
-        private ICollectionView m_Comparator;
-        private bool m_Issuer;
+        private ICollectionView m_FilesView;
+        private bool m_SuppressCheckToggleHandling;
 
         public WindowDocumentSelection()
         {
@@ -79,14 +79,14 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         }
         private void AttachFilesView()
         {
-            // With no collection, m_Comparator stays null. Callers use null-conditional access for
+            // With no collection, m_FilesView stays null. Callers use null-conditional access for
             // that reason.
             if (Settings.FilesToProcess == null) { return; }//Safeguard        
             // The default view is the one the ListView shows, so this filter hides rows in the
             // list.
-            m_Comparator = CollectionViewSource.GetDefaultView(Settings.FilesToProcess);
-            m_Comparator.Filter = FilterFiles;
-            m_Comparator.Refresh();
+            m_FilesView = CollectionViewSource.GetDefaultView(Settings.FilesToProcess);
+            m_FilesView.Filter = FilterFiles;
+            m_FilesView.Refresh();
         }
         private bool FilterFiles(object obj)
         {
@@ -216,18 +216,18 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         #region Events
         private void CheckEvent(object sender, RoutedEventArgs e)
         {
-            if (m_Issuer) { return; }
+            if (m_SuppressCheckToggleHandling) { return; }
             RefreshFilesToProcesslist();
         }
         private void UncheckEvent(object sender, RoutedEventArgs e)
         {
-            if (m_Issuer) { return; }
+            if (m_SuppressCheckToggleHandling) { return; }
             RefreshFilesToProcesslist();
         }
 
         private void SyncSelectionWithCurrentFilter()
         {
-            if (m_Comparator == null || Settings.FilesToProcess == null)
+            if (m_FilesView == null || Settings.FilesToProcess == null)
                 return;
 
             // An empty filter leaves the ticks as they are, so clearing the filter does not tick
@@ -235,12 +235,12 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             if (string.IsNullOrWhiteSpace(FilterTextBox?.Text))
                 return;
 
-            var visibleItems = m_Comparator.Cast<InputSelectedFileModel>().ToHashSet();
+            var visibleItems = m_FilesView.Cast<InputSelectedFileModel>().ToHashSet();
 
             // Suppresses CheckEvent and UncheckEvent while Selected is set in bulk, so there is
             // one refresh at the end instead of one per row. The finally block clears the flag
             // even if an item throws.
-            m_Issuer = true;
+            m_SuppressCheckToggleHandling = true;
             try
             {
                 foreach (InputSelectedFileModel item in Settings.FilesToProcess)
@@ -252,7 +252,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
             }
             finally
             {
-                m_Issuer = false;
+                m_SuppressCheckToggleHandling = false;
             }
 
             RefreshFilesToProcesslist();
@@ -367,11 +367,11 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         {
             // The view must be refreshed first, so the sync and the first-item lookup below see
             // the new visible set.
-            m_Comparator?.Refresh();
+            m_FilesView?.Refresh();
 
             SyncSelectionWithCurrentFilter();
 
-            var firstVisibleItem = m_Comparator?
+            var firstVisibleItem = m_FilesView?
                 .Cast<InputSelectedFileModel>()
                 .FirstOrDefault();
 

@@ -28,7 +28,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         internal System.Windows.Controls.TabItem OverflowTab;
         internal System.Windows.Controls.DataGrid OverflowGrid;
 
-        private bool _Singleton;
+        private bool _contentLoaded;
 
         public WindowReportingResults()
         {
@@ -96,11 +96,11 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         [GeneratedCode("PresentationBuildTasks", "11.0.0.0")]
         public void InitializeComponent()
         {
-            if (_Singleton)
+            if (_contentLoaded)
             {
                 return;
             }
-            _Singleton = true;
+            _contentLoaded = true;
             Uri resourceLocater = new("/OblaNia;component/tellevioviews/windowreportingresults.xaml", UriKind.Relative);
 
             System.Windows.Application.LoadComponent(this, resourceLocater);
@@ -126,7 +126,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
                     this.OverflowGrid = (System.Windows.Controls.DataGrid)target;
                     break;
                 default:
-                    this._Singleton = true;
+                    this._contentLoaded = true;
                     break;
             }
         }

@@ -26,7 +26,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         internal System.Windows.Controls.StackPanel ButtonPanelSaveLocation;
         internal System.Windows.Controls.TextBox LanguageTB;
 
-        private bool m_Configuration;
+        private bool _contentLoaded;
         public WindowSaveResult()
         {
             InitializeComponent();
@@ -158,11 +158,11 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         [GeneratedCode("PresentationBuildTasks", "11.0.0.0")]
         public void InitializeComponent()
         {
-            if (m_Configuration)
+            if (_contentLoaded)
             {
                 return;
             }
-            m_Configuration = true;
+            _contentLoaded = true;
             Uri resourceLocater = new("/OblaNia;component/tellevioviews/windowsavelocation.xaml", UriKind.Relative);
 
             System.Windows.Application.LoadComponent(this, resourceLocater);
@@ -207,7 +207,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
                     ((System.Windows.Controls.Button)target).Click += new System.Windows.RoutedEventHandler(this.RemoveAllAllItemsOfDatagrid_Click);
                     break;
                 default:
-                    m_Configuration = true;
+                    _contentLoaded = true;
                     break;
             }
         }

@@ -101,17 +101,17 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         [GeneratedCode("PresentationBuildTasks", "11.0.0.0")]
         public void InitializeComponent()
         {
-            if (interceptor)
+            if (_contentLoaded)
             {
                 return;
             }
-            interceptor = true;
+            _contentLoaded = true;
             Uri resourceLocater = new("/OblaNia;component/tellevioviews/windowtaskselection.xaml", UriKind.Relative);
 
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
-        private bool interceptor; // Interceptor
+        private bool _contentLoaded;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [GeneratedCode("PresentationBuildTasks", "11.0.0.0")]
@@ -138,7 +138,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
                     this.ProjectManagerTB = (System.Windows.Controls.TextBox)target;
                     break;
                 default:
-                    interceptor = true;
+                    _contentLoaded = true;
                     break;
             }
         }

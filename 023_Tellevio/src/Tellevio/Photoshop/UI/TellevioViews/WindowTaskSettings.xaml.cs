@@ -125,17 +125,17 @@ namespace Tellevio.Photoshop.UI.TellevioViews
         [GeneratedCode("PresentationBuildTasks", "11.0.0.0")]
         public void InitializeComponent()
         {
-            if (_State)
+            if (_contentLoaded)
             {
                 return;
             }
-            _State = true;
+            _contentLoaded = true;
             Uri resourceLocater = new("/OblaNia;component/tellevioviews/windowtasksettings.xaml", UriKind.Relative);
 
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
-        private bool _State; // StateManagement
+        private bool _contentLoaded; // StateManagement
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [DebuggerNonUserCode]
@@ -170,7 +170,7 @@ namespace Tellevio.Photoshop.UI.TellevioViews
                     this.UserControlDisplay = (System.Windows.Controls.ContentControl)target;
                     break;
                 default:
-                    _State = true;
+                    _contentLoaded = true;
                     break;
             }
         }
