@@ -33,9 +33,9 @@ namespace Tellevio.Photoshop.UI
     /// </summary>
     public partial class MainWindow : TellevioWindow
     {
-        private static readonly ILog _Importer = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        private BackgroundWorker code;
+        private BackgroundWorker worker;
 
         public MainWindow()
         {
@@ -49,7 +49,7 @@ namespace Tellevio.Photoshop.UI
 
             AboutClicked += new EventHandler(MainWindow_AboutViewClicked);
 
-            _Importer.Info($"Starting UI");
+            Log.Info($"Starting UI");
 
             // The version shown in the title comes from the ProductVersion of the entry assembly's
             // file.
@@ -155,7 +155,7 @@ namespace Tellevio.Photoshop.UI
         // try to take this lock before accessing the Photoshop.Application COM object; this lock
         // ensures that only a single process may use Photoshop.Application at any time. Any
         // other instances of ObvoTra should wait to acquire this lock.
-        private static readonly Mutex global = new Mutex(false, "PhotoshopProcessRunning");
+        private static readonly Mutex photoshopLock = new Mutex(false, "PhotoshopProcessRunning");
 
         /// <summary>
         /// This either returns true or keeps waiting, so callers treat true as holding the lock.
@@ -166,27 +166,27 @@ namespace Tellevio.Photoshop.UI
         {
             try
             {
-                if (global.WaitOne(0))
+                if (photoshopLock.WaitOne(0))
                 {
                     return true;
                 }
                 else
                 {
-                    _Importer.Info("Another Tellevio for Photoshop instance is using " +
+                    Log.Info("Another Tellevio for Photoshop instance is using " +
                         "Photoshop, waiting.");
                     SettingsContainer.Instance.ProgressBarMessage =
                         LanguageResources.Localize_MainWindow_WaitingForOtherInstance;
                     // There is no timeout, so the worker thread waits until the other process
                     // releases or ends. The UI thread is not blocked because this runs inside
                     // DoWork.
-                    global.WaitOne();
+                    photoshopLock.WaitOne();
 
                     return true;
                 }
             }
             catch (AbandonedMutexException)
             {
-                _Importer.Warn("The Photoshop lock of a terminated Tellevio instance " +
+                Log.Warn("The Photoshop lock of a terminated Tellevio instance " +
                     "was taken over.");
                 return true;
             }
@@ -228,9 +228,9 @@ namespace Tellevio.Photoshop.UI
             dynamic? filterApp = null;
 
             // perform the task
-            code = new BackgroundWorker();
-            code.WorkerReportsProgress = true;
-            code.WorkerSupportsCancellation = true;
+            worker = new BackgroundWorker();
+            worker.WorkerReportsProgress = true;
+            worker.WorkerSupportsCancellation = true;
 
             // This is set only after the lock is taken, so the finally blocks release the mutex
             // only when this run owns it. ReleaseMutex on a mutex the thread does not own throws.
@@ -256,7 +256,7 @@ namespace Tellevio.Photoshop.UI
             Activate();
             Topmost = true;
 
-            code.DoWork +=
+            worker.DoWork +=
                 (sender, args) =>
                 {
                     EventHandler Exporter =
@@ -288,7 +288,7 @@ namespace Tellevio.Photoshop.UI
                                 // Cancellation is checked only between files. A document already
                                 // being exported or imported runs to completion before the loop
                                 // stops.
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
                                     break;
@@ -315,7 +315,7 @@ namespace Tellevio.Photoshop.UI
                             // an export throws.
                             if (lockPhotoshopProcess)
                             {
-                                global.ReleaseMutex();
+                                photoshopLock.ReleaseMutex();
                             }
                         }
 
@@ -330,7 +330,7 @@ namespace Tellevio.Photoshop.UI
                             lockPhotoshopProcess = AcquirePhotoshopLock();
                             foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                             {
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
                                     break;
@@ -351,7 +351,7 @@ namespace Tellevio.Photoshop.UI
                         {
                             if (lockPhotoshopProcess)
                             {
-                                global.ReleaseMutex();
+                                photoshopLock.ReleaseMutex();
                             }
                         }
 
@@ -387,7 +387,7 @@ namespace Tellevio.Photoshop.UI
 
                             foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                             {
-                                if (code.CancellationPending)
+                                if (worker.CancellationPending)
                                 {
                                     reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
 
@@ -437,7 +437,7 @@ namespace Tellevio.Photoshop.UI
 
                         foreach (InputSelectedFileModel f in Settings.FilesToProcess.Where(f => f.Selected))
                         {
-                            if (code.CancellationPending)
+                            if (worker.CancellationPending)
                             {
                                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, LanguageResources.Localize_MainWindow_ProcessCancelled + Environment.NewLine, false);
 
@@ -482,17 +482,17 @@ namespace Tellevio.Photoshop.UI
                         // The quit call uses the same task test as the start call, so filterApp is
                         // non-null here.
                         Photoshop_Tasks.QuitApp(filterApp);
-                        _Importer.Info("App quited.");
+                        Log.Info("App quited.");
                     }
 
                     ObvoTra.AITextframeAttributesCreationExport.TextframeProcessed -= Exporter.Invoke;
                     ObvoTra.AITextframeAttributesCreationImport.TextframeProcessedImport -= Importer.Invoke;
 
-                    code.Dispose();
-                    code = null!;
+                    worker.Dispose();
+                    worker = null!;
                 };
 
-            code.ProgressChanged +=
+            worker.ProgressChanged +=
                 (sender, args) =>
                 {
                     // A UserState of "1" means one file is done and moves the file bar. "2" moves
@@ -511,18 +511,18 @@ namespace Tellevio.Photoshop.UI
                     }
                 };
 
-            code.RunWorkerCompleted +=
+            worker.RunWorkerCompleted +=
                 (sender, args) =>
                 {
                     if (args.Error != null)
                     {
-                        _Importer.Error("The process ended with an error.", args.Error);
+                        Log.Error("The process ended with an error.", args.Error);
                     }
 
                     EnableUIAfterProcess();
                 };
 
-            code.RunWorkerAsync();
+            worker.RunWorkerAsync();
         }
 
         private void PrepareUIForProcess()
@@ -641,7 +641,7 @@ namespace Tellevio.Photoshop.UI
             }
             else
             {
-                _Importer.Error($"Error: Could not create a LOG file.");
+                Log.Error($"Error: Could not create a LOG file.");
                 return;
             }
 
@@ -708,14 +708,14 @@ namespace Tellevio.Photoshop.UI
 
             if (Photoshop_Tasks.PhotoshopStarted)
             {
-                _Importer.Info("Adobe Photoshop started: " + Photoshop_Tasks.PhotoshopStarted);
-                _Importer.Info("Adobe Photoshop version: " + filterApp.Version());
+                Log.Info("Adobe Photoshop started: " + Photoshop_Tasks.PhotoshopStarted);
+                Log.Info("Adobe Photoshop version: " + filterApp.Version());
                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, String.Format(LanguageResources.Localize_Photoshop_Tasks_AppStarted, filterApp.Version()));
                 return true;
             }
             else
             {
-                _Importer.Info("Adobe Photoshop not started.");
+                Log.Info("Adobe Photoshop not started.");
                 reports.AddText(Tellevio.Base.MSWord.Reporting.reportPath, Photoshop_Tasks.NotStartedMessage($"{LanguageResources.Localize_MainWindow_AppsNotStarted}"), false);
                 return false;
             }
@@ -751,9 +751,9 @@ namespace Tellevio.Photoshop.UI
             CancelButton.IsEnabled = false;
 
             // CancelAsync only sets CancellationPending. The work stops at the next per-file check
-            // in the task loops. DoWork sets code to null when it ends, so a click after that
+            // in the task loops. DoWork sets worker to null when it ends, so a click after that
             // finds no run to cancel.
-            code?.CancelAsync();
+            worker?.CancelAsync();
         }
     }
 }
